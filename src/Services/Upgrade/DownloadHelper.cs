@@ -1,0 +1,54 @@
+using System.IO;
+using System.Net;
+using System.Threading.Tasks;
+using System;
+using Plugin.Connectivity;
+
+namespace Zenvinex.Mobile.Fusion.Android.Services.Upgrade
+{
+    public class DownloadHelper
+    {
+        public static readonly int BufferSize = 4096;
+        /// <summary>
+        /// Reads the whole response into memory and returns it as one array. progessReporter may be
+        /// null.
+        /// </summary>
+        public static async Task<byte[]> CreateDownloadTask(string urlToDownload, IProgress<DownloadBytesProgress> progessReporter)
+        {
+            var receivedBytes = 0;
+           var client = new WebClient();
+            
+            using (var stream = await client.OpenReadTaskAsync(urlToDownload))
+            {
+                using (var ms = new MemoryStream())
+                {
+                    var buffer = new byte[BufferSize];
+                    var read = 0;
+                    // Requires a Content-Length header. If it is missing, int.Parse throws, and a
+                    // size over int.MaxValue overflows.
+                    var totalBytes = int.Parse(client.ResponseHeaders[HttpResponseHeader.ContentLength]);
+                    while ((read = await stream.ReadAsync(buffer, 0, buffer.Length)) > 0)
+                    {
+                        // Checked after every chunk, so losing the connection fails the download
+                        // quickly instead of waiting on a stalled read.
+                        if (!CrossConnectivity.Current.IsConnected)
+                        {
+                            throw new WebException("Network connection was lost check your devices conectivity");
+                        }
+
+                        ms.Write(buffer, 0, read);
+                        receivedBytes += read;
+
+                        if (progessReporter != null)
+                        {
+                            var args = new DownloadBytesProgress(urlToDownload, receivedBytes, totalBytes);
+                            progessReporter.Report(args);
+
+                        }
+                    }
+                    return ms.ToArray();
+                }
+            }
+        }
+    }
+}
