@@ -11,8 +11,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Java.Interop;
-using Zenvinex.Mobile.Fusion.Android.Receivers.ExternalApp;
-using Zenvinex.Mobile.Fusion.Core.Constants;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Common;
 using Zenvinex.Mobile.Fusion.Core.Services.Authentication;
 using Zenvinex.Mobile.Fusion.Core.Utils;

@@ -8,10 +8,6 @@ using Zenvinex.Mobile.Fusion.Core.Services.Dashboard;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
 using Plugin.DeviceInfo;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
-using Plugin.Permissions;
-using Plugin.Permissions.Abstractions;
 using Uri = Android.Net.Uri;
 
 namespace Zenvinex.Mobile.Fusion.Android.Services.ExternalAppProvision

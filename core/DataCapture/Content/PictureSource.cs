@@ -1,0 +1,8 @@
+namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Content
+{
+	public enum PictureSource
+	{
+		Camera,
+		Gallery
+	}
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.Dashboard;
+
+namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
+{
+    /// <summary>A user's data set as the web API serves it and the app keeps it (LocalStore.DataSetFile).</summary>
+    public class DataSet
+    {
+        /// <summary>Whether the user works with the FieldView companion app, which then syncs after each data sync.</summary>
+        public bool FieldViewSync { get; set; }
+        /// <summary>The dashboard's menu; the dashboard opens on the HomeScreen entry.</summary>
+        public List<ContentMenuItem> MenuItems { get; set; } = new List<ContentMenuItem>();
+        public List<DataSetTarget> Targets { get; set; } = new List<DataSetTarget>();
+        /// <summary>The calls planned for the user.</summary>
+        public List<DataSetCall> Calls { get; set; } = new List<DataSetCall>();
+    }
+
+    /// <summary>A store or site the user visits.</summary>
+    public class DataSetTarget
+    {
+        public int Id { get; set; }
+        /// <summary>The store's reference in FieldView; empty when it has none.</summary>
+        public string FieldViewStoreReference { get; set; }
+    }
+
+    /// <summary>A call planned for the user.</summary>
+    public class DataSetCall
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
+using Zenvinex.Mobile.Fusion.Core.Services.Authentication;
+using Zenvinex.Mobile.Fusion.Core.Services.Config;
+
+namespace Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi
+{
+    /// <summary>
+    /// The Fusion web API at AppSettings.ApiUrl. Requests and answers are camel-cased JSON; a refusal
+    /// carries {"code": NAME} with NAME one of the app's AuthenticationResponseCode or SyncCode names.
+    /// </summary>
+    public class FusionWebApiClient
+    {
+        private static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        private static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings
+        {
+            ContractResolver = new CamelCasePropertyNamesContractResolver()
+        };
+
+        /// <summary>POST api/authenticate {userName, password, deviceId} -> {userName, token, refreshToken}.</summary>
+        public async Task<(AuthenticationResponseCode Code, UserSession Session)> Authenticate(string userName, string password, string deviceId)
+        {
+            try
+            {
+                var (status, body) = await Post("api/authenticate", new { userName, password, deviceId }, null).ConfigureAwait(false);
+                if (status == HttpStatusCode.OK)
+                    return (AuthenticationResponseCode.SUCCESS, JsonConvert.DeserializeObject<UserSession>(body));
+                return (CodeOf(body, AuthenticationResponseCode.SERVER_ERROR), null);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return (AuthenticationResponseCode.CONNECTION_ERROR, null);
+            }
+        }
+
+        /// <summary>
+        /// POST api/upgrade-check {appVersion, deviceId} with the session token as bearer -> {code}:
+        /// Success, FUSION_UPGRADE_AVAILABLE, ExpiredLicense, RefreshTokenNotFound or UNAUTHORISED.
+        /// </summary>
+        public async Task<SyncCode> UpgradeCheck(string token, string appVersion, string deviceId)
+        {
+            try
+            {
+                var (status, body) = await Post("api/upgrade-check", new { appVersion, deviceId }, token).ConfigureAwait(false);
+                return CodeOf(body, status == HttpStatusCode.Unauthorized ? SyncCode.UNAUTHORISED : SyncCode.UNKNOWN);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return SyncCode.ConnectionError;
+            }
+        }
+
+        /// <summary>
+        /// GET api/dataset with the session token as bearer -> the user's data set (JSON text, Success),
+        /// or {code}: UNAUTHORISED, RefreshTokenNotFound or ExpiredLicense.
+        /// </summary>
+        public async Task<(SyncCode Code, string DataSet)> DownloadDataSet(string token)
+        {
+            try
+            {
+                var (status, body) = await Send(HttpMethod.Get, "api/dataset", null, token).ConfigureAwait(false);
+                if (status == HttpStatusCode.OK)
+                    return (SyncCode.Success, body);
+                return (CodeOf(body, status == HttpStatusCode.Unauthorized ? SyncCode.UNAUTHORISED : SyncCode.UNKNOWN), null);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return (SyncCode.ConnectionError, null);
+            }
+        }
+
+        /// <summary>
+        /// POST api/calls {calls: [...]} with the session token as bearer -> {received} (Success),
+        /// or {code} as DownloadDataSet.
+        /// </summary>
+        public async Task<(SyncCode Code, int Received)> UploadCalls(string token, JArray calls)
+        {
+            try
+            {
+                var (status, body) = await Post("api/calls", new { calls }, token).ConfigureAwait(false);
+                if (status == HttpStatusCode.OK)
+                    return (SyncCode.Success, JsonConvert.DeserializeObject<UploadAnswer>(body).Received);
+                return (CodeOf(body, status == HttpStatusCode.Unauthorized ? SyncCode.UNAUTHORISED : SyncCode.UNKNOWN), 0);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return (SyncCode.ConnectionError, 0);
+            }
+            catch (JsonException)
+            {
+                return (SyncCode.UNKNOWN, 0);
+            }
+        }
+
+        private static Task<(HttpStatusCode Status, string Body)> Post(string path, object content, string token)
+            => Send(HttpMethod.Post, path, content, token);
+
+        private static async Task<(HttpStatusCode Status, string Body)> Send(HttpMethod method, string path, object content, string token)
+        {
+            using var request = new HttpRequestMessage(method, new Uri(new Uri(AppSettings.ApiUrl.TrimEnd('/') + "/"), path));
+            if (content != null)
+                request.Content = new StringContent(JsonConvert.SerializeObject(content, JsonSettings), Encoding.UTF8, "application/json");
+            if (!string.IsNullOrEmpty(token))
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            using var response = await Http.SendAsync(request).ConfigureAwait(false);
+            return (response.StatusCode, await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+        }
+
+        private static TCode CodeOf<TCode>(string body, TCode fallback) where TCode : struct, Enum
+        {
+            try
+            {
+                var code = JsonConvert.DeserializeObject<CodeAnswer>(body)?.Code;
+                return Enum.TryParse(code, out TCode value) ? value : fallback;
+            }
+            catch (JsonException)
+            {
+                return fallback;
+            }
+        }
+
+        private class CodeAnswer
+        {
+            public string Code { get; set; }
+        }
+
+        private class UploadAnswer
+        {
+            public int Received { get; set; }
+        }
+    }
+}

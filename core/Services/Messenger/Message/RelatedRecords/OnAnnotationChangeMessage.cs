@@ -1,0 +1,12 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords
+{
+    /// <summary>An audit annotation of a question changed.</summary>
+    public class OnAnnotationChangeMessage : MvxMessage
+    {
+        public OnAnnotationChangeMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords
+{
+    /// <summary>A photo annotation was saved or dropped.</summary>
+    public class OnPhotoAnnotationChangeMessage : MvxMessage
+    {
+        public OnPhotoAnnotationChangeMessage(object sender) : base(sender)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zenvinex.Mobile.Fusion.Core.Services.MultiWindow
+{
+	public interface IMultiWindowHelperService
+	{
+		bool IsInMultiWindowMode();
+	}
+}

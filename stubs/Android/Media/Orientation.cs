@@ -1,0 +1,16 @@
+// Stand-in for Android's Android.Media.Orientation: the EXIF orientation values.
+namespace Android.Media
+{
+	public enum Orientation
+	{
+		Undefined = 0,
+		Normal = 1,
+		FlipHorizontal = 2,
+		Rotate180 = 3,
+		FlipVertical = 4,
+		Transpose = 5,
+		Rotate90 = 6,
+		Transverse = 7,
+		Rotate270 = 8
+	}
+}

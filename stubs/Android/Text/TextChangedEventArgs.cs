@@ -1,0 +1,29 @@
+// Stand-in for Android's Android.Text event args of TextView.TextChanged and AfterTextChanged.
+using System;
+using System.Collections.Generic;
+
+namespace Android.Text
+{
+    public partial class TextChangedEventArgs : EventArgs
+    {
+        public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount)
+        {
+            Text = text;
+            Start = start;
+            BeforeCount = beforeCount;
+            AfterCount = afterCount;
+        }
+
+        public IEnumerable<char> Text { get; }
+
+        public int Start { get; }
+
+        public int BeforeCount { get; }
+
+        public int AfterCount { get; }
+    }
+
+    public partial class AfterTextChangedEventArgs : EventArgs
+    {
+    }
+}

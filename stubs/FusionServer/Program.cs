@@ -1,0 +1,90 @@
+// Stand-in for the app's web API server: sign-in, upgrade check, data-set download and call upload, answered from data/ and the request.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace FusionServer
+{
+    public class Program
+    {
+        public static void Main(string[] args)
+        {
+            Build(args, Path.Combine(AppContext.BaseDirectory, "data")).Run();
+        }
+
+        /// <summary>
+        /// Makes the server on the data in dataDir (uploads go to the folder of the argument
+        /// <c>--uploads DIR</c>, else one under the temp folder); a test can host it in-process and reach its
+        /// <see cref="ServerState"/> (the licence) through app.Services.
+        /// </summary>
+        public static WebApplication Build(string[] args, string dataDir)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            builder.Services.AddSingleton(new ServerState(dataDir, builder.Configuration["uploads"]));
+            var app = builder.Build();
+
+            app.MapPost("/api/authenticate", (SignInRequest request, ServerState state) =>
+            {
+                var session = state.SignIn(request.UserName, request.Password, request.DeviceId);
+                return session == null
+                    ? Results.Json(new CodeAnswer("INVALID_CREDENTIALS"), statusCode: StatusCodes.Status401Unauthorized)
+                    : Results.Json(new SessionAnswer(session.UserName, session.Token, session.RefreshToken));
+            });
+
+            app.MapPost("/api/upgrade-check", (UpgradeCheckRequest request, HttpRequest http, ServerState state) =>
+            {
+                var code = state.UpgradeCheck(BearerToken(http), request.AppVersion, request.DeviceId);
+                var status = code == "UNAUTHORISED" || code == "RefreshTokenNotFound" ? StatusCodes.Status401Unauthorized : StatusCodes.Status200OK;
+                return Results.Json(new CodeAnswer(code), statusCode: status);
+            });
+
+            app.MapGet("/api/dataset", (HttpRequest http, ServerState state) =>
+            {
+                var refusal = state.SyncRefusal(BearerToken(http), out var session);
+                if (refusal != null)
+                    return Refused(refusal);
+                var dataSet = state.DataSet(session);
+                return dataSet == null
+                    ? Results.Json(new CodeAnswer("UNKNOWN"), statusCode: StatusCodes.Status404NotFound)
+                    : Results.Text(dataSet, "application/json");
+            });
+
+            app.MapPost("/api/calls", (CallsUpload upload, HttpRequest http, ServerState state) =>
+            {
+                var refusal = state.SyncRefusal(BearerToken(http), out var session);
+                if (refusal != null)
+                    return Refused(refusal);
+                if (upload?.Calls == null)
+                    return Results.Json(new CodeAnswer("UNKNOWN"), statusCode: StatusCodes.Status400BadRequest);
+                state.StoreUpload(session, "calls", JsonSerializer.Serialize(upload.Calls));
+                return Results.Json(new UploadAnswer(upload.Calls.Count));
+            });
+
+            return app;
+        }
+
+        /// <summary>401 for a refused token, 403 for the licence.</summary>
+        private static IResult Refused(string code)
+        {
+            var status = code == "ExpiredLicense" ? StatusCodes.Status403Forbidden : StatusCodes.Status401Unauthorized;
+            return Results.Json(new CodeAnswer(code), statusCode: status);
+        }
+
+        private static string BearerToken(HttpRequest http)
+        {
+            var header = http.Headers.Authorization.ToString();
+            return header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? header.Substring(7).Trim() : null;
+        }
+    }
+
+    public record SignInRequest(string UserName, string Password, string DeviceId);
+    public record SessionAnswer(string UserName, string Token, string RefreshToken);
+    public record UpgradeCheckRequest(string AppVersion, string DeviceId);
+    public record CodeAnswer(string Code);
+    public record CallsUpload(List<JsonElement> Calls);
+    public record UploadAnswer(int Received);
+}

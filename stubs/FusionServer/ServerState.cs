@@ -1,0 +1,112 @@
+// Stand-in for the app's web API server: its users, settings, the sessions it has issued, the data sets it serves and the uploads it keeps.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text.Json;
+
+namespace FusionServer
+{
+    public class ServerState
+    {
+        private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
+        private readonly string _dataDir;
+        private readonly List<User> _users;
+        private readonly Settings _settings;
+        private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
+
+        /// <param name="uploadsDir">Where uploads are stored; by default a folder under the system's temp folder.</param>
+        public ServerState(string dataDir, string uploadsDir = null)
+        {
+            _dataDir = dataDir;
+            UploadsDir = string.IsNullOrEmpty(uploadsDir) ? Path.Combine(Path.GetTempPath(), "FusionServer-uploads") : uploadsDir;
+            _users = Read<List<User>>(Path.Combine(dataDir, "users.json"));
+            _settings = Read<Settings>(Path.Combine(dataDir, "server.json"));
+        }
+
+        /// <summary>
+        /// The server holds no licence, so the upgrade check answers ExpiredLicense. Only a test
+        /// that hosts the server in-process may set this.
+        /// </summary>
+        public bool LicenceValid { get; set; }
+
+        public string UploadsDir { get; }
+
+        /// <summary>A new session for a known user with the right password, else null.</summary>
+        public Session SignIn(string userName, string password, string deviceId)
+        {
+            var user = _users.FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase));
+            if (user == null || password == null || user.Password != password)
+                return null;
+            var session = new Session(user.UserName, NewToken(), NewToken(), deviceId ?? "");
+            _sessions[session.Token] = session;
+            return session;
+        }
+
+        /// <summary>The answer code to an upgrade check, named as the app's SyncCode values.</summary>
+        public string UpgradeCheck(string token, string appVersion, string deviceId)
+        {
+            var refusal = CheckToken(token, out var session);
+            if (refusal != null)
+                return refusal;
+            if (session.DeviceId != (deviceId ?? ""))
+                return "UNAUTHORISED";
+            if (!Version.TryParse(appVersion, out var version) || version < Version.Parse(_settings.CurrentAppVersion))
+                return "FUSION_UPGRADE_AVAILABLE";
+            return LicenceValid ? "Success" : "ExpiredLicense";
+        }
+
+        /// <summary>
+        /// Null when the token's user may sync (download or upload), else the refusal code: the token's
+        /// (UNAUTHORISED, RefreshTokenNotFound), then ExpiredLicense, as the server holds no licence.
+        /// </summary>
+        public string SyncRefusal(string token, out Session session)
+        {
+            return CheckToken(token, out session) ?? (LicenceValid ? null : "ExpiredLicense");
+        }
+
+        /// <summary>The user's data set, the text of data/dataset-USER.json as it is; null when there is none.</summary>
+        public string DataSet(Session session)
+        {
+            var path = Path.Combine(_dataDir, "dataset-" + session.UserName.ToLowerInvariant() + ".json");
+            return File.Exists(path) ? File.ReadAllText(path) : null;
+        }
+
+        /// <summary>Keeps an upload as UploadsDir/USER/KIND-TIME-ID.json.</summary>
+        public void StoreUpload(Session session, string kind, string json)
+        {
+            var folder = Path.Combine(UploadsDir, session.UserName.ToLowerInvariant());
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, kind + "-" + DateTime.UtcNow.ToString("yyyyMMddTHHmmssfff") + "-" + NewToken().Substring(0, 6) + ".json");
+            File.WriteAllText(path, json);
+        }
+
+        /// <summary>Null for a token of an issued session, else UNAUTHORISED (none) or RefreshTokenNotFound (unknown).</summary>
+        private string CheckToken(string token, out Session session)
+        {
+            session = null;
+            if (string.IsNullOrEmpty(token))
+                return "UNAUTHORISED";
+            return _sessions.TryGetValue(token, out session) ? null : "RefreshTokenNotFound";
+        }
+
+        private static string NewToken() => Convert.ToHexString(RandomNumberGenerator.GetBytes(24));
+
+        private static T Read<T>(string path) => JsonSerializer.Deserialize<T>(File.ReadAllText(path), JsonOptions);
+
+        public record Session(string UserName, string Token, string RefreshToken, string DeviceId);
+
+        private class User
+        {
+            public string UserName { get; set; }
+            public string Password { get; set; }
+        }
+
+        private class Settings
+        {
+            public string CurrentAppVersion { get; set; }
+        }
+    }
+}
