@@ -263,12 +263,16 @@ namespace Android.Host
             return previous;
         }
 
-        private static bool IsBackgroundWorkPending()
+        // Pool threads that stay busy whatever the app does (a test runner's, say) are the floor: the fewest seen busy.
+        private int _idleBusyWorkers = int.MaxValue;
+
+        private bool IsBackgroundWorkPending()
         {
             ThreadPool.GetMaxThreads(out var maxWorkers, out _);
             ThreadPool.GetAvailableThreads(out var availableWorkers, out _);
             var busyWorkers = maxWorkers - availableWorkers - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
-            return HttpWatch.Instance.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0 || busyWorkers > 0;
+            _idleBusyWorkers = Math.Min(_idleBusyWorkers, busyWorkers);
+            return HttpWatch.Instance.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0 || busyWorkers > _idleBusyWorkers;
         }
 
         private string Command(string commandLine)

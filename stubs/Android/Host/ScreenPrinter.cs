@@ -11,6 +11,7 @@ namespace Android.Host
     {
         // A header (the activity, or the dialog over it), then per view: id name (or "-"), type, text and state.
         // Layout containers without an id are not printed; their children are. List rows print as "#N: texts".
+        // Line breaks inside a text are written as \n, so each view stays on one line.
         public static string Print(AndroidHost host)
         {
             var activity = host.TopActivity;
@@ -57,9 +58,9 @@ namespace Android.Host
                 text.Append(checkedText.Checked ? " [x]" : " [ ]");
             if (view is TextView textView)
             {
-                text.Append(" \"").Append(textView.Text).Append('"');
+                text.Append(" \"").Append(OneLine(textView.Text)).Append('"');
                 if (textView.Text.Length == 0 && !string.IsNullOrEmpty(textView.Hint))
-                    text.Append(" hint \"").Append(textView.Hint).Append('"');
+                    text.Append(" hint \"").Append(OneLine(textView.Hint)).Append('"');
             }
             if (view is ProgressBar progress)
                 text.Append(" progress ").Append(progress.Progress);
@@ -74,7 +75,7 @@ namespace Android.Host
             if (view.Visibility != ViewStates.Visible)
                 yield break;
             if (view is TextView textView && textView.Text.Length > 0)
-                yield return textView.Text;
+                yield return OneLine(textView.Text);
             if (view is ViewGroup group)
             {
                 for (var i = 0; i < group.ChildCount; i++)
@@ -84,6 +85,8 @@ namespace Android.Host
                 }
             }
         }
+
+        private static string OneLine(string text) => text.Replace("\r", "").Replace("\n", "\\n");
 
         private static string TypeName(View view)
         {
