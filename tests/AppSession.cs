@@ -17,16 +17,17 @@ namespace Zenvinex.Mobile.Fusion.Tests
     /// </summary>
     public sealed class AppSession : IDisposable
     {
-        public AppSession(bool tablet = false, bool licenceValid = false, string syncedUser = null)
+        public AppSession(bool tablet = false, bool licenceValid = false, string syncedUser = null, string dataDir = null)
         {
-            DataDir = Path.Combine(Path.GetTempPath(), "fusion-test-" + Guid.NewGuid().ToString("N"));
+            DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "fusion-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             var serverData = Path.Combine(AppContext.BaseDirectory, "data");
             if (syncedUser != null)
                 File.Copy(Path.Combine(serverData, "dataset-" + syncedUser + ".json"), StorePath("dataset.json"));
             var url = "http://127.0.0.1:" + FreePort();
             Server = Program.Build(new[] { "--urls", url, "--uploads", Path.Combine(DataDir, "uploads") }, serverData);
-            Server.Services.GetRequiredService<ServerState>().LicenceValid = licenceValid;
+            State = Server.Services.GetRequiredService<ServerState>();
+            State.LicenceValid = licenceValid;
             Server.StartAsync().GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("FUSION_API_URL", url);
             Host = new AndroidHost(typeof(Android.MainApplication).Assembly, tablet, DataDir);
@@ -34,6 +35,8 @@ namespace Zenvinex.Mobile.Fusion.Tests
         }
 
         public WebApplication Server { get; }
+
+        public ServerState State { get; }
 
         public AndroidHost Host { get; }
 
@@ -52,9 +55,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
 
         public string Screen() => Host.Execute("screen");
 
-        /// <summary>Grants the permissions and signs in on the login form.</summary>
+        /// <summary>Grants the permissions the app asks for and signs in on the login form.</summary>
         public string SignIn(string user, string password) =>
-            Run("allow", "tap RetryButton", "type loginUserName " + user, "type loginPassword " + password, "tap loginButton", "screen");
+            Run("tap RetryButton", "allow", "type loginUserName " + user, "type loginPassword " + password, "tap loginButton", "screen");
 
         public void StopServer() => Server.StopAsync().GetAwaiter().GetResult();
 

@@ -11,7 +11,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
             using var app = new AppSession();
             var screen = app.SignIn("anna", "anna-pass-1");
             Assert.Contains("\"token\"", File.ReadAllText(app.StorePath("session.json")).ToLowerInvariant());
-            Assert.DoesNotContain("loginButton", screen);
+            Assert.Contains("over FirstTimeLoginView", screen);
         }
 
         [Fact]
@@ -40,9 +40,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
         {
             using var app = new AppSession();
             Assert.Contains("Permissions required", app.Screen());
-            var denied = app.Run("deny", "tap RetryButton", "screen");
+            var denied = app.Run("tap RetryButton", "deny", "screen");
+            Assert.Contains("Dialog over LoginView", denied);
             Assert.Contains("RetryButton", denied);
-            Assert.DoesNotContain("loginButton", denied);
             var allowed = app.Run("allow", "tap RetryButton", "screen");
             Assert.Contains("loginButton", allowed);
             Assert.DoesNotContain("RetryButton", allowed);

@@ -11,7 +11,6 @@ using Java.Interop;
 using Zenvinex.Mobile.Fusion.Android.Services.ExternalAppProvision;
 using Zenvinex.Mobile.Fusion.Android.Views.Dialogs;
 using Zenvinex.Mobile.Fusion.Android.Views.Fragments;
-using Zenvinex.Mobile.Fusion.Core.Constants;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.Assessments;
 using Zenvinex.Mobile.Fusion.Core.Services.Upgrade;

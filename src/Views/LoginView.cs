@@ -72,6 +72,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
             }
         }
 
+        /// <summary>
+        /// Once the permissions are granted, an existing session goes on as it does at start.
+        /// </summary>
+        public override void CheckAuthenticated()
+        {
+            if (ParentViewModel.IsUserSession())
+                ParentViewModel.ShowNextScreen();
+        }
+
         private void SetDeviceInfo()
         {
             var internalLocation = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);

@@ -1,4 +1,4 @@
-// Stand-in for the app's web API server: sign-in, upgrade check, data-set download and call upload, answered from data/ and the request.
+// Stand-in for the app's web API server: sign-in, upgrade check, data-set download, call upload and remote diagnostics, answered from data/ and the request.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,7 +64,37 @@ namespace FusionServer
                 return Results.Json(new UploadAnswer(upload.Calls.Count));
             });
 
+            app.MapPost("/api/diagnostics/sessions", (DiagnosticSessionRequest request, ServerState state) =>
+            {
+                if (string.IsNullOrWhiteSpace(request?.DeviceId))
+                    return Results.Json(new CodeAnswer("Unknown"), statusCode: StatusCodes.Status400BadRequest);
+                var (session, created) = state.DiagnosticSessionFor(request.DeviceId, request.AppVersion, request.AndroidVersion, request.Model, request.AppName);
+                return Results.Json(new DiagnosticSessionAnswer(created ? "SessionCreated" : "SessionExists", session.SessionId, session.DisplayCode));
+            });
+
+            app.MapPost("/api/diagnostics/sessions/{sessionId}/validate", (string sessionId, SupportCodeRequest request, ServerState state) =>
+            {
+                var refusal = state.DiagnosticRefusal(sessionId, request?.SupportCode, out _);
+                return refusal == null ? Results.Json(new CodeAnswer("SessionValid")) : DiagnosticRefused(refusal);
+            });
+
+            app.MapPost("/api/diagnostics/sessions/{sessionId}/data", (string sessionId, DiagnosticDataUpload upload, ServerState state) =>
+            {
+                var refusal = state.DiagnosticRefusal(sessionId, upload?.SupportCode, out var session);
+                if (refusal != null)
+                    return DiagnosticRefused(refusal);
+                var received = state.StoreDiagnosticData(session, upload.Files ?? new List<DiagnosticFile>());
+                return Results.Json(new DiagnosticDataAnswer("TransferComplete", received));
+            });
+
             return app;
+        }
+
+        /// <summary>404 for an unknown or closed session, 403 for a wrong support code.</summary>
+        private static IResult DiagnosticRefused(string code)
+        {
+            var status = code == "SessionNotFound" ? StatusCodes.Status404NotFound : StatusCodes.Status403Forbidden;
+            return Results.Json(new CodeAnswer(code), statusCode: status);
         }
 
         /// <summary>401 for a refused token, 403 for the licence.</summary>
@@ -87,4 +117,10 @@ namespace FusionServer
     public record CodeAnswer(string Code);
     public record CallsUpload(List<JsonElement> Calls);
     public record UploadAnswer(int Received);
+    public record DiagnosticSessionRequest(string DeviceId, string AppVersion, string AndroidVersion, string Model, string AppName);
+    public record DiagnosticSessionAnswer(string Code, string SessionId, string DisplayCode);
+    public record SupportCodeRequest(string SupportCode);
+    public record DiagnosticFile(string Name, string Content);
+    public record DiagnosticDataUpload(string SupportCode, List<DiagnosticFile> Files);
+    public record DiagnosticDataAnswer(string Code, int Received);
 }

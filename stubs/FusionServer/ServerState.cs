@@ -1,4 +1,4 @@
-// Stand-in for the app's web API server: its users, settings, the sessions it has issued, the data sets it serves and the uploads it keeps.
+// Stand-in for the app's web API server: its users, settings, the sessions it has issued, the data sets it serves, the uploads it keeps and the devices' diagnostic sessions.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -16,6 +16,7 @@ namespace FusionServer
         private readonly List<User> _users;
         private readonly Settings _settings;
         private readonly ConcurrentDictionary<string, Session> _sessions = new ConcurrentDictionary<string, Session>();
+        private readonly ConcurrentDictionary<string, DiagnosticSession> _diagnosticSessions = new ConcurrentDictionary<string, DiagnosticSession>();
 
         /// <param name="uploadsDir">Where uploads are stored; by default a folder under the system's temp folder.</param>
         public ServerState(string dataDir, string uploadsDir = null)
@@ -83,6 +84,58 @@ namespace FusionServer
             File.WriteAllText(path, json);
         }
 
+        /// <summary>
+        /// The device's open diagnostic session, or a new one (created true) with its id, the display code the
+        /// user reads out and the support code only support is told (written to the server's console).
+        /// </summary>
+        public (DiagnosticSession Session, bool Created) DiagnosticSessionFor(string deviceId, string appVersion, string androidVersion, string model, string appName)
+        {
+            lock (_diagnosticSessions)
+            {
+                var open = _diagnosticSessions.Values.FirstOrDefault(s => s.DeviceId == deviceId);
+                if (open != null)
+                    return (open, false);
+                var id = Guid.NewGuid().ToString("N");
+                var session = new DiagnosticSession(id, id.Substring(0, 4).ToUpperInvariant() + "-" + id.Substring(4, 4).ToUpperInvariant(),
+                    RandomNumberGenerator.GetInt32(100000, 1000000).ToString(), deviceId, $"{appName} {appVersion}, {model}, Android {androidVersion}");
+                _diagnosticSessions[id] = session;
+                Console.WriteLine($"Diagnostic session {session.DisplayCode} for device {deviceId} ({session.Device}): support code {session.SupportCode}");
+                return (session, true);
+            }
+        }
+
+        /// <summary>The devices' open diagnostic sessions, as support sees them.</summary>
+        public IReadOnlyCollection<DiagnosticSession> DiagnosticSessions => _diagnosticSessions.Values.ToList();
+
+        /// <summary>Null when the session is open and the support code is its own, else SessionNotFound or InvalidSupportCode.</summary>
+        public string DiagnosticRefusal(string sessionId, string supportCode, out DiagnosticSession session)
+        {
+            if (sessionId == null || !_diagnosticSessions.TryGetValue(sessionId, out session))
+            {
+                session = null;
+                return "SessionNotFound";
+            }
+            return session.SupportCode == supportCode?.Trim() ? null : "InvalidSupportCode";
+        }
+
+        /// <summary>Keeps the files as UploadsDir/diagnostics/SESSION/NAME, closes the session and returns how many it kept.</summary>
+        public int StoreDiagnosticData(DiagnosticSession session, IReadOnlyCollection<DiagnosticFile> files)
+        {
+            var folder = Path.Combine(UploadsDir, "diagnostics", session.SessionId);
+            Directory.CreateDirectory(folder);
+            var kept = 0;
+            foreach (var file in files)
+            {
+                var name = Path.GetFileName(file?.Name ?? "");
+                if (name.Length == 0 || file.Content == null)
+                    continue;
+                File.WriteAllText(Path.Combine(folder, name), file.Content);
+                kept++;
+            }
+            _diagnosticSessions.TryRemove(session.SessionId, out _);
+            return kept;
+        }
+
         /// <summary>Null for a token of an issued session, else UNAUTHORISED (none) or RefreshTokenNotFound (unknown).</summary>
         private string CheckToken(string token, out Session session)
         {
@@ -97,6 +150,8 @@ namespace FusionServer
         private static T Read<T>(string path) => JsonSerializer.Deserialize<T>(File.ReadAllText(path), JsonOptions);
 
         public record Session(string UserName, string Token, string RefreshToken, string DeviceId);
+
+        public record DiagnosticSession(string SessionId, string DisplayCode, string SupportCode, string DeviceId, string Device);
 
         private class User
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -8,6 +9,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
+using Zenvinex.Mobile.Fusion.Core.Diagnostics;
 using Zenvinex.Mobile.Fusion.Core.Services.Authentication;
 using Zenvinex.Mobile.Fusion.Core.Services.Config;
 
@@ -97,6 +99,56 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi
             catch (JsonException)
             {
                 return (SyncCode.UNKNOWN, 0);
+            }
+        }
+
+        /// <summary>
+        /// POST api/diagnostics/sessions {deviceId, appVersion, androidVersion, model, appName} ->
+        /// {code: SessionCreated or SessionExists, sessionId, displayCode}: the device's open session, or a new one.
+        /// </summary>
+        public async Task<(MessageString.DiagnosticResultCode Code, DiagnosticSession Session)> StartDiagnosticSession(
+            string deviceId, string appVersion, string androidVersion, string model, string appName)
+        {
+            try
+            {
+                var (status, body) = await Post("api/diagnostics/sessions", new { deviceId, appVersion, androidVersion, model, appName }, null).ConfigureAwait(false);
+                var code = CodeOf(body, MessageString.DiagnosticResultCode.Unknown);
+                return (code, status == HttpStatusCode.OK ? JsonConvert.DeserializeObject<DiagnosticSession>(body) : null);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return (MessageString.DiagnosticResultCode.ConnectionError, null);
+            }
+        }
+
+        /// <summary>POST api/diagnostics/sessions/ID/validate {supportCode} -> {code: SessionValid, InvalidSupportCode or SessionNotFound}.</summary>
+        public async Task<MessageString.DiagnosticResultCode> ValidateSupportCode(string sessionId, string supportCode)
+        {
+            try
+            {
+                var (_, body) = await Post("api/diagnostics/sessions/" + Uri.EscapeDataString(sessionId) + "/validate", new { supportCode }, null).ConfigureAwait(false);
+                return CodeOf(body, MessageString.DiagnosticResultCode.Unknown);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return MessageString.DiagnosticResultCode.ConnectionError;
+            }
+        }
+
+        /// <summary>
+        /// POST api/diagnostics/sessions/ID/data {supportCode, files: [{name, content}]} -> {code: TransferComplete, received},
+        /// or {code: InvalidSupportCode or SessionNotFound}. The web API closes the session once it has the data.
+        /// </summary>
+        public async Task<MessageString.DiagnosticResultCode> TransferDiagnosticData(string sessionId, string supportCode, List<DiagnosticFile> files)
+        {
+            try
+            {
+                var (_, body) = await Post("api/diagnostics/sessions/" + Uri.EscapeDataString(sessionId) + "/data", new { supportCode, files }, null).ConfigureAwait(false);
+                return CodeOf(body, MessageString.DiagnosticResultCode.TransferFailed);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return MessageString.DiagnosticResultCode.ConnectionError;
             }
         }
 

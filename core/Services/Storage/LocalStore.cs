@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Newtonsoft.Json;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
 
 namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
 {
@@ -18,8 +19,13 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
         public const string DataSetFile = "dataset.json";
         /// <summary>When the FieldView companion was last launched for its sync (FieldViewSyncStatus).</summary>
         public const string FieldViewFile = "fieldview.json";
-        /// <summary>Closed calls waiting for upload, a JSON array sent to the web API as it is.</summary>
+        /// <summary>
+        /// Closed calls waiting for upload, a JSON array sent to the web API as it is; each element holds
+        /// the call's "callId" and its "answers" (an array).
+        /// </summary>
         public const string ClosedCallsFile = "closed-calls.json";
+        /// <summary>Calls started on the device and not closed yet, shaped as the closed ones.</summary>
+        public const string OpenCallsFile = "open-calls.json";
         /// <summary>The audit answers of the user's recent calls, cleared at each first sync.</summary>
         public const string RecentAuditFile = "recent-audit.json";
 
@@ -40,6 +46,19 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
         {
             Directory.CreateDirectory(Folder);
             File.WriteAllText(PathOf(name), JsonConvert.SerializeObject(value, Formatting.Indented));
+        }
+
+        /// <summary>The synced data set; an empty one when none is synced or it cannot be read.</summary>
+        public DataSet ReadDataSet()
+        {
+            try
+            {
+                return Read<DataSet>(DataSetFile) ?? new DataSet();
+            }
+            catch (JsonException)
+            {
+                return new DataSet();
+            }
         }
 
         /// <summary>Keeps text as it is, e.g. the data set exactly as the web API served it.</summary>

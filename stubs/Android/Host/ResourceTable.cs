@@ -40,10 +40,10 @@ namespace Android.Host
             Add("Id", "button1", Button1Id);
             Add("Id", "button2", Button2Id);
 
-            var stringsFile = Path.Combine(_resourceFolder, "values", "strings.xml");
-            if (File.Exists(stringsFile))
+            var valuesFolder = Path.Combine(_resourceFolder, "values");
+            foreach (var valuesFile in Directory.Exists(valuesFolder) ? Directory.GetFiles(valuesFolder, "*.xml") : new string[0])
             {
-                foreach (var element in XDocument.Load(stringsFile).Root.Elements("string"))
+                foreach (var element in XDocument.Load(valuesFile).Root.Elements("string"))
                     _strings[(string)element.Attribute("name")] = Unescape(element.Value);
             }
         }

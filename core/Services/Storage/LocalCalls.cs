@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
+{
+    /// <summary>The user's work on calls kept in the app's folder: open calls and closed calls waiting for upload.</summary>
+    public static class LocalCalls
+    {
+        /// <summary>Closed calls waiting for upload.</summary>
+        public static int ToUploadCount(LocalStore store) => Array(store, LocalStore.ClosedCallsFile).Count;
+
+        /// <summary>Whether a call started on the device is open and has not expired (a call the data set no longer holds counts).</summary>
+        public static bool NonExpiredInProgress(LocalStore store, DateTime today)
+        {
+            var calls = store.ReadDataSet().Calls;
+            return Array(store, LocalStore.OpenCallsFile).Any(record =>
+            {
+                var call = calls.FirstOrDefault(c => c.Id == CallId(record));
+                return call?.ExpiryDate == null || call.ExpiryDate.Value.Date >= today.Date;
+            });
+        }
+
+        /// <summary>Whether the device holds answers of the call, open or closed.</summary>
+        public static bool HasAnswers(LocalStore store, int callId)
+        {
+            return Array(store, LocalStore.OpenCallsFile).Concat(Array(store, LocalStore.ClosedCallsFile))
+                .Any(record => CallId(record) == callId && (record as JObject)?.GetValue("answers", StringComparison.OrdinalIgnoreCase) is JArray answers && answers.Count > 0);
+        }
+
+        /// <summary>
+        /// Removes the call from the device: its open or closed record and the data set's entry (the rest of
+        /// the data set is kept as it is). False when the device holds no such call.
+        /// </summary>
+        public static bool Delete(LocalStore store, int callId)
+        {
+            var deleted = false;
+            foreach (var file in new[] { LocalStore.OpenCallsFile, LocalStore.ClosedCallsFile })
+            {
+                var records = Array(store, file);
+                var matches = records.Where(r => CallId(r) == callId).ToList();
+                if (matches.Count == 0)
+                    continue;
+                matches.ForEach(r => r.Remove());
+                store.Write(file, records);
+                deleted = true;
+            }
+
+            var dataSet = store.Read<JObject>(LocalStore.DataSetFile);
+            if (dataSet?.GetValue("calls", StringComparison.OrdinalIgnoreCase) is JArray calls)
+            {
+                var matches = calls.Where(c => (int?)(c as JObject)?.GetValue("id", StringComparison.OrdinalIgnoreCase) == callId).ToList();
+                if (matches.Count > 0)
+                {
+                    matches.ForEach(c => c.Remove());
+                    store.Write(LocalStore.DataSetFile, dataSet);
+                    deleted = true;
+                }
+            }
+            return deleted;
+        }
+
+        private static JArray Array(LocalStore store, string file)
+        {
+            try
+            {
+                return store.Read<JArray>(file) ?? new JArray();
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+                return new JArray();
+            }
+        }
+
+        private static int? CallId(JToken record) => (int?)(record as JObject)?.GetValue("callId", StringComparison.OrdinalIgnoreCase);
+    }
+}
