@@ -7,7 +7,6 @@ using MvvmCross;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
 using MvvmCross.Platforms.Android.Views;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.Dashboard.SmartLinks;
 
 namespace Zenvinex.Mobile.Fusion.Android.Views.SmartLinks
 {

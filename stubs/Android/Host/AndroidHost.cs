@@ -320,7 +320,7 @@ namespace Android.Host
                 case "":
                     return "";
                 default:
-                    return DeviceCommand(verb, argument) ?? "error: unknown command " + verb;
+                    return DeviceCommand(verb, argument) ?? WidgetCommand(verb, argument) ?? "error: unknown command " + verb;
             }
         }
 
