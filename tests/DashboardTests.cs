@@ -41,12 +41,14 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.False(File.Exists(app.StorePath("closed-calls.json")));
         }
 
-        [Fact]
-        public void OpenCallsBlockTheFullSync()
+        [Theory]
+        [InlineData(5002, "Calls in progress")]
+        [InlineData(5001, "This will sync your data from the server.")]
+        public void OnlyOpenCallsThatHaveNotExpiredBlockTheFullSync(int callId, string answer)
         {
             using var app = Dashboard(licenceValid: true);
-            File.WriteAllText(app.StorePath("open-calls.json"), "[{\"callId\":5002}]");
-            Assert.Contains("Calls in progress", app.Run("tap image_start_dataSync", "screen"));
+            File.WriteAllText(app.StorePath("open-calls.json"), "[{\"callId\":" + callId + "}]");
+            Assert.Contains(answer, app.Run("tap image_start_dataSync", "screen"));
         }
 
         [Fact]
