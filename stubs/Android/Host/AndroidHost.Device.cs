@@ -57,7 +57,7 @@ namespace Android.Host
 	
 		private string Sign(string argument)
 		{
-			var surface = TopWindowContent == null ? null : FindSurface(TopWindowContent);
+			var surface = TopWindowContent == null ? null : FindVisible<ISignatureSurface>(TopWindowContent);
 			if (surface == null)
 				return "error: no signature pad on screen";
 			var numbers = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries)
@@ -68,24 +68,6 @@ namespace Android.Host
 				return "error: sign X Y X Y ...";
 			surface.AddStroke(Enumerable.Range(0, numbers.Length / 2).Select(i => new PointF(numbers[2 * i], numbers[2 * i + 1])).ToArray());
 			return "";
-		}
-
-		private static ISignatureSurface FindSurface(View view)
-		{
-			if (view.Visibility != ViewStates.Visible)
-				return null;
-			if (view is ISignatureSurface surface)
-				return surface;
-			if (view is ViewGroup group)
-			{
-				for (var i = group.ChildCount - 1; i >= 0; i--)
-				{
-					var found = FindSurface(group.GetChildAt(i));
-					if (found != null)
-						return found;
-				}
-			}
-			return null;
 		}
 	}
 

@@ -11,25 +11,26 @@ namespace Android.Host
         {
             if (verb != "tab")
                 return null;
-            var tabs = TopWindowContent == null ? null : FindTabLayout(TopWindowContent);
+            var tabs = TopWindowContent == null ? null : FindVisible<TabLayout>(TopWindowContent);
             if (tabs == null)
                 return "error: no tabs on screen";
             return int.TryParse(argument, out var position) && tabs.SelectTab(position) ? "" : "error: no tab " + argument;
         }
 
-        private static TabLayout FindTabLayout(View view)
+        // The topmost visible view of type T under view (children drawn later lie on top).
+        private static T FindVisible<T>(View view) where T : class
         {
             if (view.Visibility != ViewStates.Visible)
                 return null;
-            if (view is TabLayout tabs)
-                return tabs;
+            if (view is T found)
+                return found;
             if (view is ViewGroup group)
             {
-                for (var i = 0; i < group.ChildCount; i++)
+                for (var i = group.ChildCount - 1; i >= 0; i--)
                 {
-                    var found = FindTabLayout(group.GetChildAt(i));
-                    if (found != null)
-                        return found;
+                    var inChild = FindVisible<T>(group.GetChildAt(i));
+                    if (inChild != null)
+                        return inChild;
                 }
             }
             return null;
