@@ -139,7 +139,6 @@ namespace Android.App
 
         public bool NoHistory { get; set; }
 
-        public string Label { get; set; }
 
         public string Theme { get; set; }
 

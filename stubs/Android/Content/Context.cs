@@ -19,8 +19,6 @@ namespace Android.Content
 
         public virtual LayoutInflater LayoutInflater => LayoutInflater.From(this);
 
-        public virtual Java.IO.File FilesDir => DataFolder("files");
-
         public string GetString(int resId) => Resources.GetString(resId);
 
         public virtual Java.IO.File GetExternalFilesDir(string type)

@@ -16,11 +16,6 @@ namespace Android.Graphics
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
 
-        public static Color FromArgb(int alpha, int red, int green, int blue)
-        {
-            return new Color((alpha << 24) | ((red & 0xFF) << 16) | ((green & 0xFF) << 8) | (blue & 0xFF));
-        }
-
         // Accepts "#RRGGBB" and "#AARRGGBB".
         public static Color Parse(string colorString)
         {

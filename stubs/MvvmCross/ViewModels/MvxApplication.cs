@@ -72,7 +72,6 @@ namespace MvvmCross.ViewModels
         private MvxNotifyTask(Task task) { Task = task; }
 
         public Task Task { get; private set; }
-        public bool IsCompleted => Task.IsCompleted;
 
         public static MvxNotifyTask Create(Func<Task> start)
         {

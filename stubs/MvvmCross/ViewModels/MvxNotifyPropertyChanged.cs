@@ -13,7 +13,6 @@ namespace MvvmCross.ViewModels
         protected Task InvokeOnMainThreadAsync(Action action, bool maskExceptions = true)
             => MvxMainThreadAsyncDispatcher.Instance?.ExecuteOnMainThreadAsync(action, maskExceptions) ?? Inline(action);
 
-        protected void InvokeOnMainThread(Action action, bool maskExceptions = true) => InvokeOnMainThreadAsync(action, maskExceptions);
 
         private static Task Inline(Action action)
         {
@@ -39,7 +38,6 @@ namespace MvvmCross.ViewModels
 
         public Task RaisePropertyChanged([CallerMemberName] string whichProperty = "") => RaisePropertyChanged(new PropertyChangedEventArgs(whichProperty));
 
-        public Task RaiseAllPropertiesChanged() => RaisePropertyChanged(new PropertyChangedEventArgs(string.Empty));
 
         public virtual Task RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
         {

@@ -19,14 +19,6 @@ namespace MvvmCross.ViewModels
             RaiseReset();
         }
 
-        public void ReplaceWith(IEnumerable<T> items)
-        {
-            var copy = new List<T>(items);
-            Items.Clear();
-            foreach (var item in copy) Items.Add(item);
-            RaiseReset();
-        }
-
         private void RaiseReset()
         {
             OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));

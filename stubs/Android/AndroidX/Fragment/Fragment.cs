@@ -26,7 +26,6 @@ namespace AndroidX.Fragment.App
 
         public View View { get; internal set; }
 
-        public Bundle Arguments { get; set; }
 
         public string Tag { get; internal set; }
 

@@ -41,7 +41,6 @@ namespace AndroidX.Fragment.App
 
         public Fragment FindFragmentById(int id) => _added.LastOrDefault(f => f.ContainerId == id);
 
-        public Fragment FindFragmentByTag(string tag) => _added.LastOrDefault(f => f.Tag == tag);
 
         public bool ExecutePendingTransactions()
         {

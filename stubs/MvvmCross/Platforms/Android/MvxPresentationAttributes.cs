@@ -7,8 +7,6 @@ namespace MvvmCross.Platforms.Android.Presenters.Attributes
     public abstract partial class MvxBasePresentationAttribute : Attribute
     {
         public Type ViewModelType { get; set; }
-
-        public Type ViewType { get; set; }
     }
 
     public partial class MvxActivityPresentationAttribute : MvxBasePresentationAttribute
