@@ -24,19 +24,3 @@ namespace MvvmCross.Platforms.Android.Presenters.Attributes
         public Type ActivityHostViewModelType { get; set; }
     }
 }
-
-namespace MvvmCross.Platforms.Android.Presenters.Fragments
-{
-    /// <summary>The namespace a view imports; nothing in it is used.</summary>
-    internal static partial class MvxFragmentsPresenterNamespace
-    {
-    }
-}
-
-namespace MvvmCross.Platforms.Android.Views.Base
-{
-    /// <summary>The namespace a view imports; nothing in it is used.</summary>
-    internal static partial class MvxViewsBaseNamespace
-    {
-    }
-}

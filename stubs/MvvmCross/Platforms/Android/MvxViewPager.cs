@@ -109,11 +109,3 @@ namespace MvvmCross.Platforms.Android.Views.ViewPager
         }
     }
 }
-
-namespace MvvmCross.DroidX.Material
-{
-    /// <summary>The namespace a view imports; nothing in it is used.</summary>
-    internal static partial class MvxDroidXMaterialNamespace
-    {
-    }
-}
