@@ -53,16 +53,9 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
 
         public async Task<AuthenticationResponseCode> DoAuthenticateUser()
         {
-            if (string.IsNullOrWhiteSpace(UserName) || string.IsNullOrEmpty(Password))
-                return AuthenticationResponseCode.MISSING_CREDENTIALS;
-
-            var deviceId = _store.Read<ApplicationInfo>(LocalStore.DeviceFile)?.DeviceIdentifier;
-            var (code, session) = await _webApi.Authenticate(UserName.Trim(), Password, deviceId);
+            var code = await SessionSignIn.SignIn(_store, _webApi, UserName, Password);
             if (code == AuthenticationResponseCode.SUCCESS)
-            {
-                _store.Write(LocalStore.SessionFile, session);
                 Password = null;
-            }
             return code;
         }
 

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using Zenvinex.Mobile.Fusion.Core.DataCapture.Common;
 using Zenvinex.Mobile.Fusion.Core.Services.Authentication;
 using Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.Assessments;
@@ -81,19 +80,11 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
         private async Task Reauthenticate()
         {
             ErrorMessage = null;
-            if (string.IsNullOrWhiteSpace(UserName) || string.IsNullOrEmpty(Password))
-            {
-                ErrorMessage = AuthenticationResult.GetAuthenticationMessage(AuthenticationResponseCode.MISSING_CREDENTIALS).Item2;
-                return;
-            }
-
             AuthenticationResponseCode code;
-            UserSession session;
             IsBusy = true;
             try
             {
-                var deviceId = _store.Read<ApplicationInfo>(LocalStore.DeviceFile)?.DeviceIdentifier;
-                (code, session) = await _webApi.Authenticate(UserName.Trim(), Password, deviceId);
+                code = await SessionSignIn.SignIn(_store, _webApi, UserName, Password);
             }
             finally
             {
@@ -105,7 +96,6 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
                 ErrorMessage = AuthenticationResult.GetAuthenticationMessage(code).Item2;
                 return;
             }
-            _store.Write(LocalStore.SessionFile, session);
             Password = null;
             DialogVisible = false;
             _messenger.Publish(new OnReauthenticatedMessage(this));
