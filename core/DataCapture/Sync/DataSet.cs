@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Content.ResourceLinks;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Dashboard;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.RelatedRecords;
 
 namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
 {
@@ -29,12 +30,17 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public int Id { get; set; }
         /// <summary>The store's reference in FieldView; empty when it has none.</summary>
         public string FieldViewStoreReference { get; set; }
+        public List<RelatedRecord> Contacts { get; set; } = new List<RelatedRecord>();
+        public List<RelatedRecord> Objectives { get; set; } = new List<RelatedRecord>();
+        public List<RelatedRecord> Notes { get; set; } = new List<RelatedRecord>();
     }
 
     /// <summary>A call planned for the user.</summary>
     public class DataSetCall
     {
         public int Id { get; set; }
+        /// <summary>The target (store) the call is made at.</summary>
+        public int TargetId { get; set; }
         /// <summary>The day the call is planned for.</summary>
         public DateTime? PlannedDate { get; set; }
         /// <summary>The last day the call may be made; a call in progress past it no longer holds up a sync.</summary>
