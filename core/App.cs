@@ -1,6 +1,7 @@
 using MvvmCross;
 using MvvmCross.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.DataStore.Interfaces;
+using Zenvinex.Mobile.Fusion.Core.Services.Assessments;
 using Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi;
 using Zenvinex.Mobile.Fusion.Core.Services.Repository;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
@@ -16,6 +17,7 @@ namespace Zenvinex.Mobile.Fusion.Core
             Mvx.IoCProvider.RegisterSingleton(new LocalStore());
             Mvx.IoCProvider.RegisterSingleton(new FusionWebApiClient());
             Mvx.IoCProvider.RegisterSingleton<IRepository>(() => new JsonFileRepository());
+            Mvx.IoCProvider.RegisterSingleton(new AssessmentWork(Mvx.IoCProvider.Resolve<LocalStore>(), Mvx.IoCProvider.Resolve<FusionWebApiClient>()));
             RegisterAppStart<LoginViewModel>();
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the app's web API server: sign-in, upgrade check, data-set download, call upload and remote diagnostics, answered from data/ and the request.
+// Stand-in for the app's web API server: sign-in, upgrade check, data-set download, call and assessment upload and remote diagnostics, answered from data/ and the request.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,6 +64,17 @@ namespace FusionServer
                 return Results.Json(new UploadAnswer(upload.Calls.Count));
             });
 
+            app.MapPost("/api/assessments", (AssessmentUpload upload, HttpRequest http, ServerState state) =>
+            {
+                var refusal = state.SyncRefusal(BearerToken(http), out var session);
+                if (refusal != null)
+                    return Refused(refusal);
+                if (upload?.Assessment == null)
+                    return Results.Json(new CodeAnswer("UNKNOWN"), statusCode: StatusCodes.Status400BadRequest);
+                state.StoreUpload(session, "assessment", JsonSerializer.Serialize(upload.Assessment));
+                return Results.Json(new UploadAnswer(1));
+            });
+
             app.MapPost("/api/diagnostics/sessions", (DiagnosticSessionRequest request, ServerState state) =>
             {
                 if (string.IsNullOrWhiteSpace(request?.DeviceId))
@@ -117,6 +128,7 @@ namespace FusionServer
     public record CodeAnswer(string Code);
     public record CallsUpload(List<JsonElement> Calls);
     public record UploadAnswer(int Received);
+    public record AssessmentUpload(JsonElement? Assessment);
     public record DiagnosticSessionRequest(string DeviceId, string AppVersion, string AndroidVersion, string Model, string AppName);
     public record DiagnosticSessionAnswer(string Code, string SessionId, string DisplayCode);
     public record SupportCodeRequest(string SupportCode);

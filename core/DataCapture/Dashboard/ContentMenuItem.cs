@@ -24,6 +24,8 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Dashboard
         /// <summary>The user's calls.</summary>
         CallFile,
         /// <summary>One page per content container.</summary>
-        Content
+        Content,
+        /// <summary>The user's assessment work, on its own screen.</summary>
+        Assessments
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.Assessments;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Content.ResourceLinks;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Dashboard;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.RelatedRecords;
@@ -22,6 +23,9 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public List<DataSetTarget> Targets { get; set; } = new List<DataSetTarget>();
         /// <summary>The calls planned for the user.</summary>
         public List<DataSetCall> Calls { get; set; } = new List<DataSetCall>();
+        /// <summary>The assessments and coaching items of the user's assessment work.</summary>
+        public List<PersonalAssessment> Assessments { get; set; } = new List<PersonalAssessment>();
+        public List<CoachingItem> Coaching { get; set; } = new List<CoachingItem>();
     }
 
     /// <summary>A store or site the user visits.</summary>

@@ -103,6 +103,23 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi
         }
 
         /// <summary>
+        /// POST api/assessments {assessment: {...}} with the session token as bearer -> {received} (Success),
+        /// or {code} as DownloadDataSet.
+        /// </summary>
+        public async Task<SyncCode> UploadAssessment(string token, object assessment)
+        {
+            try
+            {
+                var (status, body) = await Post("api/assessments", new { assessment }, token).ConfigureAwait(false);
+                return status == HttpStatusCode.OK ? SyncCode.Success : CodeOf(body, status == HttpStatusCode.Unauthorized ? SyncCode.UNAUTHORISED : SyncCode.UNKNOWN);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return SyncCode.ConnectionError;
+            }
+        }
+
+        /// <summary>
         /// POST api/diagnostics/sessions {deviceId, appVersion, androidVersion, model, appName} ->
         /// {code: SessionCreated or SessionExists, sessionId, displayCode}: the device's open session, or a new one.
         /// </summary>

@@ -12,6 +12,7 @@ using Zenvinex.Mobile.Fusion.Core.DataCapture.Dashboard;
 using Zenvinex.Mobile.Fusion.Core.Services.DialogService;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.SmartLinks;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
@@ -46,7 +47,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
             _navigation = navigation;
             _dialogService = dialogService;
             LoadMenu();
-            SelectMenuItemCommand = new MvxCommand<ContentMenuItem>(item => MenuInteraction.Raise(new MenuInteractor { MenuId = item?.Id }));
+            SelectMenuItemCommand = new MvxCommand<ContentMenuItem>(SelectMenuItem);
             CloseMenuCommand = new MvxCommand(() => MenuInteraction.Raise(new MenuInteractor()));
             ShowSmartLinksCommand = new MvxCommand(() => _ = _navigation.Navigate<SmartLinkSelectionMenuViewModel>());
             // The messenger holds the handler weakly, so the field keeps it alive as long as the dashboard.
@@ -213,6 +214,18 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
         {
             if (IsMonitoringConnectivity)
                 IsOffline = !CrossConnectivity.Current.IsConnected;
+        }
+
+        /// <summary>The Assessments entry opens its own screen (the drawer closes); the others show their pages.</summary>
+        private void SelectMenuItem(ContentMenuItem item)
+        {
+            if (item?.MenuItemType != MenuItemType.Assessments)
+            {
+                MenuInteraction.Raise(new MenuInteractor { MenuId = item?.Id });
+                return;
+            }
+            MenuInteraction.Raise(new MenuInteractor());
+            _ = _navigation.Navigate<AssessmentLandingPageViewModel>();
         }
 
         /// <summary>Reads the menu from the data set; true when it differs from the one shown.</summary>

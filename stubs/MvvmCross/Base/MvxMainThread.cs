@@ -1,10 +1,16 @@
-// Stand-in for MvvmCross.Base: the main-thread dispatcher (posting to the UI SynchronizationContext) and MvxValueEventArgs.
+// Stand-in for MvvmCross.Base: the main-thread dispatcher (posting to the UI SynchronizationContext), MvxValueEventArgs and IMvxApplicable.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 
 namespace MvvmCross.Base
 {
+    /// <summary>Something made up first and then applied, as a binding set.</summary>
+    public partial interface IMvxApplicable
+    {
+        void Apply();
+    }
+
     public partial interface IMvxMainThreadAsyncDispatcher
     {
         bool IsOnMainThread { get; }

@@ -79,7 +79,7 @@ namespace MvvmCross.Binding.BindingContext
         }
     }
 
-    public partial class MvxFluentBindingDescriptionSet<TOwningTarget, TSource> where TOwningTarget : class, IMvxBindingContextOwner
+    public partial class MvxFluentBindingDescriptionSet<TOwningTarget, TSource> : MvvmCross.Base.IMvxApplicable where TOwningTarget : class, IMvxBindingContextOwner
     {
         private readonly TOwningTarget _owner;
         private readonly List<Action> _applies = new List<Action>();

@@ -4,7 +4,6 @@ using Android.App;
 using Android.OS;
 using AndroidX.Fragment.App;
 using Zenvinex.Mobile.Fusion.Android.Adapters;
-using Zenvinex.Mobile.Fusion.Android.Views.Attributes;
 using Zenvinex.Mobile.Fusion.Android.Views.Dialogs;
 using Zenvinex.Mobile.Fusion.Android.Views.Fragments;
 using Zenvinex.Mobile.Fusion.Core.Utils;

@@ -3,8 +3,8 @@ using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Views;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.AssessmentActivityInstance;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.Dashboard;
 using MvvmCross.Platforms.Android.Binding;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 

@@ -1,5 +1,4 @@
 using Zenvinex.Mobile.Fusion.Android.Adapters;
-using Zenvinex.Mobile.Fusion.Android.CustomControls;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.AssessmentActivityInstance.AssessmentInstanceOverview;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.AssessmentActivityInstance.AssessmentInstanceOverview.Templates;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.AssessmentOverview.Templates;

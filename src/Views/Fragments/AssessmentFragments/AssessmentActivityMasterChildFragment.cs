@@ -1,5 +1,4 @@
 using Android.Views;
-using Zenvinex.Mobile.Fusion.Android.CustomControls;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.AssessmentActivityInstance;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;

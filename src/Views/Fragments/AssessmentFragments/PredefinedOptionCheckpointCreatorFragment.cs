@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Views;
-using Zenvinex.Mobile.Fusion.Android.CustomControls;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.AssessmentActivityInstance.AssessmentActivityCheckpointCreation;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;

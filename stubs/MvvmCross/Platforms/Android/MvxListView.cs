@@ -1,4 +1,4 @@
-// Stand-in for MvvmCross's MvxListView and MvxAdapter: a list whose rows are its MvxItemTemplate layout bound to each item of ItemsSource; ItemClick runs a command with the item.
+// Stand-in for MvvmCross's MvxListView and MvxAdapter: a list whose rows are its MvxItemTemplate layout (or its adapter's) bound to each item of ItemsSource; ItemClick runs a command with the item.
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
@@ -17,7 +17,7 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         public MvxListView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             var template = attrs.GetAttributeValue(MvxAndroidBindingResource.ResAutoNamespace, "MvxItemTemplate");
-            Adapter = ItemsAdapter = new MvxAdapter(context) { ItemTemplateId = context.Resources.GetIdentifier(template, "layout", null) };
+            Adapter = new MvxAdapter(context) { ItemTemplateId = context.Resources.GetIdentifier(template, "layout", null) };
             base.ItemClick += (sender, e) =>
             {
                 var item = ItemsAdapter.GetRawItem(e.Position);
@@ -34,11 +34,31 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         public new ICommand ItemClick { get; set; }
 
-        private MvxAdapter ItemsAdapter { get; }
+        /// <summary>A new bound adapter takes over the items (and the template, unless it has its own) of the one it replaces.</summary>
+        public override IListAdapter Adapter
+        {
+            get => base.Adapter;
+            set
+            {
+                if (value is IMvxAdapter next && base.Adapter is IMvxAdapter previous)
+                {
+                    next.ItemsSource ??= previous.ItemsSource;
+                    if (next.ItemTemplateId == 0)
+                        next.ItemTemplateId = previous.ItemTemplateId;
+                }
+                base.Adapter = value;
+            }
+        }
+
+        private MvxAdapter ItemsAdapter => (MvxAdapter)Adapter;
+    }
+
+    public partial interface IMvxAdapter : IListAdapter
+    {
     }
 
     /// <summary>Rows follow the items (a collection that reports changes updates them); a row is reused for another item by rebinding it.</summary>
-    public partial class MvxAdapter : BaseAdapter
+    public partial class MvxAdapter : BaseAdapter, IMvxAdapter
     {
         private readonly Context _context;
         private IEnumerable _itemsSource;
@@ -64,7 +84,10 @@ namespace MvvmCross.Platforms.Android.Binding.Views
             }
         }
 
-        public override int Count => _itemsSource?.Cast<object>().Count() ?? 0;
+        /// <summary>No rows until there is a layout to make them with (the list's adapter may be replaced by one that has its own).</summary>
+        public override int Count => HasTemplates ? _itemsSource?.Cast<object>().Count() ?? 0 : 0;
+
+        protected virtual bool HasTemplates => ItemTemplateId != 0;
 
         public object GetRawItem(int position) => _itemsSource?.Cast<object>().ElementAtOrDefault(position);
 
