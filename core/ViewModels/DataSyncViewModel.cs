@@ -5,9 +5,11 @@ using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Plugin.Connectivity;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Common;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
 using Zenvinex.Mobile.Fusion.Core.Services.Authentication;
+using Zenvinex.Mobile.Fusion.Core.Services.DialogService;
 using Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 
@@ -22,16 +24,39 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
         private bool _isBusy;
         private string _syncStatusMessage;
 
-        protected DataSyncViewModel(LocalStore store, FusionWebApiClient webApi, IMvxNavigationService navigation)
+        protected DataSyncViewModel(LocalStore store, FusionWebApiClient webApi, IMvxNavigationService navigation, IDialogService dialogService)
         {
             Store = store;
             WebApi = webApi;
             Navigation = navigation;
+            DialogService = dialogService;
         }
 
         protected LocalStore Store { get; }
         protected FusionWebApiClient WebApi { get; }
         protected IMvxNavigationService Navigation { get; }
+        protected IDialogService DialogService { get; }
+
+        public bool HasInternetConnection => CrossConnectivity.Current.IsConnected;
+
+        /// <summary>A call started on the device and not yet expired holds up a full sync.</summary>
+        public bool NonExpiredCallsInProgress() => LocalCalls.NonExpiredInProgress(Store, DateTime.Today);
+
+        public int CallsToUploadCount() => LocalCalls.ToUploadCount(Store);
+
+        /// <summary>Whether the signed-in user is not the one the data set was synced for.</summary>
+        public bool IsUserSwitch()
+        {
+            var syncedFor = Store.ReadDataSet().UserName;
+            var user = Store.Read<UserSession>(LocalStore.SessionFile)?.UserName;
+            return !string.IsNullOrEmpty(syncedFor) && !string.Equals(syncedFor, user, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public void ShowRequireFullSyncUserSwitchDialog()
+        {
+            _ = DialogService.ShowAlertAsync("The data on this device was synced for another user. Please run a full sync before uploading.",
+                "Full sync required", "OK", null, false);
+        }
 
         /// <summary>True while a sync or an upload runs.</summary>
         public bool IsBusy

@@ -16,12 +16,9 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
     /// <summary>The first sync after a sign-in on a device that holds no data set, then on to the dashboard.</summary>
     public class FirstTimeLoginViewModel : DataSyncViewModel
     {
-        private readonly IDialogService _dialogService;
-
         public FirstTimeLoginViewModel(LocalStore store, FusionWebApiClient webApi, IMvxNavigationService navigation, IDialogService dialogService)
-            : base(store, webApi, navigation)
+            : base(store, webApi, navigation, dialogService)
         {
-            _dialogService = dialogService;
             CancelCommand = new MvxAsyncCommand(SignOut);
             ReauthenticateCommand = new MvxCommand(ShowReauthenticationViewModel);
         }
@@ -64,7 +61,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
 
         public Task<bool?> ShowDashboardError(string message)
         {
-            return _dialogService.ShowAlertAsync(message, "Dashboard", "OK", null, false);
+            return DialogService.ShowAlertAsync(message, "Dashboard", "OK", null, false);
         }
 
         public void OpenNextScreen()

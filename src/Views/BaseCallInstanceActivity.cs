@@ -9,10 +9,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
-using Zenvinex.Mobile.Fusion.Android.Extensions;
 using Zenvinex.Mobile.Fusion.Android.Services.Permissions;
-using Zenvinex.Mobile.Fusion.Core.Constants;
-using Java.Util;
 using MvvmCross.Platforms.Android.Views;
 
 namespace Zenvinex.Mobile.Fusion.Android.Views

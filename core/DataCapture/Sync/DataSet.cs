@@ -30,6 +30,10 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public int Id { get; set; }
         /// <summary>The store's reference in FieldView; empty when it has none.</summary>
         public string FieldViewStoreReference { get; set; }
+        public string Name { get; set; }
+        public string Address { get; set; }
+        /// <summary>The postal area the calls list groups by (e.g. LS1).</summary>
+        public string PostalArea { get; set; }
         public List<RelatedRecord> Contacts { get; set; } = new List<RelatedRecord>();
         public List<RelatedRecord> Objectives { get; set; } = new List<RelatedRecord>();
         public List<RelatedRecord> Notes { get; set; } = new List<RelatedRecord>();
@@ -41,9 +45,23 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public int Id { get; set; }
         /// <summary>The target (store) the call is made at.</summary>
         public int TargetId { get; set; }
-        /// <summary>The day the call is planned for.</summary>
-        public DateTime? PlannedDate { get; set; }
-        /// <summary>The last day the call may be made; a call in progress past it no longer holds up a sync.</summary>
-        public DateTime? ExpiryDate { get; set; }
+        /// <summary>The day the call is planned for; the user may move it within EarliestDate and LatestDate.</summary>
+        public DateTime? PlannedStart { get; set; }
+        /// <summary>The first day the call may be made.</summary>
+        public DateTime? EarliestDate { get; set; }
+        /// <summary>The last day the call may be made: past it the call has expired (it can't start, and in progress no longer holds up a sync).</summary>
+        public DateTime? LatestDate { get; set; }
+        /// <summary>The call's status as served; a call started on the device shows as in progress.</summary>
+        public string Status { get; set; }
+        public string Project { get; set; }
+        /// <summary>The call's attributes (e.g. its channel), which the calls list filters by.</summary>
+        public List<string> Attributes { get; set; } = new List<string>();
+        /// <summary>The products the call focuses on (its Focus tab).</summary>
+        public List<string> FocusSkus { get; set; } = new List<string>();
+        /// <summary>The landing page's optional tabs.</summary>
+        public bool IsFocusSkusEnabled { get; set; }
+        public bool EnableRelatedRecordContacts { get; set; }
+        public bool EnableRelatedRecordObjectives { get; set; }
+        public bool EnableRelatedRecordNotes { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
             return Array(store, LocalStore.OpenCallsFile).Any(record =>
             {
                 var call = calls.FirstOrDefault(c => c.Id == CallId(record));
-                return call?.ExpiryDate == null || call.ExpiryDate.Value.Date >= today.Date;
+                return call?.LatestDate == null || call.LatestDate.Value.Date >= today.Date;
             });
         }
 
@@ -26,6 +26,32 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
         {
             return Array(store, LocalStore.OpenCallsFile).Concat(Array(store, LocalStore.ClosedCallsFile))
                 .Any(record => CallId(record) == callId && (record as JObject)?.GetValue("answers", StringComparison.OrdinalIgnoreCase) is JArray answers && answers.Count > 0);
+        }
+
+        /// <summary>Whether the call was started on the device and is not closed yet.</summary>
+        public static bool IsOpen(LocalStore store, int callId) => Array(store, LocalStore.OpenCallsFile).Any(record => CallId(record) == callId);
+
+        /// <summary>Starts the call on the device: its open record {"callId", "answers": []}, unless it has one already.</summary>
+        public static void Open(LocalStore store, int callId)
+        {
+            var records = Array(store, LocalStore.OpenCallsFile);
+            if (records.Any(record => CallId(record) == callId))
+                return;
+            records.Add(new JObject { ["callId"] = callId, ["answers"] = new JArray() });
+            store.Write(LocalStore.OpenCallsFile, records);
+        }
+
+        /// <summary>Plans the call for that day in the data set (the rest of it is kept as it is); false when it holds no such call.</summary>
+        public static bool SetPlannedStart(LocalStore store, int callId, DateTime day)
+        {
+            var dataSet = store.Read<JObject>(LocalStore.DataSetFile);
+            var call = (dataSet?.GetValue("calls", StringComparison.OrdinalIgnoreCase) as JArray)?
+                .OfType<JObject>().FirstOrDefault(c => (int?)c.GetValue("id", StringComparison.OrdinalIgnoreCase) == callId);
+            if (call == null)
+                return false;
+            call["plannedStart"] = day.ToString("yyyy-MM-dd");
+            store.Write(LocalStore.DataSetFile, dataSet);
+            return true;
         }
 
         /// <summary>

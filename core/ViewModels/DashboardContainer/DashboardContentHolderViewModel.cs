@@ -54,7 +54,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
             _dataChangedToken = messenger.SubscribeOnMainThread(_onDataChanged);
         }
 
-        /// <summary>The drawer's entries (the Call File entry is not offered yet: its page comes later).</summary>
+        /// <summary>The drawer's entries.</summary>
         public List<ContentMenuItem> MenuItems
         {
             get => _menuItems;
@@ -219,7 +219,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
         private bool LoadMenu()
         {
             var dataSet = _store.ReadDataSet();
-            var menu = dataSet.MenuItems.Where(m => m.MenuItemType != MenuItemType.CallFile).ToList();
+            var menu = dataSet.MenuItems;
             var changed = MenuItems == null
                 || JsonConvert.SerializeObject(menu) != JsonConvert.SerializeObject(MenuItems)
                 || _hasLaunchableApps != dataSet.ResourceLinks.Count > 0;

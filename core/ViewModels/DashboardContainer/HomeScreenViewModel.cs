@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
-using Plugin.Connectivity;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Content.ResourceLinks;
-using Zenvinex.Mobile.Fusion.Core.Services.Authentication;
 using Zenvinex.Mobile.Fusion.Core.Services.DialogService;
 using Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
@@ -15,15 +13,13 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
     /// <summary>The dashboard's Home page: a full sync or an upload of the closed calls, today's call plan and, on tablets, the app launcher.</summary>
     public class HomeScreenViewModel : DataSyncViewModel
     {
-        private readonly IDialogService _dialogService;
         private readonly IMvxMessenger _messenger;
         private DateTime _dataSetWrittenUtc;
         private string _todayCallPlan;
 
         public HomeScreenViewModel(LocalStore store, FusionWebApiClient webApi, IMvxNavigationService navigation, IDialogService dialogService, IMvxMessenger messenger)
-            : base(store, webApi, navigation)
+            : base(store, webApi, navigation, dialogService)
         {
-            _dialogService = dialogService;
             _messenger = messenger;
             _dataSetWrittenUtc = store.LastWriteTimeUtc(LocalStore.DataSetFile);
             SetTodayCallPlan();
@@ -36,8 +32,6 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
             private set => SetProperty(ref _todayCallPlan, value);
         }
 
-        public bool HasInternetConnection => CrossConnectivity.Current.IsConnected;
-
         /// <summary>The app launcher's items (the data set's resource links).</summary>
         public ICollection<ResourceLink> AppLauncherProfile() => Store.ReadDataSet().ResourceLinks;
 
@@ -46,29 +40,10 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
             _ = Navigation.Navigate<SystemInfoViewModel>();
         }
 
-        /// <summary>A call started on the device and not yet expired holds up a full sync.</summary>
-        public bool NonExpiredCallsInProgress() => LocalCalls.NonExpiredInProgress(Store, DateTime.Today);
-
-        public int CallsToUploadCount() => LocalCalls.ToUploadCount(Store);
-
-        /// <summary>Whether the signed-in user is not the one the data set was synced for.</summary>
-        public bool IsUserSwitch()
-        {
-            var syncedFor = Store.ReadDataSet().UserName;
-            var user = Store.Read<UserSession>(LocalStore.SessionFile)?.UserName;
-            return !string.IsNullOrEmpty(syncedFor) && !string.Equals(syncedFor, user, StringComparison.OrdinalIgnoreCase);
-        }
-
-        public void ShowRequireFullSyncUserSwitchDialog()
-        {
-            _ = _dialogService.ShowAlertAsync("The data on this device was synced for another user. Please run a full sync before uploading.",
-                "Full sync required", "OK", null, false);
-        }
-
         public void SetTodayCallPlan()
         {
             var today = DateTime.Today;
-            var count = Store.ReadDataSet().Calls.FindAll(c => c.PlannedDate?.Date == today).Count;
+            var count = Store.ReadDataSet().Calls.FindAll(c => c.PlannedStart?.Date == today).Count;
             TodayCallPlan = count == 0 ? "No calls planned for today" : count + (count == 1 ? " call" : " calls") + " planned for today";
         }
 

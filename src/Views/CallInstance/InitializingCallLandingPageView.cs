@@ -12,8 +12,6 @@ using Android.Runtime;
 using Android.Views;
 using AndroidX.AppCompat.App;
 using Zenvinex.Mobile.Fusion.Android.Services.ExternalAppProvision;
-using Zenvinex.Mobile.Fusion.Android.Services.Location;
-using Zenvinex.Mobile.Fusion.Core.HelperModels.Services;
 using Zenvinex.Mobile.Fusion.Core.Utils;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance;
 using MvvmCross;

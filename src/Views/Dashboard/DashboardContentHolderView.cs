@@ -300,7 +300,6 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
                                 null)));
                     }
                 }
-#if CALL_FILE // CallIndexFragment and CallHeaderListViewModel come with the calls issue
                 else if (menuItem.MenuItemType == MenuItemType.CallFile)
                 {
                     _fragments.Add(new MvxViewPagerFragmentInfo(
@@ -311,7 +310,6 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
                             typeof(CallHeaderListViewModel), null,
                             null)));
                 }
-#endif
                 else
                 {
                     foreach (var container in containers)

@@ -10,24 +10,18 @@ using Android.Widget;
 using Zenvinex.Mobile.Fusion.Android.Services.ExternalAppProvision;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Modules.Filter;
-using Zenvinex.Mobile.Fusion.Core.Models.FieldCircle;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
-using Zenvinex.Mobile.Fusion.Core.Services.ValueService;
 using Zenvinex.Mobile.Fusion.Core.Services.Upgrade;
 using Zenvinex.Mobile.Fusion.Core.Utils;
 using Zenvinex.Mobile.Fusion.Core.ViewModels;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.Dialog;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
-using Zenvinex.Mobile.Fusion.Android.Core.BaseViewScreens;
-using Zenvinex.Mobile.Fusion.Android.Services.VersionService;
 using Xamarin.Essentials;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using Microsoft.AppCenter.Analytics;
-using ZXing.PDF417.Internal;
 using Debug = System.Diagnostics.Debug;
 
 namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments

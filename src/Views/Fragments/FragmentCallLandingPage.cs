@@ -67,11 +67,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
             _viewPager = _view.FindViewById<ViewPager>(Resource.Id.viewPager);
             _tabLayout = _view.FindViewById<TabLayout>(Resource.Id.tablayout);
-            // The two buttons publish the same message type, MAIN here and UPLOAD below. This
+            // The two buttons publish the same message type, FullSync here and UPLOAD below. This
             // fragment is the sender.
             _view.FindViewById<ImageView>(Resource.Id.imageSync).Click += (object o, System.EventArgs e) =>
             {
-                _messenger.Publish(new Core.Services.Messenger.Message.SyncRequestMessage(this, SyncType.MAIN));
+                _messenger.Publish(new Core.Services.Messenger.Message.SyncRequestMessage(this, SyncType.FullSync));
             };
             _view.FindViewById<ImageView>(Resource.Id.imageUpload).Click += (object o, System.EventArgs e) =>
             {

@@ -1,4 +1,4 @@
-// Stand-in for Android's TextView text setters beyond Text: SetText with a buffer type, and all-caps display (kept, not drawn).
+// Stand-in for Android's TextView text setters beyond Text: SetText with a buffer type, all-caps display and text size in a unit (kept, not drawn).
 namespace Android.Widget
 {
     public partial class TextView
@@ -8,6 +8,8 @@ namespace Android.Widget
         public void SetAllCaps(bool allCaps) => AllCaps = allCaps;
 
         public void SetText(string text, BufferType type) => Text = text;
+
+        public void SetTextSize(Android.Util.ComplexUnitType unit, float size) => TextSize = size;
 
         public enum BufferType
         {
