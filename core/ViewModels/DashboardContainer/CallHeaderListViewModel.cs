@@ -88,6 +88,9 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
             private set => SetProperty(ref _availableAttributes, value);
         }
 
+        /// <summary>Back on the list, it shows the calls as they are now (planned, started).</summary>
+        public override void ViewAppearing() => LoadCallList();
+
         public GroupingProperties GlobalGroupingProperties() => _grouping;
 
         /// <summary>Whether the data set holds calls.</summary>

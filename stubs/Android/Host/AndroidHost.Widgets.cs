@@ -1,5 +1,6 @@
-// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window.
+// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window; `date YYYY-MM-DD` sets the date picker on it.
 using Android.Views;
+using Android.Widget;
 using Google.Android.Material.Tabs;
 
 namespace Android.Host
@@ -9,6 +10,16 @@ namespace Android.Host
         /// <summary>The widget commands of this file; null for any other verb.</summary>
         internal string WidgetCommand(string verb, string argument)
         {
+            if (verb == "date")
+            {
+                var picker = TopWindowContent == null ? null : FindVisible<DatePicker>(TopWindowContent);
+                if (picker == null)
+                    return "error: no date picker on screen";
+                if (!System.DateTime.TryParseExact(argument, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date))
+                    return "error: date YYYY-MM-DD";
+                picker.UpdateDate(date.Year, date.Month - 1, date.Day);
+                return "";
+            }
             if (verb != "tab")
                 return null;
             var tabs = TopWindowContent == null ? null : FindVisible<TabLayout>(TopWindowContent);
