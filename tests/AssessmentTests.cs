@@ -10,7 +10,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
         {
             var app = new AppSession(tablet, licenceValid, syncedUser: "anna");
             app.SignIn("anna", "anna-pass-1");
-            app.Run("tap menuButton", "item navigationMenuList 3");
+            app.Run("tap menuButton", "item navigationMenuList 4");
             return app;
         }
 
