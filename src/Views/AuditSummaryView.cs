@@ -3,17 +3,9 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
-using Zenvinex.Mobile.Fusion.Android.Adapters.Recyclerview.ViewHolders.RelatedRecords.Audit.Instance.PreReqs;
-using Zenvinex.Mobile.Fusion.Android.Adapters.RecyclerView;
-using Zenvinex.Mobile.Fusion.Android.Adapters.RecyclerView.ViewHolders.RelatedRecords.Audit.Instance;
 using MvvmCross;
 using MvvmCross.DroidX.RecyclerView;
-using Zenvinex.Mobile.Fusion.Android.Extensions;
-using Zenvinex.Mobile.Fusion.Core.Constants;
-using Zenvinex.Mobile.Fusion.Core.CoreObjects.Contracts;
 using Zenvinex.Mobile.Fusion.Core.Services;
-using Zenvinex.Mobile.Fusion.Core.Services.Contracts;
-using Zenvinex.Mobile.Fusion.Core.Services.Enums;
 using Zenvinex.Mobile.Fusion.Core.Utils;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAudit;
 

@@ -1,7 +1,8 @@
-// Stand-in for the app's web API server: sign-in, upgrade check, data-set download, call upload and remote diagnostics, answered from data/ and the request.
+// Stand-in for the app's web API server: sign-in, upgrade check, data-set download, call upload, audit history and remote diagnostics, answered from data/ and the request.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -62,6 +63,21 @@ namespace FusionServer
                     return Results.Json(new CodeAnswer("UNKNOWN"), statusCode: StatusCodes.Status400BadRequest);
                 state.StoreUpload(session, "calls", JsonSerializer.Serialize(upload.Calls));
                 return Results.Json(new UploadAnswer(upload.Calls.Count));
+            });
+
+            app.MapGet("/api/audits", (HttpRequest http, ServerState state) =>
+            {
+                var refusal = state.SyncRefusal(BearerToken(http), out var session);
+                return refusal != null ? Refused(refusal) : Results.Json(state.RecentAudits(session).Select(a => a.Summary));
+            });
+
+            app.MapGet("/api/audits/{id}/report", (string id, HttpRequest http, ServerState state) =>
+            {
+                var refusal = state.SyncRefusal(BearerToken(http), out var session);
+                if (refusal != null)
+                    return Refused(refusal);
+                var report = state.RecentAudits(session).Where(a => a.Summary.Id == id).Select(a => a.Report).FirstOrDefault();
+                return report == null ? Results.Json(new CodeAnswer("UNKNOWN"), statusCode: StatusCodes.Status404NotFound) : Results.Json(new { report });
             });
 
             app.MapPost("/api/diagnostics/sessions", (DiagnosticSessionRequest request, ServerState state) =>

@@ -85,6 +85,40 @@ namespace FusionServer
         }
 
         /// <summary>
+        /// The audits of the user's uploaded calls, newest upload first: each with how many of the data set's
+        /// audit questions it answered, and its report (the call's target and the answers).
+        /// </summary>
+        public List<(AuditSummary Summary, string Report)> RecentAudits(Session session)
+        {
+            var dataSet = JsonDocument.Parse(DataSet(session) ?? "{}").RootElement;
+            var questions = Array(dataSet, "templates").Where(t => Text(t, "type") == "Audit").SelectMany(t => Array(t, "fields")).Count();
+            var folder = Path.Combine(UploadsDir, session.UserName.ToLowerInvariant());
+            var uploads = Directory.Exists(folder) ? Directory.GetFiles(folder, "calls-*.json").OrderByDescending(f => f) : Enumerable.Empty<string>();
+            var audits = new List<(AuditSummary, string)>();
+            foreach (var call in uploads.SelectMany(f => JsonDocument.Parse(File.ReadAllText(f)).RootElement.EnumerateArray()))
+            {
+                var callId = call.GetProperty("callId").GetInt32();
+                var targetId = Array(dataSet, "calls").Where(c => c.GetProperty("id").GetInt32() == callId).Select(c => Text(c, "targetId")).FirstOrDefault() ?? "unknown";
+                var index = 0;
+                foreach (var audit in Array(call, "audits"))
+                {
+                    var answers = audit.GetProperty("answers").EnumerateObject().ToList();
+                    var answered = answers.Count(a => a.Value.ValueKind == JsonValueKind.String && a.Value.GetString().Length > 0);
+                    var report = $"Call {callId} at target {targetId}, {Text(audit, "date")}: {answered} of {questions} answered\n"
+                        + string.Join("\n", answers.Select(a => a.Name + ": " + (a.Value.ValueKind == JsonValueKind.String ? a.Value.GetString() : "")));
+                    audits.Add((new AuditSummary(callId + "-" + index++, Text(audit, "date"), answered, questions), report));
+                }
+            }
+            return audits;
+        }
+
+        private static IEnumerable<JsonElement> Array(JsonElement element, string name) =>
+            element.ValueKind == JsonValueKind.Object && element.TryGetProperty(name, out var array) && array.ValueKind == JsonValueKind.Array ? array.EnumerateArray() : Enumerable.Empty<JsonElement>();
+
+        private static string Text(JsonElement element, string name) =>
+            element.TryGetProperty(name, out var value) ? value.ToString() : null;
+
+        /// <summary>
         /// The device's open diagnostic session, or a new one (created true) with its id, the display code the
         /// user reads out and the support code only support is told (written to the server's console).
         /// </summary>
@@ -150,6 +184,8 @@ namespace FusionServer
         private static T Read<T>(string path) => JsonSerializer.Deserialize<T>(File.ReadAllText(path), JsonOptions);
 
         public record Session(string UserName, string Token, string RefreshToken, string DeviceId);
+
+        public record AuditSummary(string Id, string Date, int Answered, int Questions);
 
         public record DiagnosticSession(string SessionId, string DisplayCode, string SupportCode, string DeviceId, string Device);
 

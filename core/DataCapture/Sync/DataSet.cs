@@ -22,6 +22,8 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public List<DataSetTarget> Targets { get; set; } = new List<DataSetTarget>();
         /// <summary>The calls planned for the user.</summary>
         public List<DataSetCall> Calls { get; set; } = new List<DataSetCall>();
+        /// <summary>The fields of the related-record, audit and observation dialogs, one template a type.</summary>
+        public List<RecordTemplate> Templates { get; set; } = new List<RecordTemplate>();
     }
 
     /// <summary>A store or site the user visits.</summary>

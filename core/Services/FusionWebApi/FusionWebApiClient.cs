@@ -152,6 +152,26 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi
             }
         }
 
+        /// <summary>
+        /// GET api/audits (the user's recent audits, [{id, callId, targetId, date, answered, questions}]) or
+        /// api/audits/ID/report ({report}) with the session token as bearer, or {code} as DownloadDataSet.
+        /// </summary>
+        public async Task<(SyncCode Code, string Body)> GetAudits(string token, string auditId = null)
+        {
+            try
+            {
+                var path = auditId == null ? "api/audits" : "api/audits/" + Uri.EscapeDataString(auditId) + "/report";
+                var (status, body) = await Send(HttpMethod.Get, path, null, token).ConfigureAwait(false);
+                if (status == HttpStatusCode.OK)
+                    return (SyncCode.Success, body);
+                return (CodeOf(body, status == HttpStatusCode.Unauthorized ? SyncCode.UNAUTHORISED : SyncCode.UNKNOWN), null);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return (SyncCode.ConnectionError, null);
+            }
+        }
+
         private static Task<(HttpStatusCode Status, string Body)> Post(string path, object content, string token)
             => Send(HttpMethod.Post, path, content, token);
 

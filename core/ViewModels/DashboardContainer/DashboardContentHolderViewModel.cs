@@ -49,6 +49,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
             SelectMenuItemCommand = new MvxCommand<ContentMenuItem>(item => MenuInteraction.Raise(new MenuInteractor { MenuId = item?.Id }));
             CloseMenuCommand = new MvxCommand(() => MenuInteraction.Raise(new MenuInteractor()));
             ShowSmartLinksCommand = new MvxCommand(() => _ = _navigation.Navigate<SmartLinkSelectionMenuViewModel>());
+            ShowAuditHistoryCommand = new MvxCommand(() => _ = _navigation.Navigate<Audit.AuditHistoryLandingPageViewModel>());
             // The messenger holds the handler weakly, so the field keeps it alive as long as the dashboard.
             _onDataChanged = OnDataChanged;
             _dataChangedToken = messenger.SubscribeOnMainThread(_onDataChanged);
@@ -69,6 +70,9 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
 
         /// <summary>The toolbar's smart link button: the menu of smart links.</summary>
         public IMvxCommand ShowSmartLinksCommand { get; }
+
+        /// <summary>The audit history status line opens the recent audits.</summary>
+        public IMvxCommand ShowAuditHistoryCommand { get; }
 
         /// <summary>Raised on a drawer choice; bound by the view.</summary>
         public MvxInteraction<MenuInteractor> MenuInteraction { get; } = new MvxInteraction<MenuInteractor>();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -16,7 +17,6 @@ using Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments.Rel
 using Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments.RelatedRecordNoteFragments;
 using Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordsFragments.ObjectiveFragments;
 using Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordsFragments.RelatedRecordNoteFragments;
-using Zenvinex.Mobile.Fusion.Core.Exceptions;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordContacts;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordNotes;
@@ -109,21 +109,21 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
 
                     if (optionClicked == Core.Services.RelatedRecordsService.RelatedRecordsService.NOTE)
                     {
-                        ParentViewModel.LocalRelatedRecordTypeIdentifier = LocalRelatedRecordTypeIdentifier.NotesScreen;
+                        ParentViewModel.LocalRelatedRecordTypeIdentifier = LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote;
 
                         // This function updates the records to show only Notes
                         LoadViewPager();
                     }
                     else if (optionClicked == Core.Services.RelatedRecordsService.RelatedRecordsService.OBJECTIVE)
                     {
-                        ParentViewModel.LocalRelatedRecordTypeIdentifier = LocalRelatedRecordTypeIdentifier.ObjectiveScreen;
+                        ParentViewModel.LocalRelatedRecordTypeIdentifier = LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective;
 
                         // This function updates the records to show only Objective
                         LoadViewPager();
                     }
                     else if (optionClicked == Core.Services.RelatedRecordsService.RelatedRecordsService.CONTACT)
                     {
-                        ParentViewModel.LocalRelatedRecordTypeIdentifier = LocalRelatedRecordTypeIdentifier.ContactScreen;
+                        ParentViewModel.LocalRelatedRecordTypeIdentifier = LocalRelatedRecordTypeIdentifier.RecordTypeVisitContact;
 
                         // This function updates the records to show only Contacts
                         LoadViewPager();
@@ -169,7 +169,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
 
                 // Each record type gets a current tab and, if the view model allows creation, a
                 // second tab for new records. So the pager holds one or two pages.
-                if (viewModel.LocalRelatedRecordTypeIdentifier == LocalRelatedRecordTypeIdentifier.ObjectiveScreen)
+                if (viewModel.LocalRelatedRecordTypeIdentifier == LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective)
                 {
                     fragmentInfo.Add(new MvxViewPagerFragmentInfo("Current Objectives", typeof(FragmentCurrentObjectives).ToString(), typeof(FragmentCurrentObjectives), new MvxViewModelRequest(typeof(CurrentObjectivesViewModel), bundle, null)));
 
@@ -177,7 +177,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
                     if (viewModel.AllowObjectiveCreation)
                         fragmentInfo.Add(new MvxViewPagerFragmentInfo("New Objectives", typeof(FragmentNextObjectives).ToString(), typeof(FragmentNextObjectives), new MvxViewModelRequest(typeof(NextObjectivesViewModel), bundle, null)));
                 }
-                else if (viewModel.LocalRelatedRecordTypeIdentifier == LocalRelatedRecordTypeIdentifier.NotesScreen)
+                else if (viewModel.LocalRelatedRecordTypeIdentifier == LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote)
                 {
                     fragmentInfo.Add(new MvxViewPagerFragmentInfo("Current Notes", typeof(CurrentNotesFragment).ToString(), typeof(CurrentNotesFragment), new MvxViewModelRequest(typeof(CurrentNotesViewModel), bundle, null)));
 
@@ -185,7 +185,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
                     if (viewModel.AllowNoteCreation)
                         fragmentInfo.Add(new MvxViewPagerFragmentInfo("New Notes", typeof(NextNotesFragment).ToString(), typeof(NextNotesFragment), new MvxViewModelRequest(typeof(NextNotesViewModel), bundle, null)));
                 }
-                else if (viewModel.LocalRelatedRecordTypeIdentifier == LocalRelatedRecordTypeIdentifier.ContactScreen)
+                else if (viewModel.LocalRelatedRecordTypeIdentifier == LocalRelatedRecordTypeIdentifier.RecordTypeVisitContact)
                 {
                     fragmentInfo.Add(new MvxViewPagerFragmentInfo("Contacts", typeof(CurrentContactsFragment).ToString(), typeof(CurrentContactsFragment), new MvxViewModelRequest(typeof(CurrentContactsViewModel), bundle, null)));
 
@@ -263,9 +263,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
         }
 
         /// <summary>
-        /// Only the seven dialog view model types listed here are shown by this host. For every
-        /// other type, including the contact types registered in RegisterFragments, this returns
-        /// false so the request is handled elsewhere. It returns true when a dialog is shown or is
+        /// Only the dialog view model types listed here are shown by this host. For every
+        /// other type this returns false so the request is handled elsewhere. It returns true when a dialog is shown or is
         /// already on screen.
         /// </summary>
         public bool Show(MvxViewModelRequest request)
@@ -278,7 +277,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
                 (request.ViewModelType != typeof(NoteCreatorViewModel)) &&
                 (request.ViewModelType != typeof(NoteViewerViewModel)) &&
                 (request.ViewModelType != typeof(NoteStatusViewModel)) &&
-                (request.ViewModelType != typeof(ObjectiveAmendViewModel)))
+                (request.ViewModelType != typeof(ObjectiveAmendViewModel)) &&
+                (request.ViewModelType != typeof(ContactCreatorViewModel)) &&
+                (request.ViewModelType != typeof(ContactAmendViewModel)) &&
+                (request.ViewModelType != typeof(ContactStatusViewModel)))
             {
                 return false;
             }
@@ -395,6 +397,27 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
                 _noteCreatorFragment.SetParentViewModel((NoteCreatorViewModel)viewModel);
                 return true;
             }
+            else if (viewModel is ContactCreatorViewModel contactCreator)
+            {
+                var fragment = new FragmentContactCreator { ViewModel = contactCreator, Cancelable = false };
+                fragment.Show(this.SupportFragmentManager, null);
+                fragment.SetParentViewModel(contactCreator);
+                return true;
+            }
+            else if (viewModel is ContactAmendViewModel contactAmend)
+            {
+                var fragment = new FragmentContactAmend { ViewModel = contactAmend, Cancelable = false };
+                fragment.Show(this.SupportFragmentManager, null);
+                fragment.SetParentViewModel(contactAmend);
+                return true;
+            }
+            else if (viewModel is ContactStatusViewModel contactStatus)
+            {
+                var fragment = new FragmentContactStatus { ViewModel = contactStatus, Cancelable = false };
+                fragment.Show(this.SupportFragmentManager, null);
+                fragment.SetParentViewModel(contactStatus);
+                return true;
+            }
 
             return false;
         }
@@ -426,7 +449,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
             // whether the note is opened as new or current.
             var mainView = (v.Parent as RelativeLayout).Parent as RelativeLayout;
 
-            this.ViewNote(mainView, LocalRelatedRecordTypeIdentifier.NoteNew);
+            this.ViewNote(mainView, LocalRelatedRecordTypeIdentifier.NewDataNote);
         }
 
 
@@ -435,7 +458,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
         {
             var mainView = (v.Parent as RelativeLayout).Parent as RelativeLayout;
 
-            this.ViewNote(mainView, LocalRelatedRecordTypeIdentifier.NoteCurrent);
+            this.ViewNote(mainView, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
         }
 
 

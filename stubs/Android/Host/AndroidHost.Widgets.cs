@@ -1,4 +1,4 @@
-// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window.
+// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window, `menu TITLE` an item of the popup menu last shown, `page N` page N of the pager.
 using Android.Views;
 using Google.Android.Material.Tabs;
 
@@ -7,8 +7,24 @@ namespace Android.Host
     public partial class AndroidHost
     {
         /// <summary>The widget commands of this file; null for any other verb.</summary>
+        internal Widget.PopupMenu OpenPopup { get; set; }
+
         internal string WidgetCommand(string verb, string argument)
         {
+            if (verb == "menu")
+            {
+                var popup = OpenPopup;
+                OpenPopup = null;
+                return popup != null && popup.Pick(argument) ? "" : "error: no menu item " + argument;
+            }
+            if (verb == "page")
+            {
+                var pager = TopWindowContent == null ? null : FindVisible<AndroidX.ViewPager.Widget.ViewPager>(TopWindowContent);
+                if (pager?.Adapter == null || !int.TryParse(argument, out var page) || page < 0 || page >= pager.Adapter.Count)
+                    return "error: no page " + argument;
+                pager.CurrentItem = page;
+                return "";
+            }
             if (verb != "tab")
                 return null;
             var tabs = TopWindowContent == null ? null : FindVisible<TabLayout>(TopWindowContent);

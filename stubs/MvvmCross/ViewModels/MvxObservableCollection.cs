@@ -19,6 +19,13 @@ namespace MvvmCross.ViewModels
             RaiseReset();
         }
 
+        /// <summary>Holds just the items, with one Reset.</summary>
+        public void ReplaceWith(IEnumerable<T> items)
+        {
+            Items.Clear();
+            AddRange(items);
+        }
+
         private void RaiseReset()
         {
             OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));

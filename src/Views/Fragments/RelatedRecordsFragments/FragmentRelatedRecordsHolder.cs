@@ -145,7 +145,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
                 // At most two pages exist, so a limit of 2 keeps both loaded while swiping.
                 viewPager.OffscreenPageLimit = 2;
                 
-                TabLayout tabLayout = view.FindViewById<TabLayout>(Resource.Id.relatedRecordsTabLayout);
+                TabLayout tabLayout = view.FindViewById<TabLayout>(Resource.Id.tabs);
                 tabLayout.SetupWithViewPager(viewPager);
 
                 // Child 0 of the TabLayout is taken as the strip with one view per tab.

@@ -31,7 +31,7 @@ namespace MvvmCross.Plugin.Visibility.Platforms.Android
 namespace MvvmCross.Platforms.Android.Binding.Views
 {
     /// <summary>The adapter of bound list views: rows made from ItemTemplateId for each item of ItemsSource.</summary>
-    public partial interface IMvxAdapter
+    public partial interface IMvxAdapter : global::Android.Widget.IListAdapter
     {
         IEnumerable ItemsSource { get; set; }
         int ItemTemplateId { get; set; }

@@ -17,10 +17,10 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         public MvxListView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             var template = attrs.GetAttributeValue(MvxAndroidBindingResource.ResAutoNamespace, "MvxItemTemplate");
-            Adapter = ItemsAdapter = new MvxAdapter(context) { ItemTemplateId = context.Resources.GetIdentifier(template, "layout", null) };
+            Adapter = new MvxAdapter(context) { ItemTemplateId = context.Resources.GetIdentifier(template, "layout", null) };
             base.ItemClick += (sender, e) =>
             {
-                var item = ItemsAdapter.GetRawItem(e.Position);
+                var item = ItemsSource?.Cast<object>().ElementAtOrDefault(e.Position);
                 if (ItemClick != null && ItemClick.CanExecute(item))
                     ItemClick.Execute(item);
             };
@@ -28,17 +28,28 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         public IEnumerable ItemsSource
         {
-            get => ItemsAdapter.ItemsSource;
-            set => ItemsAdapter.ItemsSource = value;
+            get => (Adapter as IMvxAdapter)?.ItemsSource;
+            set => ((IMvxAdapter)Adapter).ItemsSource = value;
+        }
+
+        /// <summary>A new adapter takes over the items of the one before.</summary>
+        public override IListAdapter Adapter
+        {
+            get => base.Adapter;
+            set
+            {
+                var items = ItemsSource;
+                base.Adapter = value;
+                if (items != null && value is IMvxAdapter adapter)
+                    adapter.ItemsSource = items;
+            }
         }
 
         public new ICommand ItemClick { get; set; }
-
-        private MvxAdapter ItemsAdapter { get; }
     }
 
     /// <summary>Rows follow the items (a collection that reports changes updates them); a row is reused for another item by rebinding it.</summary>
-    public partial class MvxAdapter : BaseAdapter
+    public partial class MvxAdapter : BaseAdapter, IMvxAdapter
     {
         private readonly Context _context;
         private IEnumerable _itemsSource;
@@ -75,6 +86,9 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
+            // A list without an item template shows blank rows until the view sets its own adapter.
+            if (ItemTemplateId == 0)
+                return new View(_context);
             if (convertView is MvxListItemView row && row.TemplateId == ItemTemplateId)
             {
                 row.DataContext = GetRawItem(position);

@@ -8,5 +8,8 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords
         public OnPhotoAnnotationChangeMessage(object sender) : base(sender)
         {
         }
+
+        /// <summary>The back-stack name the annotate screen was pushed under (Constants.PHOTO_ANNOTATE_FRAGMENT).</summary>
+        public string FragmentTag { get; set; }
     }
 }

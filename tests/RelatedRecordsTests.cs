@@ -1,0 +1,80 @@
+using System.IO;
+using System.Linq;
+using MvvmCross;
+using MvvmCross.Navigation;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords;
+
+namespace Zenvinex.Mobile.Fusion.Tests
+{
+    /// <summary>A call's related records, opened on call 5003 (target 1003) until the call screens open the holder.</summary>
+    public class RelatedRecordsTests
+    {
+        private static AppSession Holder(LocalRelatedRecordTypeIdentifier type, bool tablet = false)
+        {
+            var app = new AppSession(tablet, syncedUser: "anna");
+            app.SignIn("anna", "anna-pass-1");
+            app.Host.Post(() => Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<RelatedRecordsHolderViewModel, RelatedRecordsTab>(new RelatedRecordsTab(5003, type)));
+            app.Host.RunQueue();
+            return app;
+        }
+
+        private static JToken Kept(AppSession app, string key) => JArray.Parse(File.ReadAllText(app.StorePath("open-calls.json"))).Single()[key];
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ObjectiveCreatedInTheNewTabIsKeptInTheCall(bool tablet)
+        {
+            using var app = Holder(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective, tablet);
+            Assert.Contains("Extend shelf space", app.Screen());
+            app.Run("tab 1", "tap button_create_record", "type field_title Window display", "type field_date 2025-13-01", "tap dialog_save");
+            Assert.Contains("DueDate must be a date as yyyy-mm-dd", app.Screen());
+            var screen = app.Run("type field_date 2025-04-01", "tap dialog_save", "screen");
+            Assert.Contains("Window display", screen);
+            var kept = Kept(app, "relatedRecords").Single();
+            Assert.Equal("Objective", (string)kept["Type"]);
+            Assert.True((bool)kept["IsNew"]);
+        }
+
+        [Fact]
+        public void ObjectiveStatusChangeNeedsAComment()
+        {
+            using var app = Holder(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
+            Assert.Contains("No changes detected", app.Run("tap button_objective_status", "tap objective_status_save"));
+            Assert.Contains("You must enter a comment before saving", app.Run("item status_options 1", "tap objective_status_save"));
+            app.Run("type status_comment Space agreed", "tap objective_status_save", "tap alert_dialog_positive_button");
+            Assert.Contains("Achieved", app.Screen());
+            var kept = Kept(app, "relatedRecords").Single();
+            Assert.Equal("Achieved", (string)kept["Status"]);
+            Assert.Equal("Space agreed", (string)kept["Comments"].Last());
+        }
+
+        [Fact]
+        public void NewNoteIsDeletedAfterConfirm()
+        {
+            using var app = Holder(LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote);
+            app.Run("tab 1", "tap button_create_record", "tap dialog_save");
+            Assert.Contains("Title is required", app.Screen());
+            app.Run("type field_title Back door", "tap dialog_save");
+            Assert.Contains("Back door", app.Run("tap button_view_note", "screen"));
+            app.Run("back", "tap button_delete_record");
+            Assert.Contains("Are you sure you want to delete this item?", app.Screen());
+            Assert.DoesNotContain("Back door", app.Run("tap button1", "screen"));
+            Assert.Empty(Kept(app, "relatedRecords"));
+        }
+
+        [Fact]
+        public void ContactAmendedAfterSwitchingType()
+        {
+            using var app = Holder(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
+            app.Run("tap button_records_container", "menu Contacts");
+            Assert.Contains("Sam Reed", app.Screen());
+            app.Run("tap button_amend_contact", "type field_title_option Buyer", "type field_first 0113", "type field_second 496000", "tap dialog_save");
+            var kept = Kept(app, "relatedRecords").Single();
+            Assert.Equal("Buyer", (string)kept["Fields"]["Role"]);
+            Assert.Equal("0113|496000", (string)kept["Fields"]["Phone"]);
+        }
+    }
+}
