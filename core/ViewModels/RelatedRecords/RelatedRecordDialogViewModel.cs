@@ -201,15 +201,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
         /// <summary>Drops the call's change of the record: its status and comments are the target's again.</summary>
         protected void ResetStatus()
         {
-            if (Record.IsNew)
-            {
-                Record.Status = null;
-                Save();
-            }
-            else
-            {
-                LocalCallRecords.Delete(Store, Request.CallId, Request.Type, Record.Id);
-            }
+            LocalCallRecords.Delete(Store, Request.CallId, Request.Type, Record.Id);
             SelectedStatus = Original?.Status;
             Comment = null;
         }
