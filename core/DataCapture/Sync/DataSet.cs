@@ -26,6 +26,8 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         /// <summary>The assessments and coaching items of the user's assessment work.</summary>
         public List<PersonalAssessment> Assessments { get; set; } = new List<PersonalAssessment>();
         public List<CoachingItem> Coaching { get; set; } = new List<CoachingItem>();
+        /// <summary>The fields of the related-record, audit and observation dialogs, one template a type.</summary>
+        public List<RecordTemplate> Templates { get; set; } = new List<RecordTemplate>();
     }
 
     /// <summary>A store or site the user visits.</summary>

@@ -1,13 +1,20 @@
 using System.Collections.Generic;
 using MvvmCross.ViewModels;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.RelatedRecords;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
 {
-    /// <summary>The comments dialog: the parameter is the record's comments, shown as they are.</summary>
-    public class RelatedRecordCommentsViewModel : MvxViewModel<List<string>>
+    /// <summary>A record's comments, read in a dialog.</summary>
+    public class RelatedRecordCommentsViewModel : MvxViewModel<RelatedRecord>
     {
+        public string Title { get; private set; }
+
         public List<string> Comments { get; private set; } = new List<string>();
 
-        public override void Prepare(List<string> comments) => Comments = comments ?? Comments;
+        public override void Prepare(RelatedRecord record)
+        {
+            Title = record.Title;
+            Comments = record.Comments ?? Comments;
+        }
     }
 }

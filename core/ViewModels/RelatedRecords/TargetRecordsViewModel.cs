@@ -20,7 +20,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
         {
             _store = store;
             _records = records;
-            ShowCommentsCommand = new MvxCommand<RelatedRecord>(record => _ = navigation.Navigate<RelatedRecordCommentsViewModel, List<string>>(record.Comments));
+            ShowCommentsCommand = new MvxCommand<RelatedRecord>(record => _ = navigation.Navigate<RelatedRecordCommentsViewModel, RelatedRecord>(record));
         }
 
         public List<RelatedRecord> Records { get; private set; } = new List<RelatedRecord>();

@@ -1,4 +1,4 @@
-// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window; `date YYYY-MM-DD` sets the date picker on it.
+// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window, `date YYYY-MM-DD` sets the date picker on it, `menu TITLE` an item of the popup menu last shown, `page N` page N of the pager.
 using Android.Views;
 using Android.Widget;
 using Google.Android.Material.Tabs;
@@ -7,6 +7,8 @@ namespace Android.Host
 {
     public partial class AndroidHost
     {
+        internal Widget.PopupMenu OpenPopup { get; set; }
+
         /// <summary>The widget commands of this file; null for any other verb.</summary>
         internal string WidgetCommand(string verb, string argument)
         {
@@ -18,6 +20,20 @@ namespace Android.Host
                 if (!System.DateTime.TryParseExact(argument, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date))
                     return "error: date YYYY-MM-DD";
                 picker.UpdateDate(date.Year, date.Month - 1, date.Day);
+                return "";
+            }
+            if (verb == "menu")
+            {
+                var popup = OpenPopup;
+                OpenPopup = null;
+                return popup != null && popup.Pick(argument) ? "" : "error: no menu item " + argument;
+            }
+            if (verb == "page")
+            {
+                var pager = TopWindowContent == null ? null : FindVisible<AndroidX.ViewPager.Widget.ViewPager>(TopWindowContent);
+                if (pager?.Adapter == null || !int.TryParse(argument, out var page) || page < 0 || page >= pager.Adapter.Count)
+                    return "error: no page " + argument;
+                pager.CurrentItem = page;
                 return "";
             }
             if (verb != "tab")

@@ -53,10 +53,6 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         private MvxAdapter ItemsAdapter => (MvxAdapter)Adapter;
     }
 
-    public partial interface IMvxAdapter : IListAdapter
-    {
-    }
-
     /// <summary>Rows follow the items (a collection that reports changes updates them); a row is reused for another item by rebinding it.</summary>
     public partial class MvxAdapter : BaseAdapter, IMvxAdapter
     {
