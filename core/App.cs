@@ -18,6 +18,7 @@ namespace Zenvinex.Mobile.Fusion.Core
             Mvx.IoCProvider.RegisterSingleton(new FusionWebApiClient());
             Mvx.IoCProvider.RegisterSingleton<IRepository>(() => new JsonFileRepository());
             Mvx.IoCProvider.RegisterSingleton(new AssessmentWork(Mvx.IoCProvider.Resolve<LocalStore>(), Mvx.IoCProvider.Resolve<FusionWebApiClient>()));
+            Mvx.IoCProvider.RegisterSingleton(new CoachingWork(Mvx.IoCProvider.Resolve<LocalStore>(), Mvx.IoCProvider.Resolve<AssessmentWork>()));
             RegisterAppStart<LoginViewModel>();
         }
     }

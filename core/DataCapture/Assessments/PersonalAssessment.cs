@@ -57,5 +57,9 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Assessments
         public string Group { get; set; }
         public string PersonName { get; set; }
         public string Topic { get; set; }
+        /// <summary>The topics the topic picker offers.</summary>
+        public List<string> Topics { get; set; } = new List<string>();
+        /// <summary>When the coaching session is planned, if it is.</summary>
+        public System.DateTime? PlannedSession { get; set; }
     }
 }

@@ -73,13 +73,16 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
             Screens.Clear();
         }
 
-        /// <summary>Sends a confirmation or an activity; a token the web API refuses marks the session for reauthentication.</summary>
-        public async Task<SyncCode> Upload(string kind, object content)
+        /// <summary>
+        /// Sends a confirmation or an activity of the chosen assessment (or of the item with the given id); a token the
+        /// web API refuses marks the session for reauthentication.
+        /// </summary>
+        public async Task<SyncCode> Upload(string kind, object content, int? id = null)
         {
             var session = _store.Read<UserSession>(LocalStore.SessionFile);
             if (string.IsNullOrEmpty(session?.Token))
                 return SyncCode.UNAUTHORISED;
-            var code = await _webApi.UploadAssessment(session.Token, new { kind, assessmentId = Assessment.Id, content });
+            var code = await _webApi.UploadAssessment(session.Token, new { kind, assessmentId = id ?? Assessment.Id, content });
             if ((code == SyncCode.UNAUTHORISED || code == SyncCode.RefreshTokenNotFound) && !session.NeedsReauthentication)
             {
                 session.NeedsReauthentication = true;

@@ -7,6 +7,7 @@ using Zenvinex.Mobile.Fusion.Core.Services.Assessments;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.AssessmentOverview;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.LandingPage.Components;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.Coaching.CoachingInstance.Initialization;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments
 {
@@ -14,12 +15,14 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments
     public class AssessmentLandingPageViewModel : MvxViewModel
     {
         private readonly AssessmentWork _work;
+        private readonly CoachingWork _coaching;
         private readonly IMvxNavigationService _navigation;
         private bool _isBusy;
 
-        public AssessmentLandingPageViewModel(LocalStore store, AssessmentWork work, IMvxNavigationService navigation)
+        public AssessmentLandingPageViewModel(LocalStore store, AssessmentWork work, CoachingWork coachingWork, IMvxNavigationService navigation)
         {
             _work = work;
+            _coaching = coachingWork;
             _navigation = navigation;
             work.Screens.Clear();
             work.Screens.Add(this);
@@ -52,11 +55,16 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments
 
         public IMvxCommand CloseCommand { get; }
 
-        /// <summary>The list's item click: an assessment row opens the person's overview.</summary>
+        /// <summary>The list's item click: an assessment row opens the person's overview, a coaching row sets up its activity.</summary>
         public IMvxCommand<object> OpenItemCommand { get; }
 
         private void OpenItem(object row)
         {
+            if (row is AssessmentDisplayComponentCoachingItemViewModel coaching)
+            {
+                _coaching.Item = coaching.Coaching;
+                _ = _navigation.Navigate<CoachingActivityInitializationViewModel>();
+            }
             if (row is not AssessmentDisplayComponentAssessmentItemViewModel item)
                 return;
             _work.Assessment = item.Assessment;

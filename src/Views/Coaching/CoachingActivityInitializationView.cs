@@ -10,7 +10,6 @@ using Zenvinex.Mobile.Fusion.Core.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Coaching.CoachingInstance.Initialization;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
-using MvvmCross.DroidX.Material;
 
 namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching
 {

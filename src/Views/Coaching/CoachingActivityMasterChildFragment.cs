@@ -8,8 +8,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using Android.Widget;
 using MvvmCross.Platforms.Android.Views.ViewPager;
-using Android.Text.Method;
-using AndroidX.Core.Widget;
 
 namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching
 {

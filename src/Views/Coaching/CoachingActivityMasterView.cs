@@ -57,6 +57,16 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching
     }
 
     /// <summary>
+    /// The session planner opened from here registers for the sign-in dialog too, so this host
+    /// registers again whenever it is back on top.
+    /// </summary>
+    protected override void OnResume()
+    {
+      base.OnResume();
+      RegisterForDetailsRequest();
+    }
+
+    /// <summary>
     /// The master fragment shares the activity's view model, so its list and the detail requests
     /// come from one source.
     /// </summary>

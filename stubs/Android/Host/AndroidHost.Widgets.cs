@@ -1,4 +1,4 @@
-// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window; `date YYYY-MM-DD` sets the date picker on it.
+// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window; `date YYYY-MM-DD` sets the date picker on it; `time HH:MM` turns the time picker's spinners to that hour and shown minute.
 using Android.Views;
 using Android.Widget;
 using Google.Android.Material.Tabs;
@@ -19,6 +19,14 @@ namespace Android.Host
                     return "error: date YYYY-MM-DD";
                 picker.UpdateDate(date.Year, date.Month - 1, date.Day);
                 return "";
+            }
+            if (verb == "time")
+            {
+                var picker = TopWindowContent == null ? null : FindVisible<TimePicker>(TopWindowContent);
+                if (picker == null)
+                    return "error: no time picker on screen";
+                var parts = argument.Split(':');
+                return parts.Length == 2 && int.TryParse(parts[0], out var hour) && picker.Turn(hour, parts[1]) ? "" : "error: time HH:MM as the picker shows it";
             }
             if (verb != "tab")
                 return null;

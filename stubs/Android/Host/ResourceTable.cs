@@ -15,6 +15,8 @@ namespace Android.Host
         internal const int MessageId = 0x0102000b;
         internal const int Button1Id = 0x01020019;
         internal const int Button2Id = 0x0102001a;
+        // The time picker's minute spinner (an internal framework id, looked up by name).
+        internal const int MinuteId = 0x01020400;
 
         private readonly Dictionary<string, Dictionary<string, int>> _ids = new Dictionary<string, Dictionary<string, int>>();
         private readonly Dictionary<string, Dictionary<int, string>> _names = new Dictionary<string, Dictionary<int, string>>();
@@ -39,6 +41,7 @@ namespace Android.Host
             Add("Id", "message", MessageId);
             Add("Id", "button1", Button1Id);
             Add("Id", "button2", Button2Id);
+            Add("Id", "minute", MinuteId);
 
             var valuesFolder = Path.Combine(_resourceFolder, "values");
             foreach (var valuesFile in Directory.Exists(valuesFolder) ? Directory.GetFiles(valuesFolder, "*.xml") : new string[0])

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Games;
 using Android.Graphics;
 using Android.OS;
-using Android.Text.Format;
 using Android.Views;
 using Android.Widget;
 using Zenvinex.Mobile.Fusion.Android.Views.Dialogs;
 using Zenvinex.Mobile.Fusion.Android.Views.Fragments;
-using Zenvinex.Mobile.Fusion.Android.Views.ListItemViews;
-using Zenvinex.Mobile.Fusion.Core.Services.Navigation;
 using Zenvinex.Mobile.Fusion.Core.ViewModels;
 
 using Zenvinex.Mobile.Fusion.Core.ViewModels.Coaching.CoachingInstance.SessionPlanning;
@@ -71,7 +67,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching.SessionPlaning
         // Turns minutes into a spinner index, for example 35 / 5 = 7.
         int value = (int)newMinute.Minutes / TimePickerInterval;
 
-        timePicker.Minute = value;
+        timePicker.Minute = TimePickerIntervalInvalid ? newMinute.Minutes : value;
       }
       else
       {
@@ -81,7 +77,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching.SessionPlaning
 
         int value = (int)newMinute.Minutes / TimePickerInterval;
 
-        timePicker.Minute = value;
+        timePicker.Minute = TimePickerIntervalInvalid ? newMinute.Minutes : value;
       }
 
       RegisterForDetailsRequest();

@@ -20,7 +20,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.LandingPage.Compone
         public string Detail => Assessment.Title + " | " + Assessment.AssessmentStatus;
     }
 
-    /// <summary>A coaching ("httc") row: the person and the coaching topic.</summary>
+    /// <summary>A coaching ("httc") row: the person and the coaching topic; choosing it sets up the coaching activity.</summary>
     public class AssessmentDisplayComponentCoachingItemViewModel
     {
         public CoachingItem Coaching { get; set; }
