@@ -1,4 +1,4 @@
-// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window, `date YYYY-MM-DD` sets the date picker on it, `menu TITLE` an item of the popup menu last shown, `page N` page N of the pager.
+// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window, `date YYYY-MM-DD` sets the date picker on it, `time HH:MM` turns the time picker's spinners to that hour and shown minute, `menu TITLE` picks an item of the popup menu last shown, `page N` page N of the pager.
 using Android.Views;
 using Android.Widget;
 using Google.Android.Material.Tabs;
@@ -35,6 +35,14 @@ namespace Android.Host
                     return "error: no page " + argument;
                 pager.CurrentItem = page;
                 return "";
+            }
+            if (verb == "time")
+            {
+                var picker = TopWindowContent == null ? null : FindVisible<TimePicker>(TopWindowContent);
+                if (picker == null)
+                    return "error: no time picker on screen";
+                var parts = argument.Split(':');
+                return parts.Length == 2 && int.TryParse(parts[0], out var hour) && picker.Turn(hour, parts[1]) ? "" : "error: time HH:MM as the picker shows it";
             }
             if (verb != "tab")
                 return null;
