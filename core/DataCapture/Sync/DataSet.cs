@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Assessments;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Content.ResourceLinks;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Dashboard;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.Forms;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.RelatedRecords;
 
 namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
@@ -28,6 +29,8 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public List<CoachingItem> Coaching { get; set; } = new List<CoachingItem>();
         /// <summary>The fields of the related-record, audit and observation dialogs, one template a type.</summary>
         public List<RecordTemplate> Templates { get; set; } = new List<RecordTemplate>();
+        /// <summary>The questionnaires answered in each call.</summary>
+        public List<Form> Forms { get; set; } = new List<Form>();
     }
 
     /// <summary>A store or site the user visits.</summary>

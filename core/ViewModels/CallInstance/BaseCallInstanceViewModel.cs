@@ -1,13 +1,26 @@
+using System.Collections.Generic;
 using System.Linq;
+using MvvmCross;
+using MvvmCross.Navigation;
+using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
+using Zenvinex.Mobile.Fusion.Core.Services.Dashboard;
+using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
+using Zenvinex.Mobile.Fusion.Core.Utils;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.Prompts;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.FocusSkus;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAudit;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
 {
-    /// <summary>Base of the screens of a call at a target.</summary>
+    /// <summary>Base of the screens of a call at a target: the call's features and the side screens they open.</summary>
     public abstract class BaseCallInstanceViewModel : MvxViewModel
     {
+        private const string ReportsResourceCode = "Reports";
+
         protected BaseCallInstanceViewModel(LocalStore store)
         {
             Store = store;
@@ -15,11 +28,84 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
 
         protected LocalStore Store { get; }
 
+        protected IMvxNavigationService Navigation => Mvx.IoCProvider.Resolve<IMvxNavigationService>();
+
+        public int CallId { get; private set; }
+
+        /// <summary>The call's target (store).</summary>
+        public int TargetId { get; private set; }
+
         /// <summary>The target's store reference in FieldView; "" when it has none.</summary>
         public string FieldviewStoreReference(int targetId)
         {
             var target = Store.Read<DataSet>(LocalStore.DataSetFile)?.Targets?.FirstOrDefault(t => t.Id == targetId);
             return target?.FieldViewStoreReference ?? "";
+        }
+
+        /// <summary>The call's enabled features in the drawer's order: title (a Constants *_FEATURE) to icon drawable name.</summary>
+        public Dictionary<string, string> ActiveCallFeatureList()
+        {
+            var dataSet = Store.ReadDataSet();
+            var call = dataSet.Calls.FirstOrDefault(c => c.Id == CallId);
+            var features = new Dictionary<string, string>
+            {
+                [Constants.DRIVE_FEATURE] = "ic_drive",
+                [Constants.ONEDRIVE_FEATURE] = "ic_onedrive",
+                [Constants.EMAIL_FEATURE] = "ic_email",
+                [Constants.FILES_FEATURE] = "ic_files",
+                [Constants.PROMPT_FEATURE] = "ic_prompts"
+            };
+            if (call?.EnableRelatedRecordNotes == true)
+                features[Constants.RELATED_RECORD_FEATURE_NOTE] = "ic_notes";
+            if (call?.EnableRelatedRecordObjectives == true)
+                features[Constants.RELATED_RECORD_FEATURE_OBJECTIVE] = "ic_objectives";
+            if (call?.EnableRelatedRecordContacts == true)
+                features[Constants.RELATED_RECORD_FEATURE_CONTACTS] = "ic_contacts";
+            if (FieldviewStoreReference(TargetId) != "")
+                features[Constants.FIELDVIEW_FEATURE] = "ic_fieldview";
+            if (dataSet.ResourceLinks.Any(l => l.ResourceCode == ReportsResourceCode))
+                features[Constants.USER_TARGET_REPORTS] = "ic_reports";
+            features[Constants.CALL_SUMMARY] = "ic_summary";
+            if (call?.IsFocusSkusEnabled == true)
+                features[Constants.CALL_FOCUS] = "ic_focus";
+            return features;
+        }
+
+        public void OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier type) =>
+            Navigation.Navigate<RelatedRecordsHolderViewModel, RelatedRecordsTab>(new RelatedRecordsTab(CallId, type));
+
+        /// <summary>Opens the reports app of the data set's resource links.</summary>
+        public void OnUserTargetReportButtonClick()
+        {
+            var reports = Store.ReadDataSet().ResourceLinks.FirstOrDefault(l => l.ResourceCode == ReportsResourceCode);
+            if (reports != null)
+                Mvx.IoCProvider.Resolve<IExternalMobileAppService>().OpenApp(reports.PackageName);
+        }
+
+        public void OpenCallSummaryPage() => Navigation.Navigate<CallCompletionSummaryViewModel, int>(CallId);
+
+        public void ShowInternalFocusPlanViewModel(bool isScore) => Navigation.Navigate<InternalFocusPlanViewModel, int>(CallId);
+
+        public void DisplayPromptsScreen() => Navigation.Navigate<PromptsListViewModel, int>(CallId);
+
+        public void OpenFilesPage(string path) => Navigation.Navigate<FileListViewModel, string>(path);
+
+        /// <summary>Marks the answer audited in the call, tells the screens, and opens the call's audit.</summary>
+        public void ShowAuditScreen(OnAuditAnswerMessage message)
+        {
+            LocalAnswers.Save(Store, CallId, message.FormId, message.QuestionId, message.ItemId, "audited", true);
+            Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new OnAnnotationChangeMessage(this)
+            {
+                FormId = message.FormId, Questionid = message.QuestionId, ItemId = message.ItemId, IsAudited = true
+            });
+            Navigation.Navigate<AuditViewModel, int>(CallId);
+        }
+
+        /// <summary>Sets the call the screen works on, and its target.</summary>
+        protected void SetCall(int callId)
+        {
+            CallId = callId;
+            TargetId = Store.ReadDataSet().Calls.FirstOrDefault(c => c.Id == callId)?.TargetId ?? 0;
         }
     }
 }

@@ -1,8 +1,13 @@
+using System.Linq;
 using MvvmCross.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.Grid;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
 {
+    /// <summary>Opens a form of a call: the parameter of the survey and grid screens.</summary>
+    public record FormRequest(int CallId, int FormId);
+
     /// <summary>A started call's forms (the parameter is the call id).</summary>
     public class FormListViewModel : BaseCallInstanceViewModel, IMvxViewModel<int>
     {
@@ -10,8 +15,16 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
         {
         }
 
-        public int CallId { get; private set; }
+        public void Prepare(int callId) => SetCall(callId);
 
-        public void Prepare(int callId) => CallId = callId;
+        /// <summary>(Re-)enters a form: a plain form's survey, or a grid's landing page.</summary>
+        public void EnterForm(int formId)
+        {
+            var request = new FormRequest(CallId, formId);
+            if (Store.ReadDataSet().Forms.FirstOrDefault(f => f.Id == formId)?.IsGrid == true)
+                Navigation.Navigate<GridLandingPageViewModel, FormRequest>(request);
+            else
+                Navigation.Navigate<SurveyViewModel, FormRequest>(request);
+        }
     }
 }

@@ -20,8 +20,6 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
             _navigation = navigation;
         }
 
-        public int TargetId { get; private set; }
-
         /// <summary>True once the call is open on the device.</summary>
         public bool IsInitialized
         {
@@ -32,7 +30,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
         public void Prepare(int callId)
         {
             _callId = callId;
-            TargetId = Store.ReadDataSet().Calls.FirstOrDefault(c => c.Id == callId)?.TargetId ?? 0;
+            SetCall(callId);
         }
 
         /// <summary>Opens the call: its record in the open calls marks it in progress. Throws, with the reason, when it can't start.</summary>

@@ -211,8 +211,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.ImageConversion
 		public PhotoData CompressImage(MemoryStream memoryStream, int compression)
 		{
 			var bitmap = BitmapFactory.DecodeStream(memoryStream);
-			// The decode reads from the stream's current position. The JPEG is then written into
-			// the same stream at its end position, after the bytes that were just read.
+			// The decode reads from the stream's current position. The stream is then emptied, so
+			// the new JPEG replaces the bytes that were just read.
+			memoryStream.SetLength(0);
 			bitmap.Compress(Bitmap.CompressFormat.Jpeg, compression, memoryStream);
 			bitmap.Recycle();
 			// Width and height are read after Recycle. Only the Java-side pixel memory is

@@ -5,8 +5,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using Zenvinex.Mobile.Fusion.Android.Models.CallInstance.Grid;
-using Zenvinex.Mobile.Fusion.Android.Views.BaseView;
 using Zenvinex.Mobile.Fusion.Android.Views.TemplateSelectors;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
 using Zenvinex.Mobile.Fusion.Core.Utils;

@@ -118,6 +118,8 @@ namespace Android.App
             if (!IsStarted)
                 return;
             IsStarted = false;
+            if (!IsFinishing)
+                OnSaveInstanceState(new Bundle());
             OnStop();
         }
 

@@ -14,6 +14,7 @@ namespace Android.Content
 	{
 		public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
 		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
+		public const string CategoryAppEmail = "android.intent.category.APP_EMAIL";
 
 		public Intent(string action, Uri uri)
 		{

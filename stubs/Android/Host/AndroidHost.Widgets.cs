@@ -1,4 +1,4 @@
-// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window, `date YYYY-MM-DD` sets the date picker on it, `menu TITLE` an item of the popup menu last shown, `page N` page N of the pager.
+// Stand-in for the user's touches on composite widgets: `tab N` picks tab N of the tab layout on the top window, `date YYYY-MM-DD` sets the date picker on it, `menu TITLE` an item of the popup menu last shown (else of the open drawer), `page N` page N of the pager.
 using Android.Views;
 using Android.Widget;
 using Google.Android.Material.Tabs;
@@ -26,7 +26,8 @@ namespace Android.Host
             {
                 var popup = OpenPopup;
                 OpenPopup = null;
-                return popup != null && popup.Pick(argument) ? "" : "error: no menu item " + argument;
+                var drawer = popup == null && TopWindowContent != null ? FindVisible<Google.Android.Material.Navigation.NavigationView>(TopWindowContent) : null;
+                return (popup != null ? popup.Pick(argument) : drawer != null && drawer.Pick(argument)) ? "" : "error: no menu item " + argument;
             }
             if (verb == "page")
             {

@@ -209,6 +209,9 @@ namespace Android.Host
             var type = intent.Component?.Type;
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
+                // An app category (the email app) needs an installed app of that category.
+                if (intent.Categories.Contains(Intent.CategoryAppEmail) && PackageManager.ResolveActivity(intent) == null)
+                    throw new ActivityNotFoundException("No activity found to handle " + intent.Action);
                 StartedExternalIntents.Add(intent);
                 AddMessage("intent: " + string.Join(" ", new object[] { intent.Action, intent.Data, intent.Type, intent.Component?.ClassName }.Concat(intent.Categories).Where(part => part != null)));
                 return;

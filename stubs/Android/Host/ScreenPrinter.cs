@@ -43,6 +43,12 @@ namespace Android.Host
                     lines.Add(new string(' ', depth * 2 + 2) + "#" + row + ": " + string.Join(" | ", Texts(list.GetChildAt(row))));
                 return;
             }
+            if (view is Google.Android.Material.Navigation.NavigationView navigation)
+            {
+                var items = ((Menu)navigation.Menu).Items;
+                for (var row = 0; row < items.Count; row++)
+                    lines.Add(new string(' ', depth * 2 + 2) + "#" + row + ": " + items[row].TitleFormatted);
+            }
             if (group == null)
                 return;
             for (var i = 0; i < group.ChildCount; i++)

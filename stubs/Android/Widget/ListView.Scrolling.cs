@@ -8,5 +8,9 @@ namespace Android.Widget
         public void SetSelection(int position) => SelectedItemPosition = position;
 
         public bool CanScrollVertically(int direction) => false;
+
+        public int FirstVisiblePosition => 0;
+
+        public bool ScrollingCacheEnabled { get; set; }
     }
 }

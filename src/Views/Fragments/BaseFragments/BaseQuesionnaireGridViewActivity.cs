@@ -6,7 +6,6 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
-using Zenvinex.Mobile.Fusion.Core.Services.LocalDatabase;
 using MvvmCross.Platforms.Android.Binding;
 
 namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.BaseFragments
@@ -53,11 +52,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.BaseFragments
             _dialog.SetContentView(Resource.Layout.dialog_header_warning_message);
 
             var warningTitle = (TextView)_dialog.FindViewById(Resource.Id.WarningTitle);
-            warningTitle.Text = warning;
+            warningTitle.Text = title;
             _dialog.SetCancelable(false);
 
             var warningBody = (TextView)_dialog.FindViewById(Resource.Id.WarningBody);
-            warningBody.Text = title;
+            warningBody.Text = warning;
 
             ((Button)_dialog.FindViewById(Resource.Id.HeaderOkayButton)).Click += (b, e) =>
             {

@@ -22,7 +22,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
     /// of RelatedRecordsHolderViewModel decide which tabs exist.
     /// </summary>
     [MvxFragmentPresentation(ViewModelType = typeof(RelatedRecordsHolderViewModel))]
-    public class FragmentRelatedRecordsHolder : MvxFragment
+    public class FragmentRelatedRecordsHolder : MvxFragment<RelatedRecordsHolderViewModel>
     {
         /// <summary>
         /// Comes from SetCallId on first creation, or from saved state after a recreation. It stays

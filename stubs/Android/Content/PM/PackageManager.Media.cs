@@ -22,7 +22,8 @@ namespace Android.Content.PM
 
 		/// <summary>
 		/// The handler of an intent: an explicit component, or an installed app named by the intent's package,
-		/// its MIME type (e.g. "application/pdf") or its URI scheme (e.g. "stayinfronttouch").
+		/// its MIME type (e.g. "application/pdf"), its URI scheme (e.g. "stayinfronttouch") or a category (e.g.
+		/// "android.intent.category.APP_EMAIL").
 		/// </summary>
 		internal ComponentName ResolveActivity(Intent intent)
 		{
@@ -30,7 +31,7 @@ namespace Android.Content.PM
 				return intent.Component.Type != null || AndroidHost.Current.IsInstalled(intent.Component.PackageName) ? intent.Component : null;
 			var host = AndroidHost.Current;
 			var scheme = intent.Data?.Scheme;
-			var handler = intent.Package ?? new[] { intent.Type, scheme == "content" || scheme == "file" ? null : scheme }
+			var handler = intent.Package ?? new[] { intent.Type, scheme == "content" || scheme == "file" ? null : scheme }.Concat(intent.Categories)
 				.FirstOrDefault(name => name != null && host.IsInstalled(name));
 			return handler != null && host.IsInstalled(handler) ? new ComponentName(handler, handler + ".MainActivity") : null;
 		}

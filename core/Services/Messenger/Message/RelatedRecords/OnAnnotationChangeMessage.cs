@@ -8,5 +8,10 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords
         public OnAnnotationChangeMessage(object sender) : base(sender)
         {
         }
+
+        public int FormId { get; set; }
+        public int Questionid { get; set; }
+        public int? ItemId { get; set; }
+        public bool IsAudited { get; set; }
     }
 }

@@ -8,5 +8,9 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords
         public OnAuditAnswerMessage(object sender) : base(sender)
         {
         }
+
+        public int FormId { get; set; }
+        public int QuestionId { get; set; }
+        public int? ItemId { get; set; }
     }
 }
