@@ -1,27 +1,36 @@
+using System;
 using System.IO;
 using System.Linq;
 using MvvmCross;
 using Newtonsoft.Json.Linq;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.Metadata.Profiles.Exif;
+using SixLabors.ImageSharp.PixelFormats;
 using Xunit;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance;
 
 namespace Zenvinex.Mobile.Fusion.Tests
 {
-    /// <summary>Call 5002's forms (1: a plain form, 2: a grid), opened as the form list does until it has its screen.</summary>
+    /// <summary>Call 5003's forms (1: a plain form, 2: a grid), opened as the form list does until it has its screen.</summary>
     public class QuestionnaireTests
     {
         private static AppSession Form(int formId, bool tablet = false)
         {
             var app = new AppSession(tablet, syncedUser: "anna");
             app.SignIn("anna", "anna-pass-1");
+            Enter(app, formId);
+            return app;
+        }
+
+        private static void Enter(AppSession app, int formId)
+        {
             app.Host.Post(() =>
             {
                 var forms = Mvx.IoCProvider.IoCConstruct<FormListViewModel>();
-                forms.Prepare(5002);
+                forms.Prepare(5003);
                 forms.EnterForm(formId);
             });
             app.Host.RunQueue();
-            return app;
         }
 
         private static JObject Answer(AppSession app, int questionId, int? itemId = null) =>
@@ -44,6 +53,101 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Equal("End bay, Counter", (string)Answer(app, 5)["value"]);
             Assert.Equal("2025-02-03", (string)Answer(app, 6)["value"]);
             Assert.Contains("[x] Fair", app.Screen());
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void GridIsAnsweredByQuestionAndByItem(bool tablet)
+        {
+            using var app = Form(2, tablet);
+            app.Run("tap landing_by_question", "item grid_questions 0", "type control_numeric_answer 4");
+            Assert.Equal("4", (string)Answer(app, 21, 201)["value"]);
+            Enter(app, 2);
+            var item = app.Run("tap landing_by_item", "item grid_items 1", "screen");
+            Assert.Contains("Orchard Cider 4x440ml", item);
+            app.Run("check control_yesno_answer");
+            Assert.Equal("Yes", (string)Answer(app, 22, 202)["value"]);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void GridItemsAreFilteredScannedAndResetAndBackWarnsWhileFiltered(bool tablet)
+        {
+            using var app = Form(2, tablet);
+            app.Run("tap landing_by_item", "tap btn_SearchCaption", "type filter_attribute Chilled", "tap filter_apply");
+            var filtered = app.Screen();
+            
+            Assert.Contains("Orchard Cider", filtered);
+            Assert.DoesNotContain("Table Wine", filtered);
+            var warning = app.Run("back", "screen");
+            Assert.Contains("WarningTitle TextView \"Filter active\"", warning);
+            app.Run("tap HeaderCompleteBtn", "scan 5000002", "tap item_scan");
+            Assert.Contains("#0: Orchard Cider 4x440ml", app.Screen());
+            var reset = app.Run("back", "tap HeaderOkayButton", "screen");
+            Assert.Contains("Table Wine", reset);
+            Assert.DoesNotContain("ItemByQuestionView", app.Run("back", "screen"));
+        }
+
+        [Fact]
+        public void DrawerOpensTheCallsNotesBesideTheGrid()
+        {
+            using var app = Form(2, tablet: true);
+            var drawer = app.Run("tap landing_by_item", "tap zenvinex_fusion_fragment_tabletive_menubtn_active", "screen");
+            Assert.Contains("#4: Prompts", drawer);
+            var notes = app.Run("menu Notes", "screen");
+            Assert.Contains("Current Notes", notes);
+            Assert.Contains("grid_items", notes);
+        }
+
+        [Fact]
+        public void AuditedAnswerOpensTheAuditBesideTheGrid()
+        {
+            using var app = Form(2, tablet: true);
+            var audit = app.Run("tap landing_by_question", "tap control_audit", "screen");
+            Assert.Contains("Shelf clean", audit);
+            Assert.True((bool)Answer(app, 21, 201)["audited"]);
+        }
+
+        [Fact]
+        public void SignatureIsKeptAsThePngOfThePad()
+        {
+            using var app = Form(1);
+            app.Run("tap control_signature_sign", "sign", "tap Submit");
+            var signature = (string)Answer(app, 9)["value"];
+            Assert.EndsWith(".png", signature);
+            Assert.True(new FileInfo(signature).Length > 0);
+        }
+
+        [Fact]
+        public void PhotoIsGeotaggedTurnedUprightAndResizedUnderTheSizeSettingKeepingItsExif()
+        {
+            using var app = Form(1);
+            var camera = Path.Combine(app.DataDir, "camera.jpg");
+            using (var image = new Image<Rgb24>(2400, 1600))
+            {
+                var random = new Random(1);
+                image.ProcessPixelRows(rows =>
+                {
+                    for (var y = 0; y < rows.Height; y++)
+                        foreach (ref var pixel in rows.GetRowSpan(y))
+                            pixel = new Rgb24((byte)random.Next(256), (byte)random.Next(256), (byte)random.Next(256));
+                });
+                image.Metadata.ExifProfile = new ExifProfile();
+                image.Metadata.ExifProfile.SetValue(ExifTag.Orientation, (ushort)6);
+                image.Metadata.ExifProfile.SetValue(ExifTag.Make, "FieldCam");
+                image.SaveAsJpeg(camera);
+            }
+            File.WriteAllText(app.StorePath("photo_settings.json"), "{\"MaxImageFileSize\": 60}");
+            app.Run("photo " + camera, "location 53.8 -1.55", "tap control_photo_take");
+            var kept = (string)Answer(app, 10)["value"];
+            Assert.True(new FileInfo(kept).Length / 1024 <= 60);
+            using var photo = Image.Load(kept);
+            Assert.Equal((768, 1152), (photo.Width, photo.Height));
+            Assert.Equal("FieldCam", photo.Metadata.ExifProfile.GetValue(ExifTag.Make).Value);
+            Assert.Equal("GEOTAGGING_SUCCESSFUL", photo.Metadata.ExifProfile.GetValue(ExifTag.UserComment).Value.Text);
+            Assert.NotNull(photo.Metadata.ExifProfile.GetValue(ExifTag.GPSLatitude));
         }
     }
 }

@@ -291,7 +291,11 @@ namespace Android.Host
                 case "screen":
                     return ScreenPrinter.Print(this);
                 case "tap":
-                    return WithView(argument, view => view.PerformClick());
+                    // A button made in code has no id: it is tapped by its text.
+                    var button = Resources.Table.IdOf("Id", argument) == 0 && TopWindowContent != null ? FindButton(TopWindowContent, argument) : null;
+                    if (button != null)
+                        button.PerformClick();
+                    return button != null ? "" : WithView(argument, view => view.PerformClick());
                 case "type":
                     return WithView(parts.Length > 1 ? parts[1] : "", view => ((TextView)view).Text = parts.Length > 2 ? parts[2] : "", typeof(EditText));
                 case "check":
@@ -387,6 +391,21 @@ namespace Android.Host
             if (view == null)
                 error = content?.FindViewById(id) != null ? "error: " + idName + " is not visible" : "error: no view " + idName + " on screen";
             return view;
+        }
+
+        private static Button FindButton(View view, string text)
+        {
+            if (view.Visibility != ViewStates.Visible)
+                return null;
+            if (view is Button button && button.Text == text)
+                return button;
+            for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+            {
+                var found = FindButton(group.GetChildAt(i), text);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         private static View FindVisible(View view, int id)
