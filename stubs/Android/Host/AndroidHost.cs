@@ -275,7 +275,7 @@ namespace Android.Host
             ThreadPool.GetAvailableThreads(out var availableWorkers, out _);
             var busyWorkers = maxWorkers - availableWorkers - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
             _idleBusyWorkers = Math.Min(_idleBusyWorkers, busyWorkers);
-            return HttpWatch.Instance.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0 || busyWorkers > _idleBusyWorkers;
+            return HttpWatch.Instance.Busy || ThreadPool.PendingWorkItemCount > 0 || busyWorkers > _idleBusyWorkers;
         }
 
         private string Command(string commandLine)

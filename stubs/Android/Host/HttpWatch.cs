@@ -9,7 +9,10 @@ namespace Android.Host
     internal sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
         private static HttpWatch _instance;
+        // An answer's body is still being read, and its awaiting code resumed, after the request stops.
+        private static readonly long AnswerGrace = Stopwatch.Frequency / 4;
         private int _inFlight;
+        private long _lastStop;
 
         public static HttpWatch Instance
         {
@@ -21,7 +24,8 @@ namespace Android.Host
             }
         }
 
-        public int InFlight => Volatile.Read(ref _inFlight);
+        /// <summary>True while a request is in flight or has just been answered.</summary>
+        public bool Busy => Volatile.Read(ref _inFlight) > 0 || Stopwatch.GetTimestamp() - Interlocked.Read(ref _lastStop) < AnswerGrace;
 
         public void OnNext(DiagnosticListener listener)
         {
@@ -34,7 +38,10 @@ namespace Android.Host
             if (value.Key == "System.Net.Http.HttpRequestOut.Start")
                 Interlocked.Increment(ref _inFlight);
             else if (value.Key == "System.Net.Http.HttpRequestOut.Stop")
+            {
+                Interlocked.Exchange(ref _lastStop, Stopwatch.GetTimestamp());
                 Interlocked.Decrement(ref _inFlight);
+            }
         }
 
         public void OnCompleted()
