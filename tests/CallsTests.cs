@@ -115,7 +115,8 @@ namespace Zenvinex.Mobile.Fusion.Tests
             using var app = CallFile();
             app.Run("item callList 1", "tap startCallButton");
             Assert.Contains("\"callId\": 5002", File.ReadAllText(app.StorePath("open-calls.json")));
-            Assert.Contains("#1: Planned Tue 07 Jan 2025 | Kirkgate Express | Planned Tue 07 Jan 2025 | In progress", app.Run("back", "screen"));
+            Assert.Contains("#1: Planned Tue 07 Jan 2025 | Kirkgate Express | Planned Tue 07 Jan 2025 | In progress",
+                app.Run("back", "tap menuButton", "item navigationMenuList 3", "screen"));
         }
 
         [Fact]

@@ -15,5 +15,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Utils
         public const string USER_TARGET_REPORTS = "Target Reports";
         public const string CALL_SUMMARY = "Call Summary";
         public const string CALL_FOCUS = "Focus Plan";
+        /// <summary>The FileProvider authority the manifest declares, through which other apps read the app's files.</summary>
+        public const string FILE_PROVIDER = "com.zenvinex.mobile.fusion.fileprovider";
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the app's web API server: sign-in, upgrade check, data-set download, call and assessment upload, audit history and remote diagnostics, answered from data/ and the request.
+// Stand-in for the app's web API server: sign-in, upgrade check, data-set download, call and assessment upload, audit history, target reports and remote diagnostics, answered from data/ and the request.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -89,6 +89,15 @@ namespace FusionServer
                     return Refused(refusal);
                 var report = state.RecentAudits(session).Where(a => a.Summary.Id == id).Select(a => a.Report).FirstOrDefault();
                 return report == null ? Results.Json(new CodeAnswer("UNKNOWN"), statusCode: StatusCodes.Status404NotFound) : Results.Json(new { report });
+            });
+
+            app.MapGet("/api/reports/{file}", (string file, HttpRequest http, ServerState state) =>
+            {
+                var refusal = state.SyncRefusal(BearerToken(http), out _);
+                if (refusal != null)
+                    return Refused(refusal);
+                var pdf = state.Report(file);
+                return pdf == null ? Results.Json(new CodeAnswer("UNKNOWN"), statusCode: StatusCodes.Status404NotFound) : Results.Bytes(pdf, "application/pdf");
             });
 
             app.MapPost("/api/diagnostics/sessions", (DiagnosticSessionRequest request, ServerState state) =>

@@ -68,6 +68,13 @@ namespace FusionServer
             return CheckToken(token, out session) ?? (LicenceValid ? null : "ExpiredLicense");
         }
 
+        /// <summary>A target report of data/reports (a PDF); null when there is none of that name.</summary>
+        public byte[] Report(string file)
+        {
+            var path = Path.Combine(_dataDir, "reports", Path.GetFileName(file));
+            return File.Exists(path) ? File.ReadAllBytes(path) : null;
+        }
+
         /// <summary>The user's data set, the text of data/dataset-USER.json as it is; null when there is none.</summary>
         public string DataSet(Session session)
         {

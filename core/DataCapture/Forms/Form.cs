@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Forms
 {
@@ -11,6 +12,11 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Forms
         public List<FormQuestion> Questions { get; set; } = new List<FormQuestion>();
         /// <summary>A grid's items.</summary>
         public List<GridItem> Items { get; set; } = new List<GridItem>();
+
+        /// <summary>The questions the form asks the user (not the read-only ones), a grid's once for each item.</summary>
+        public IEnumerable<(FormQuestion Question, int? ItemId)> Asked() =>
+            Questions.Where(q => q.Mode != "ReadOnly" && q.Mode != "Audit")
+                .SelectMany(q => (IsGrid ? Items.Select(i => (int?)i.Id) : new int?[] { null }).Select(i => (q, i)));
     }
 
     public class FormQuestion
@@ -24,6 +30,8 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Forms
         public List<string> Options { get; set; } = new List<string>();
         /// <summary>The answer a read-only question shows until the call holds one.</summary>
         public string Answer { get; set; }
+        /// <summary>A requested question: the call is saved only once it is answered.</summary>
+        public bool Required { get; set; }
     }
 
     /// <summary>A product or fixture a grid asks its questions about.</summary>

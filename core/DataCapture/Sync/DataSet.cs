@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Assessments;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.Calls;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Content.ResourceLinks;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Dashboard;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Forms;
@@ -31,6 +32,21 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public List<RecordTemplate> Templates { get; set; } = new List<RecordTemplate>();
         /// <summary>The questionnaires answered in each call.</summary>
         public List<Form> Forms { get; set; } = new List<Form>();
+        /// <summary>The user's reports on targets, PDFs the web API serves by file name.</summary>
+        public List<TargetReport> TargetReports { get; set; } = new List<TargetReport>();
+    }
+
+    public class TargetReport
+    {
+        public int TargetId { get; set; }
+        public string File { get; set; }
+    }
+
+    /// <summary>A web page a call links to.</summary>
+    public class CallLink
+    {
+        public string Name { get; set; }
+        public string Url { get; set; }
     }
 
     /// <summary>A store or site the user visits.</summary>
@@ -46,6 +62,8 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public List<RelatedRecord> Contacts { get; set; } = new List<RelatedRecord>();
         public List<RelatedRecord> Objectives { get; set; } = new List<RelatedRecord>();
         public List<RelatedRecord> Notes { get; set; } = new List<RelatedRecord>();
+        /// <summary>What the user is reminded of when a call at the target starts.</summary>
+        public List<string> Prompts { get; set; } = new List<string>();
     }
 
     /// <summary>A call planned for the user.</summary>
@@ -72,5 +90,11 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public bool EnableRelatedRecordContacts { get; set; }
         public bool EnableRelatedRecordObjectives { get; set; }
         public bool EnableRelatedRecordNotes { get; set; }
+        public CallType CallType { get; set; }
+        public int ProjectId { get; set; }
+        /// <summary>The target's objectives must be up to date before the call is saved (unless it is a quote).</summary>
+        public bool EnableRelatedRecordObjectiveCreation { get; set; }
+        /// <summary>The web pages the call's files page offers.</summary>
+        public List<CallLink> Links { get; set; } = new List<CallLink>();
     }
 }

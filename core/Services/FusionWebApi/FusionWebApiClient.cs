@@ -189,6 +189,25 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi
             }
         }
 
+        /// <summary>GET api/reports/FILE (the PDF) with the session token as bearer, or {code} as DownloadDataSet.</summary>
+        public async Task<(SyncCode Code, byte[] Pdf)> DownloadReport(string token, string file)
+        {
+            try
+            {
+                using var request = new HttpRequestMessage(HttpMethod.Get, new Uri(new Uri(AppSettings.ApiUrl.TrimEnd('/') + "/"), "api/reports/" + Uri.EscapeDataString(file)));
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token ?? "");
+                using var response = await Http.SendAsync(request).ConfigureAwait(false);
+                if (response.StatusCode == HttpStatusCode.OK)
+                    return (SyncCode.Success, await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
+                var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                return (CodeOf(body, response.StatusCode == HttpStatusCode.Unauthorized ? SyncCode.UNAUTHORISED : SyncCode.UNKNOWN), null);
+            }
+            catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
+            {
+                return (SyncCode.ConnectionError, null);
+            }
+        }
+
         private static Task<(HttpStatusCode Status, string Body)> Post(string path, object content, string token)
             => Send(HttpMethod.Post, path, content, token);
 

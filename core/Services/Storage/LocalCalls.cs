@@ -41,6 +41,42 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
             store.Write(LocalStore.OpenCallsFile, records);
         }
 
+        /// <summary>Leaves the call incomplete: it is retained, and can't be saved until an answer changes.</summary>
+        public static void Retain(LocalStore store, int callId)
+        {
+            var records = Array(store, LocalStore.OpenCallsFile);
+            if (Record(records, callId) is JObject record)
+            {
+                record["retained"] = Answers(record);
+                store.Write(LocalStore.OpenCallsFile, records);
+            }
+        }
+
+        /// <summary>Whether the call was left incomplete and no answer has changed since.</summary>
+        public static bool IsRetained(LocalStore store, int callId) =>
+            Record(Array(store, LocalStore.OpenCallsFile), callId) is JObject record && (string)record["retained"] == Answers(record);
+
+        /// <summary>
+        /// Closes the open call for upload: its record (answers, related records, audits, observations) goes to the
+        /// closed calls with the day it was saved and the photos its answers name, each as {"file", "data" (base64)}.
+        /// </summary>
+        public static void Close(LocalStore store, int callId, DateTime saved)
+        {
+            var open = Array(store, LocalStore.OpenCallsFile);
+            if (Record(open, callId) is not JObject record)
+                return;
+            record.Remove();
+            record.Remove("retained");
+            record["saved"] = saved.ToString("yyyy-MM-dd HH:mm");
+            record["photos"] = new JArray(((JArray)record["answers"]).Select(a => (string)a["value"])
+                .Where(v => v != null && v.StartsWith(store.Folder) && System.IO.File.Exists(v))
+                .Select(v => new JObject { ["file"] = System.IO.Path.GetFileName(v), ["data"] = Convert.ToBase64String(System.IO.File.ReadAllBytes(v)) }));
+            var closed = Array(store, LocalStore.ClosedCallsFile);
+            closed.Add(record);
+            store.Write(LocalStore.OpenCallsFile, open);
+            store.Write(LocalStore.ClosedCallsFile, closed);
+        }
+
         /// <summary>Plans the call for that day in the data set (the rest of it is kept as it is); false when it holds no such call.</summary>
         public static bool SetPlannedStart(LocalStore store, int callId, DateTime day)
         {
@@ -97,6 +133,10 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
                 return new JArray();
             }
         }
+
+        private static JToken Record(JArray records, int callId) => records.FirstOrDefault(r => CallId(r) == callId);
+
+        private static string Answers(JObject record) => record["answers"]?.ToString(Newtonsoft.Json.Formatting.None) ?? "";
 
         private static int? CallId(JToken record) => (int?)(record as JObject)?.GetValue("callId", StringComparison.OrdinalIgnoreCase);
     }

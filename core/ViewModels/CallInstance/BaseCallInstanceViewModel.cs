@@ -1,11 +1,16 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
-using Zenvinex.Mobile.Fusion.Core.Services.Dashboard;
+using Zenvinex.Mobile.Fusion.Core.Services.Authentication;
+using Zenvinex.Mobile.Fusion.Core.Services.DialogService;
+using Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi;
+using Zenvinex.Mobile.Fusion.Core.Services.NativeFileReader;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 using Zenvinex.Mobile.Fusion.Core.Utils;
@@ -19,8 +24,6 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
     /// <summary>Base of the screens of a call at a target: the call's features and the side screens they open.</summary>
     public abstract class BaseCallInstanceViewModel : MvxViewModel
     {
-        private const string ReportsResourceCode = "Reports";
-
         protected BaseCallInstanceViewModel(LocalStore store)
         {
             Store = store;
@@ -63,7 +66,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
                 features[Constants.RELATED_RECORD_FEATURE_CONTACTS] = "ic_contacts";
             if (FieldviewStoreReference(TargetId) != "")
                 features[Constants.FIELDVIEW_FEATURE] = "ic_fieldview";
-            if (dataSet.ResourceLinks.Any(l => l.ResourceCode == ReportsResourceCode))
+            if (dataSet.TargetReports.Any(r => r.TargetId == TargetId))
                 features[Constants.USER_TARGET_REPORTS] = "ic_reports";
             features[Constants.CALL_SUMMARY] = "ic_summary";
             if (call?.IsFocusSkusEnabled == true)
@@ -74,12 +77,26 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
         public void OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier type) =>
             Navigation.Navigate<RelatedRecordsHolderViewModel, RelatedRecordsTab>(new RelatedRecordsTab(CallId, type));
 
-        /// <summary>Opens the reports app of the data set's resource links.</summary>
-        public void OnUserTargetReportButtonClick()
+        /// <summary>
+        /// Downloads the user's report on the call's target (a PDF) into the app's folder and opens it in the
+        /// device's PDF viewer; the web API's refusal is shown instead.
+        /// </summary>
+        public async Task OnUserTargetReportButtonClick()
         {
-            var reports = Store.ReadDataSet().ResourceLinks.FirstOrDefault(l => l.ResourceCode == ReportsResourceCode);
-            if (reports != null)
-                Mvx.IoCProvider.Resolve<IExternalMobileAppService>().OpenApp(reports.PackageName);
+            var report = Store.ReadDataSet().TargetReports.FirstOrDefault(r => r.TargetId == TargetId);
+            if (report == null)
+                return;
+            var token = Store.Read<UserSession>(LocalStore.SessionFile)?.Token;
+            var (code, pdf) = await Mvx.IoCProvider.Resolve<FusionWebApiClient>().DownloadReport(token, report.File);
+            if (code != SyncCode.Success)
+            {
+                await Mvx.IoCProvider.Resolve<IDialogService>().ShowAlertAsync("The report could not be downloaded (" + code + ").", "Target report", "OK", null, false);
+                return;
+            }
+            var path = Path.Combine(Store.Folder, "reports", Path.GetFileName(report.File));
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, pdf);
+            Mvx.IoCProvider.Resolve<INativeFileReaderService>().OpenPDFFile(path, Constants.FILE_PROVIDER);
         }
 
         public void OpenCallSummaryPage() => Navigation.Navigate<CallCompletionSummaryViewModel, int>(CallId);
@@ -88,7 +105,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
 
         public void DisplayPromptsScreen() => Navigation.Navigate<PromptsListViewModel, int>(CallId);
 
-        public void OpenFilesPage(string path) => Navigation.Navigate<FileListViewModel, string>(path);
+        public void OpenFilesPage(string path) => Navigation.Navigate<FileListViewModel, FilesRequest>(new FilesRequest(CallId, path));
 
         /// <summary>Marks the answer audited in the call, tells the screens, and opens the call's audit.</summary>
         public void ShowAuditScreen(OnAuditAnswerMessage message)

@@ -16,7 +16,6 @@ using MvvmCross.Platforms.Android.Views;
 using MvvmCross.ViewModels;
 
 using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.MainMenu;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
 
 using Zenvinex.Mobile.Fusion.Android;

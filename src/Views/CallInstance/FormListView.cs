@@ -27,7 +27,7 @@ using Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordsFragments.ObjectiveFrag
 using Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordsFragments.ObservationFragments;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Calls;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Content.Prompts;
-using Zenvinex.Mobile.Fusion.Core.Services;
+using Zenvinex.Mobile.Fusion.Core.Services.RelatedRecordsService;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.Utils;

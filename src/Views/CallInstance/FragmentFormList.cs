@@ -2,7 +2,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using Zenvinex.Mobile.Fusion.Android.Views.TemplateSelectors.RowTypes;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;

@@ -52,6 +52,14 @@ namespace Android.App
 
         public virtual void Finish() => AndroidHost.Current.FinishActivity(this);
 
+        /// <summary>Makes the activity anew from its intent, in its place.</summary>
+        public void Recreate()
+        {
+            var intent = Intent;
+            Finish();
+            StartActivity(intent);
+        }
+
         public virtual void OnBackPressed() => Finish();
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)

@@ -1,12 +1,27 @@
+using System.Collections.Generic;
+using System.Linq;
 using MvvmCross.ViewModels;
+using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.Prompts
 {
-    /// <summary>The prompts of a call (the parameter); its list comes with the prompts screen.</summary>
+    /// <summary>The prompts of a call's target (the parameter is the call id).</summary>
     public class PromptsListViewModel : MvxViewModel<int>
     {
-        public int CallId { get; private set; }
+        private readonly LocalStore _store;
 
-        public override void Prepare(int callId) => CallId = callId;
+        public PromptsListViewModel(LocalStore store)
+        {
+            _store = store;
+        }
+
+        public List<string> Prompts { get; private set; }
+
+        public override void Prepare(int callId)
+        {
+            var dataSet = _store.ReadDataSet();
+            var targetId = dataSet.Calls.FirstOrDefault(c => c.Id == callId)?.TargetId;
+            Prompts = dataSet.Targets.FirstOrDefault(t => t.Id == targetId)?.Prompts ?? new List<string>();
+        }
     }
 }

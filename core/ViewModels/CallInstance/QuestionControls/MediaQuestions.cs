@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using MvvmCross;
 using MvvmCross.Commands;
+using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using Zenvinex.Mobile.Fusion.Core.Services.Image;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
@@ -47,6 +48,13 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.QuestionControls.P
             var photo = await Xamarin.Essentials.MediaPicker.CapturePhotoAsync();
             if (photo != null)
                 Answer = await PhotoProcessor.Process(photo.FullPath, Path.Combine(Store.Folder, "photos", Key.CallId + "-" + ModelId + ".jpg"));
+        });
+
+        /// <summary>The thumbnail opens the photo full screen.</summary>
+        public IMvxCommand ExpandPhotoCommand => new MvxCommand(() =>
+        {
+            if (!string.IsNullOrEmpty(Answer))
+                Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<ExpandedPictureViewModel, string>(Answer);
         });
     }
 

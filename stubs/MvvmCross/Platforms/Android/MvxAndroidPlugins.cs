@@ -40,11 +40,29 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
 namespace MvvmCross.DroidX.RecyclerView
 {
-    /// <summary>Only what the head names so far: ItemsSource is kept; the bound adapter comes with the screens that list items.</summary>
+    /// <summary>A list whose rows are its MvxItemTemplate layout bound to each item of ItemsSource, made when the items are set.</summary>
     public partial class MvxRecyclerView : AndroidX.RecyclerView.Widget.RecyclerView
     {
-        public MvxRecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        private readonly int _templateId;
+        private IEnumerable _itemsSource;
 
-        public IEnumerable ItemsSource { get; set; }
+        public MvxRecyclerView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            var template = attrs.GetAttributeValue(MvvmCross.Platforms.Android.Binding.MvxAndroidBindingResource.ResAutoNamespace, "MvxItemTemplate");
+            _templateId = template == null ? 0 : context.Resources.GetIdentifier(template, "layout", null);
+        }
+
+        public IEnumerable ItemsSource
+        {
+            get => _itemsSource;
+            set
+            {
+                _itemsSource = value;
+                RemoveAllViews();
+                if (_templateId != 0 && value != null)
+                    foreach (var item in value)
+                        AddView(new MvvmCross.Platforms.Android.Binding.Views.MvxListItemView(Context, _templateId, item));
+            }
+        }
     }
 }
