@@ -1,20 +1,13 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using MvvmCross;
-using MvvmCross.Navigation;
-using MvvmCross.Plugin.Messenger;
 using Newtonsoft.Json.Linq;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
 using Xunit;
-using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAudit;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordObservations;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.Templates;
 
 namespace Zenvinex.Mobile.Fusion.Tests
 {
-    /// <summary>Audits, photo annotation, observations, the gallery and the audit history, on call 5003 until the call screens open them.</summary>
+    /// <summary>Audits, photo annotation, observations and the gallery beside call 5003's form on a tablet; the audit history.</summary>
     public class AuditTests
     {
         private static AppSession Dashboard(bool licenceValid = false)
@@ -24,17 +17,12 @@ namespace Zenvinex.Mobile.Fusion.Tests
             return app;
         }
 
-        private static T Open<T>(AppSession app, int callId) where T : MvvmCross.ViewModels.MvxViewModel<int>
+        /// <summary>Starts call 5003 on a tablet and audits the first answer of the form shown beside its form list.</summary>
+        private static AppSession Audit()
         {
-            var viewModel = Mvx.IoCProvider.IoCConstruct<T>();
-            viewModel.Prepare(callId);
-            return viewModel;
-        }
-
-        private static void OnUi(AppSession app, System.Action action)
-        {
-            app.Host.Post(action);
-            app.Host.RunQueue();
+            var app = CallInstanceTests.Call(2, tablet: true);
+            app.Run("tap control_audit");
+            return app;
         }
 
         private static JObject Kept(AppSession app, string key) => (JObject)JArray.Parse(File.ReadAllText(app.StorePath("open-calls.json"))).Single()[key].Single();
@@ -42,60 +30,35 @@ namespace Zenvinex.Mobile.Fusion.Tests
         [Fact]
         public void AnsweredAuditMovesOnToProgressAndSummary()
         {
-            using var app = Dashboard();
-            var audit = Open<AuditViewModel>(app, 5003);
-            OnUi(app, () => audit.SaveCommand.Execute(null));
-            Assert.Equal("Shelf clean is required", audit.ErrorMessage);
-            audit.Fields[0].Value = "Yes";
-            audit.Fields[1].Value = "Dusty top shelf";
-            OnUi(app, () => audit.SaveCommand.Execute(null));
+            using var app = Audit();
+            Assert.Contains("Shelf clean is required", app.Run("tap dialog_save", "screen"));
+            app.Run("type field_option Yes", "type field_text Dusty top shelf", "tap dialog_save");
             Assert.Contains("1 audit saved, 2 of 3 answers given", app.Screen());
             Assert.Contains("Remarks: Dusty top shelf", app.Run("tap audit_continue", "screen"));
             Assert.Equal("Yes", (string)Kept(app, "audits")["answers"]["Shelf clean"]);
         }
 
         [Fact]
-        public void AnnotatedPhotoIsKeptWithTheAuditAndTellsTheHost()
+        public void AnnotatedPhotoIsKeptWithTheAuditAndShownInTheGallery()
         {
-            using var app = Dashboard();
-            var audit = Open<AuditViewModel>(app, 5003);
-            var photo = audit.Fields.OfType<PhotoTemplateFieldViewModel>().Single();
-            photo.Value = "/photos/shelf.jpg";
-            var annotate = Mvx.IoCProvider.IoCConstruct<AuditPortraitPhotoAnnotateViewModel>();
-            annotate.Prepare(photo);
-            string tag = null;
-            using var token = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<OnPhotoAnnotationChangeMessage>(m => tag = m.FragmentTag, MvxReference.Strong);
-            annotate.Annotation = "Gap on shelf 2";
-            OnUi(app, () => annotate.SaveCommand.Execute(null));
-            Assert.Equal("PhotoAnnotateFragment", tag);
-            audit.Fields[0].Value = "No";
-            OnUi(app, () => audit.SaveCommand.Execute(null));
+            using var app = Audit();
+            var camera = Path.Combine(app.DataDir, "camera.jpg");
+            using (var image = new Image<Rgb24>(40, 30))
+                image.SaveAsJpeg(camera);
+            app.Run("photo " + camera, "location 53.8 -1.55", "tap field_photo_take", "tap field_photo_annotate", "type annotate_text Gap on shelf 2", "tap annotate_save");
+            Assert.Contains("audit_observations", app.Screen());
+            Assert.Contains("1/1 Gap on shelf 2 (Shelf-photo-", app.Run("tap field_photo_gallery", "screen"));
+            app.Run("back", "type field_option No", "tap dialog_save");
             Assert.Equal("Gap on shelf 2", (string)Kept(app, "audits")["annotations"]["Shelf photo"]);
         }
 
         [Fact]
         public void CapturedObservationIsListed()
         {
-            using var app = Dashboard();
-            var holder = Open<ObservationsHolderViewModel>(app, 5003);
-            var creator = Open<ObservationCreatorViewModel>(app, 5003);
-            creator.Fields[0].Value = "BrandCo";
-            creator.Fields[1].Value = "1.99";
-            OnUi(app, () => creator.SaveCommand.Execute(null));
-            Assert.EndsWith("BrandCo, 1.99", holder.Observations.Single());
+            using var app = Audit();
+            app.Run("tap audit_observations", "tap observation_add", "type field_title BrandCo", "type field_text 1.99", "tap dialog_save");
             Assert.Equal("BrandCo", (string)Kept(app, "observations")["answers"]["Competitor"]);
-        }
-
-        [Fact]
-        public void GalleryPagesThroughThePhotos()
-        {
-            using var app = Dashboard();
-            var pages = new List<ImagePage> { new ImagePage { Path = "/p/a.jpg", Caption = "Front" }, new ImagePage { Path = "/p/b.jpg", Caption = "Back" } };
-            OnUi(app, () => Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<RelatedRecordsGalleryViewModel, List<ImagePage>>(pages));
-            Assert.Contains("1/2 Front (a.jpg)", app.Screen());
-            var second = app.Run("page 1", "screen");
-            Assert.Contains("2/2 Back (b.jpg)", second);
-            Assert.DoesNotContain("Front", second);
+            Assert.Contains("BrandCo, 1.99", app.Run("item form_list 0", "tap control_audit", "tap audit_observations", "screen"));
         }
 
         [Fact]

@@ -1,36 +1,23 @@
 using System;
 using System.IO;
 using System.Linq;
-using MvvmCross;
 using Newtonsoft.Json.Linq;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Metadata.Profiles.Exif;
 using SixLabors.ImageSharp.PixelFormats;
 using Xunit;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance;
 
 namespace Zenvinex.Mobile.Fusion.Tests
 {
-    /// <summary>Call 5003's forms (1: a plain form, 2: a grid), opened as the form list does until it has its screen.</summary>
+    /// <summary>Call 5003's forms (1: a plain form, 2: a grid), opened from its form list.</summary>
     public class QuestionnaireTests
     {
+        /// <summary>Starts call 5003 and opens the form from its form list.</summary>
         private static AppSession Form(int formId, bool tablet = false)
         {
-            var app = new AppSession(tablet, syncedUser: "anna");
-            app.SignIn("anna", "anna-pass-1");
-            Enter(app, formId);
+            var app = CallInstanceTests.Call(2, tablet);
+            app.Run("item form_list " + (formId - 1));
             return app;
-        }
-
-        private static void Enter(AppSession app, int formId)
-        {
-            app.Host.Post(() =>
-            {
-                var forms = Mvx.IoCProvider.IoCConstruct<FormListViewModel>();
-                forms.Prepare(5003);
-                forms.EnterForm(formId);
-            });
-            app.Host.RunQueue();
         }
 
         private static JObject Answer(AppSession app, int questionId, int? itemId = null) =>
@@ -63,7 +50,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
             using var app = Form(2, tablet);
             app.Run("tap landing_by_question", "item grid_questions 0", "type control_numeric_answer 4");
             Assert.Equal("4", (string)Answer(app, 21, 201)["value"]);
-            Enter(app, 2);
+            app.Run(tablet ? new[] { "back" } : new[] { "back", "back", "item form_list 1" });
             var item = app.Run("tap landing_by_item", "item grid_items 1", "screen");
             Assert.Contains("Orchard Cider 4x440ml", item);
             app.Run("check control_yesno_answer");

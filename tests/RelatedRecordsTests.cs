@@ -1,22 +1,18 @@
 using System.IO;
 using System.Linq;
-using MvvmCross;
-using MvvmCross.Navigation;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords;
 
 namespace Zenvinex.Mobile.Fusion.Tests
 {
-    /// <summary>A call's related records, opened on call 5003 (target 1003) until the call screens open the holder.</summary>
+    /// <summary>A call's related records, opened from the drawer of call 5003 (target 1003).</summary>
     public class RelatedRecordsTests
     {
-        private static AppSession Holder(LocalRelatedRecordTypeIdentifier type, bool tablet = false)
+        /// <summary>Starts call 5003 and opens its records of that type (Notes or Objectives) from the call's drawer.</summary>
+        private static AppSession Holder(string type, bool tablet = false)
         {
-            var app = new AppSession(tablet, syncedUser: "anna");
-            app.SignIn("anna", "anna-pass-1");
-            app.Host.Post(() => Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<RelatedRecordsHolderViewModel, RelatedRecordsTab>(new RelatedRecordsTab(5003, type)));
-            app.Host.RunQueue();
+            var app = CallInstanceTests.Call(2, tablet);
+            app.Run("tap features_button", "menu " + type);
             return app;
         }
 
@@ -27,7 +23,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
         [InlineData(true)]
         public void ObjectiveCreatedInTheNewTabIsKeptInTheCall(bool tablet)
         {
-            using var app = Holder(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective, tablet);
+            using var app = Holder("Objectives", tablet);
             Assert.Contains("Extend shelf space", app.Screen());
             app.Run("tab 1", "tap button_create_record", "type field_title Window display", "type field_date 2025-13-01", "tap dialog_save");
             Assert.Contains("DueDate must be a date as yyyy-mm-dd", app.Screen());
@@ -41,7 +37,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
         [Fact]
         public void ObjectiveStatusChangeNeedsAComment()
         {
-            using var app = Holder(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
+            using var app = Holder("Objectives");
             Assert.Contains("No changes detected", app.Run("tap button_objective_status", "tap objective_status_save"));
             Assert.Contains("You must enter a comment before saving", app.Run("item status_options 1", "tap objective_status_save"));
             app.Run("type status_comment Space agreed", "tap objective_status_save", "tap alert_dialog_positive_button");
@@ -54,7 +50,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
         [Fact]
         public void NewNoteIsDeletedAfterConfirm()
         {
-            using var app = Holder(LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote);
+            using var app = Holder("Notes");
             app.Run("tab 1", "tap button_create_record", "tap dialog_save");
             Assert.Contains("Title is required", app.Screen());
             app.Run("type field_title Back door", "tap dialog_save");
@@ -68,7 +64,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
         [Fact]
         public void ContactAmendedAfterSwitchingType()
         {
-            using var app = Holder(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
+            using var app = Holder("Notes");
             app.Run("tap button_records_container", "menu Contacts");
             Assert.Contains("Sam Reed", app.Screen());
             app.Run("tap button_amend_contact", "type field_title_option Buyer", "type field_first 0113", "type field_second 496000", "tap dialog_save");

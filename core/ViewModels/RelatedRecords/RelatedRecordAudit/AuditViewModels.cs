@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 using Zenvinex.Mobile.Fusion.Core.Utils;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordObservations;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.Templates;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAudit
@@ -103,6 +104,9 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAud
         }
 
         protected override void Saved() => Navigation.Navigate<BasicAuditProgressViewModel, int>(CallId);
+
+        /// <summary>Opens the call's observations beside the audit.</summary>
+        public IMvxCommand ObservationsCommand => new MvxCommand(() => Navigation.Navigate<ObservationsHolderViewModel, int>(CallId));
     }
 
     /// <summary>Annotates an audit photo; done (saved or cancelled) tells the host to pop the screen.</summary>

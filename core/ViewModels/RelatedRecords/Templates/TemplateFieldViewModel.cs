@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.RelatedRecords;
+using Zenvinex.Mobile.Fusion.Core.Services.Image;
+using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.Templates.Contact;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.Templates
@@ -117,6 +121,15 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.Templates
         public IMvxCommand AnnotateCommand { get; set; }
 
         public IMvxCommand ViewPhotosCommand { get; set; }
+
+        /// <summary>Takes the photo with the camera, readied for upload as a question's photo is.</summary>
+        public IMvxCommand TakePhotoCommand => new MvxAsyncCommand(async () =>
+        {
+            var photo = await Xamarin.Essentials.MediaPicker.CapturePhotoAsync();
+            if (photo != null)
+                Value = await PhotoProcessor.Process(photo.FullPath,
+                    Path.Combine(Mvx.IoCProvider.Resolve<LocalStore>().Folder, "photos", Field.Name.Replace(' ', '-') + "-" + DateTime.Now.Ticks + ".jpg"));
+        });
 
         /// <summary>Shows the photo file again after it was annotated.</summary>
         public void RefreshSource() => RaisePropertyChanged(nameof(Value));
