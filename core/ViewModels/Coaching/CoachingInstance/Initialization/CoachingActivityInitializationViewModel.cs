@@ -1,38 +1,14 @@
 using MvvmCross.Navigation;
-using MvvmCross.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.Services.Assessments;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments.Initialization;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Coaching.CoachingInstance.Initialization
 {
-    /// <summary>Sets up the chosen coaching item's activity (resuming a stored one) once shown, then moves on to the activity's master screen.</summary>
-    public class CoachingActivityInitializationViewModel : MvxViewModel
+    /// <summary>Sets up the chosen coaching item's activity, then moves on to its master screen.</summary>
+    public class CoachingActivityInitializationViewModel : ActivityInitializationViewModel<CoachingActivityMasterViewModel>
     {
-        private readonly CoachingWork _work;
-        private readonly IMvxNavigationService _navigation;
-        private bool _isBusy;
-        private bool _started;
-
-        public CoachingActivityInitializationViewModel(CoachingWork work, IMvxNavigationService navigation)
+        public CoachingActivityInitializationViewModel(CoachingWork work, IMvxNavigationService navigation) : base(work.StartActivity, navigation)
         {
-            _work = work;
-            _navigation = navigation;
-        }
-
-        public bool IsBusy
-        {
-            get => _isBusy;
-            private set => SetProperty(ref _isBusy, value);
-        }
-
-        public override async void ViewAppeared()
-        {
-            if (_started)
-                return;
-            _started = true;
-            IsBusy = true;
-            _work.StartActivity();
-            await _navigation.Navigate<CoachingActivityMasterViewModel>();
-            IsBusy = false;
         }
     }
 }
