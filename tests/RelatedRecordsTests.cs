@@ -8,11 +8,13 @@ namespace Zenvinex.Mobile.Fusion.Tests
     /// <summary>A call's related records, opened from the drawer of call 5003 (target 1003).</summary>
     public class RelatedRecordsTests
     {
-        /// <summary>Starts call 5003 and opens its records of that type (Notes or Objectives) from the call's drawer.</summary>
+        /// <summary>Starts call 5003 and opens its records of that type from the call's drawer (Notes or Objectives), or switches to it (Contacts).</summary>
         private static AppSession Holder(string type, bool tablet = false)
         {
             var app = CallInstanceTests.Call(2, tablet);
-            app.Run("tap features_button", "menu " + type);
+            app.Run("tap features_button", "menu " + (type == "Contacts" ? "Notes" : type));
+            if (type == "Contacts")
+                app.Run("tap button_records_container", "menu Contacts");
             return app;
         }
 
@@ -62,15 +64,45 @@ namespace Zenvinex.Mobile.Fusion.Tests
         }
 
         [Fact]
-        public void ContactAmendedAfterSwitchingType()
+        public void ContactAmended()
         {
-            using var app = Holder("Notes");
-            app.Run("tap button_records_container", "menu Contacts");
+            using var app = Holder("Contacts");
             Assert.Contains("Sam Reed", app.Screen());
             app.Run("tap button_amend_contact", "type field_title_option Buyer", "type field_first 0113", "type field_second 496000", "tap dialog_save");
             var kept = Kept(app, "relatedRecords").Single();
             Assert.Equal("Buyer", (string)kept["Fields"]["Role"]);
             Assert.Equal("0113|496000", (string)kept["Fields"]["Phone"]);
+        }
+        [Fact]
+        public void ObjectiveAmendedFromItsRowAndItsCommentsRead()
+        {
+            using var app = Holder("Objectives");
+            Assert.Contains("#0: Agreed with the manager", app.Run("tap button_view_comments", "screen"));
+            app.Run("back", "item record_list 0", "type field_title Extend shelf space to 8 facings", "tap dialog_save");
+            var kept = Kept(app, "relatedRecords").Single();
+            Assert.Equal("Extend shelf space to 8 facings", (string)kept["Title"]);
+            Assert.False((bool)kept["IsNew"]);
+        }
+
+        [Theory]
+        [InlineData("Notes", "button_note_status", "Closed")]
+        [InlineData("Contacts", "button_contact_status", "Left")]
+        public void NoteAndContactStatusChangesAreKept(string type, string button, string status)
+        {
+            using var app = Holder(type);
+            app.Run("tap " + button, "item status_options 1", "type status_comment Checked on the visit", "tap dialog_save", "tap alert_dialog_positive_button");
+            Assert.Equal(status, (string)Kept(app, "relatedRecords").Single()["Status"]);
+        }
+
+        [Fact]
+        public void ContactCreatedInTheNewTab()
+        {
+            using var app = Holder("Contacts");
+            app.Run("tab 1", "tap button_create_record", "type field_title Ola Berg", "type field_title_option Buyer", "tap dialog_save");
+            Assert.Contains("Ola Berg", app.Screen());
+            var kept = Kept(app, "relatedRecords").Single();
+            Assert.Equal("Contact", (string)kept["Type"]);
+            Assert.True((bool)kept["IsNew"]);
         }
     }
 }
