@@ -254,15 +254,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 			}
 			else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_NOTE)
 			{
-				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Note);
+				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote);
 			}
 			else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_OBJECTIVE)
 			{
-				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Objective);
+				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
 			}
 			else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_CONTACTS)
 			{
-				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Contact);
+				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitContact);
 			}
 			else if (menuItem.TitleFormatted.ToString() == Constants.PROMPT_FEATURE)
 			{
@@ -334,7 +334,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 			var addObjective = (LinearLayout)_toolbarFooter.FindViewById(Resource.Id.related_record_objectives);
 			addObjective.Click += ((sender,e) =>
 			{
-				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Objective);
+				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
 			});
 
 			if (!activeFeatures.ContainsKey(Constants.RELATED_RECORD_FEATURE_OBJECTIVE))
@@ -343,7 +343,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 			var addNote = (LinearLayout)_toolbarFooter.FindViewById(Resource.Id.related_record_notes);
 			addNote.Click += ((sender, e) =>
 			{
-				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Note);
+				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote);
 			});
 			
 			if (!activeFeatures.ContainsKey(Constants.RELATED_RECORD_FEATURE_NOTE))
@@ -352,7 +352,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 			var addContact = (LinearLayout)_toolbarFooter.FindViewById(Resource.Id.related_record_contacts);
 			addContact.Click += ((sender, e) =>
 			{
-				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Contact);
+				ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitContact);
 			});
 			if (!activeFeatures.ContainsKey(Constants.RELATED_RECORD_FEATURE_CONTACTS))
 				addContact.Visibility = ViewStates.Gone;
@@ -727,14 +727,14 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 		public void OnViewNewNoteData(View v)
 		{
 			var basev = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
-			ViewNote(basev, LocalRelatedRecordTypeIdentifier.NewNote);
+			ViewNote(basev, LocalRelatedRecordTypeIdentifier.NewDataNote);
 		}
 
 		[Export]
 		public void OnViewCurrentNoteData(View v)
 		{
 			var basev = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
-			ViewNote(basev, LocalRelatedRecordTypeIdentifier.CurrentNote);
+			ViewNote(basev, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
 		}
 
 		private void ViewNote(View v, LocalRelatedRecordTypeIdentifier localRelatedRecordTypeIdentifier)

@@ -148,11 +148,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             else if (menuItem.TitleFormatted.ToString() == Constants.FILES_FEATURE)
                 OpenFilesPage();
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_NOTE)
-                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Note);
+                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote);
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_OBJECTIVE)
-                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Objective);
+                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_CONTACTS)
-                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Contact);
+                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitContact);
             else if (menuItem.TitleFormatted.ToString() == Constants.USER_TARGET_REPORTS)
                 ParentViewModel.OnUserTargetReportButtonClick();
             else if (menuItem.TitleFormatted.ToString() == Constants.PROMPT_FEATURE)

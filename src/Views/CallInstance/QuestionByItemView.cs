@@ -202,15 +202,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             }
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_NOTE)
             {
-                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Note);
+                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote);
             }
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_OBJECTIVE)
             {
-                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Objective);
+                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
             }
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_CONTACTS)
             {
-                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.Contact);
+                ParentViewModel.OpenRelatedRecordTab(LocalRelatedRecordTypeIdentifier.RecordTypeVisitContact);
             }
             else if (menuItem.TitleFormatted.ToString() == Constants.PROMPT_FEATURE)
             {
@@ -879,7 +879,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             var layout = v.Parent as RelativeLayout; // parent tag
             var layoutParentView = layout.Parent as RelativeLayout; // parent tag
-            ViewNote(layoutParentView, LocalRelatedRecordTypeIdentifier.NewNote);
+            ViewNote(layoutParentView, LocalRelatedRecordTypeIdentifier.NewDataNote);
         }
 
         [Export]
@@ -887,7 +887,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             var layout = v.Parent as RelativeLayout; // parent tag
             var layoutParentView = layout.Parent as RelativeLayout; // parent tag
-            ViewNote(layoutParentView, LocalRelatedRecordTypeIdentifier.CurrentNote);
+            ViewNote(layoutParentView, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
         }
 
         private void ViewNote(View v, Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.LocalRelatedRecordTypeIdentifier localRelatedRecordTypeIdentifier)

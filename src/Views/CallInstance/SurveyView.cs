@@ -119,13 +119,13 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             else if (menuItem.TitleFormatted.ToString() == Constants.PROMPT_FEATURE)
                 DisplayPromptsScreen();
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_NOTE)
-                ParentViewModel.OpenRelatedRecordTab(RelatedRecords.LocalRelatedRecordTypeIdentifier.Notes);
+                ParentViewModel.OpenRelatedRecordTab(RelatedRecords.LocalRelatedRecordTypeIdentifier.RecordTypeVisitNote);
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_OBJECTIVE)
-                ParentViewModel.OpenRelatedRecordTab(RelatedRecords.LocalRelatedRecordTypeIdentifier.Objectives);
+                ParentViewModel.OpenRelatedRecordTab(RelatedRecords.LocalRelatedRecordTypeIdentifier.RecordTypeVisitObjective);
             else if (menuItem.TitleFormatted.ToString() == Constants.FIELDVIEW_FEATURE)
                 _externalAppInteractorService.OpenFieldviewStoreDashboard(this, ParentViewModel, ParentViewModel.TargetId);   
             else if (menuItem.TitleFormatted.ToString() == Constants.RELATED_RECORD_FEATURE_CONTACTS)
-                ParentViewModel.OpenRelatedRecordTab(RelatedRecords.LocalRelatedRecordTypeIdentifier.Contacts);
+                ParentViewModel.OpenRelatedRecordTab(RelatedRecords.LocalRelatedRecordTypeIdentifier.RecordTypeVisitContact);
             else if (menuItem.TitleFormatted.ToString() == Constants.USER_TARGET_REPORTS)
                 ParentViewModel.OnUserTargetReportButtonClick();
             else if (menuItem.TitleFormatted.ToString() == Constants.CALL_SUMMARY)
