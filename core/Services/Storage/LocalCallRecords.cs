@@ -63,7 +63,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
             var call = Call(calls, callId);
             if (call == null)
             {
-                call = new JObject { ["callId"] = callId, ["answers"] = new JArray() };
+                call = LocalCalls.NewRecord(callId);
                 calls.Add(call);
             }
             if (call[key] is not JArray items)
@@ -73,26 +73,13 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
         }
 
         /// <summary>Whether the call was closed on the device (its work can no longer change).</summary>
-        public static bool IsClosed(LocalStore store, int callId) => Call(Read(store, LocalStore.ClosedCallsFile), callId) != null;
+        public static bool IsClosed(LocalStore store, int callId) => Call(LocalCalls.Array(store, LocalStore.ClosedCallsFile), callId) != null;
 
         private static List<JObject> Match(JArray items, string type, int id) =>
             items.OfType<JObject>().Where(i => (string)i["Type"] == type && (int?)i["Id"] == id).ToList();
 
-        private static JArray Open(LocalStore store) => Read(store, LocalStore.OpenCallsFile);
+        private static JArray Open(LocalStore store) => LocalCalls.Array(store, LocalStore.OpenCallsFile);
 
-        private static JArray Read(LocalStore store, string file)
-        {
-            try
-            {
-                return store.Read<JArray>(file) ?? new JArray();
-            }
-            catch (Newtonsoft.Json.JsonException)
-            {
-                return new JArray();
-            }
-        }
-
-        private static JObject Call(JArray calls, int callId) =>
-            calls.OfType<JObject>().FirstOrDefault(c => (int?)c.GetValue("callId", StringComparison.OrdinalIgnoreCase) == callId);
+        private static JObject Call(JArray calls, int callId) => LocalCalls.Record(calls, callId) as JObject;
     }
 }

@@ -37,7 +37,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
             var records = Array(store, LocalStore.OpenCallsFile);
             if (records.Any(record => CallId(record) == callId))
                 return;
-            records.Add(new JObject { ["callId"] = callId, ["answers"] = new JArray() });
+            records.Add(NewRecord(callId));
             store.Write(LocalStore.OpenCallsFile, records);
         }
 
@@ -122,7 +122,11 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
             return deleted;
         }
 
-        private static JArray Array(LocalStore store, string file)
+        /// <summary>A started call's record, before any work is kept in it.</summary>
+        internal static JObject NewRecord(int callId) => new JObject { ["callId"] = callId, ["answers"] = new JArray() };
+
+        /// <summary>The records of the file (open or closed calls); none when it is missing or unreadable.</summary>
+        internal static JArray Array(LocalStore store, string file)
         {
             try
             {
@@ -134,7 +138,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
             }
         }
 
-        private static JToken Record(JArray records, int callId) => records.FirstOrDefault(r => CallId(r) == callId);
+        internal static JToken Record(JArray records, int callId) => records.FirstOrDefault(r => CallId(r) == callId);
 
         private static string Answers(JObject record) => record["answers"]?.ToString(Newtonsoft.Json.Formatting.None) ?? "";
 
