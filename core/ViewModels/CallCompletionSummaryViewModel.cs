@@ -45,8 +45,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
         private List<object> Summary()
         {
             var dataSet = _store.ReadDataSet();
-            var targetId = dataSet.Calls.FirstOrDefault(c => c.Id == CallId)?.TargetId;
-            var target = dataSet.Targets.FirstOrDefault(t => t.Id == targetId);
+            var target = dataSet.TargetOf(CallId);
             var answers = LocalCallRecords.Items(_store, CallId, LocalAnswers.Answers).Where(a => !string.IsNullOrEmpty((string)a["value"])).ToList();
             var rows = new List<object> { new CallSummarySectionHeadingViewModel("Target"), new CallSummaryTargetViewModel(target?.Name, target?.Address), new CallSummarySectionHeadingViewModel("Results") };
             foreach (var form in dataSet.Forms)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Assessments;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Calls;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Content.ResourceLinks;
@@ -25,6 +26,13 @@ namespace Zenvinex.Mobile.Fusion.Core.DataCapture.Sync
         public List<DataSetTarget> Targets { get; set; } = new List<DataSetTarget>();
         /// <summary>The calls planned for the user.</summary>
         public List<DataSetCall> Calls { get; set; } = new List<DataSetCall>();
+
+        /// <summary>The target the call is made at; null when the data set holds no such call or target.</summary>
+        public DataSetTarget TargetOf(int callId)
+        {
+            var targetId = Calls.FirstOrDefault(c => c.Id == callId)?.TargetId;
+            return Targets.FirstOrDefault(t => t.Id == targetId);
+        }
         /// <summary>The assessments and coaching items of the user's assessment work.</summary>
         public List<PersonalAssessment> Assessments { get; set; } = new List<PersonalAssessment>();
         public List<CoachingItem> Coaching { get; set; } = new List<CoachingItem>();

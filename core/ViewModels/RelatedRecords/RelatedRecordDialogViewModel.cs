@@ -86,9 +86,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
         /// <summary>The target's records of the type (the target of the call in the data set).</summary>
         public static List<RelatedRecord> Targets(LocalStore store, int callId, string type)
         {
-            var dataSet = store.ReadDataSet();
-            var targetId = dataSet.Calls.FirstOrDefault(c => c.Id == callId)?.TargetId;
-            var target = dataSet.Targets.FirstOrDefault(t => t.Id == targetId);
+            var target = store.ReadDataSet().TargetOf(callId);
             if (target == null)
                 return new List<RelatedRecord>();
             return type == "Objective" ? target.Objectives : type == "Note" ? target.Notes : target.Contacts;

@@ -30,9 +30,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
         /// <summary>The tab's bundle holds the call id under "callid".</summary>
         public void Init(int callid)
         {
-            var dataSet = _store.ReadDataSet();
-            var targetId = dataSet.Calls.FirstOrDefault(c => c.Id == callid)?.TargetId;
-            var target = dataSet.Targets.FirstOrDefault(t => t.Id == targetId);
+            var target = _store.ReadDataSet().TargetOf(callid);
             if (target != null)
                 Records = _records(target);
         }

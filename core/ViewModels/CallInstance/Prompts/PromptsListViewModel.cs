@@ -19,9 +19,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.Prompts
 
         public override void Prepare(int callId)
         {
-            var dataSet = _store.ReadDataSet();
-            var targetId = dataSet.Calls.FirstOrDefault(c => c.Id == callId)?.TargetId;
-            Prompts = dataSet.Targets.FirstOrDefault(t => t.Id == targetId)?.Prompts ?? new List<string>();
+            Prompts = _store.ReadDataSet().TargetOf(callId)?.Prompts ?? new List<string>();
         }
     }
 }

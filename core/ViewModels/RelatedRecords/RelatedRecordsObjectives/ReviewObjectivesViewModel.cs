@@ -28,10 +28,8 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordsOb
 
         public override void Prepare(int callId)
         {
-            var dataSet = _store.ReadDataSet();
-            var targetId = dataSet.Calls.FirstOrDefault(c => c.Id == callId)?.TargetId;
             var changed = LocalCallRecords.Records(_store, callId, "Objective");
-            var objectives = (dataSet.Targets.FirstOrDefault(t => t.Id == targetId)?.Objectives ?? new())
+            var objectives = (_store.ReadDataSet().TargetOf(callId)?.Objectives ?? new())
                 .Select(o => (Core.DataCapture.RelatedRecords.RelatedRecord)changed.FirstOrDefault(c => c.Id == o.Id && !c.IsNew) ?? o);
             Objectives = objectives.Select(o => new ObjectiveReviewItem(o.Title, o.Status
                 + (o.DueDate == null ? "" : ", due " + o.DueDate.Value.ToString("yyyy-MM-dd") + (o.DueDate.Value.Date <= DateTime.Today && o.Status == "Open" ? " (overdue)" : "")))).ToList();
