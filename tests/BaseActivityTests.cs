@@ -21,6 +21,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
             var report = Path.Combine(app.DataDir, "report.pdf");
             File.WriteAllText(report, "%PDF-1.4");
             screen.OnOpenFile(new OpenFileMessage(this, report, true, "com.zenvinex.mobile.fusion.fileprovider"));
+            Assert.Contains("toast: Error opening attachment, please try again: No activity found", app.Screen());
+            app.Run("install application/pdf");
+            screen.OnOpenFile(new OpenFileMessage(this, report, true, "com.zenvinex.mobile.fusion.fileprovider"));
             Assert.Contains("intent: android.intent.action.VIEW content://com.zenvinex.mobile.fusion.fileprovider/root" + report + " application/pdf", app.Screen());
             screen.OnOpenFile(new OpenFileMessage(this, Path.Combine(app.DataDir, "report"), true, "com.zenvinex.mobile.fusion.fileprovider"));
             Assert.Contains("toast: Error opening attachment, please try again: Could not determine the attachment type", app.Screen());

@@ -111,8 +111,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
             File.WriteAllText(Path.Combine(files, "range.pdf"), "%PDF-1.4");
             var list = app.Run("tap features_button", "menu Files", "screen");
             Assert.Contains("#0: Spring range planogram", list);
-            Assert.Contains("intent: android.intent.action.VIEW https://planograms.example.com/spring", app.Run("item file_list 0"));
-            Assert.Contains("range.pdf application/pdf", app.Run("item file_list 1"));
+            Assert.Contains("toast: Error could not open the given URL : (https://planograms.example.com/spring)", app.Run("item file_list 0"));
+            Assert.Contains("intent: android.intent.action.VIEW https://planograms.example.com/spring", app.Run("install https", "item file_list 0"));
+            Assert.Contains("range.pdf application/pdf", app.Run("install application/pdf", "item file_list 1"));
         }
 
         [Fact]

@@ -209,8 +209,8 @@ namespace Android.Host
             var type = intent.Component?.Type;
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
-                // An app category (the email app) needs an installed app of that category.
-                if (intent.Categories.Contains(Intent.CategoryAppEmail) && PackageManager.ResolveActivity(intent) == null)
+                // Only an installed package, scheme, MIME type or category handles it; the home screen always resolves.
+                if (!intent.Categories.Contains(Intent.CategoryHome) && PackageManager.ResolveActivity(intent) == null)
                     throw new ActivityNotFoundException("No activity found to handle " + intent.Action);
                 StartedExternalIntents.Add(intent);
                 AddMessage("intent: " + string.Join(" ", new object[] { intent.Action, intent.Data, intent.Type, intent.Component?.ClassName }.Concat(intent.Categories).Where(part => part != null)));
@@ -377,9 +377,14 @@ namespace Android.Host
 
         internal IEnumerable<string> PendingPermissions => _pendingPermissionRequests.SelectMany(r => r.Permissions).Distinct();
 
+        // `ID:N` names the Nth visible view with that id, counted from 0.
         private View FindVisibleView(string idName, out string error)
         {
             error = null;
+            var skip = 0;
+            var colon = idName.LastIndexOf(':');
+            if (colon > 0 && int.TryParse(idName.Substring(colon + 1), out skip))
+                idName = idName.Substring(0, colon);
             var id = Resources.Table.IdOf("Id", idName);
             if (id == 0)
             {
@@ -387,7 +392,7 @@ namespace Android.Host
                 return null;
             }
             var content = TopWindowContent;
-            var view = content == null ? null : FindVisible(content, id);
+            var view = content == null ? null : FindVisible(content, id, ref skip);
             if (view == null)
                 error = content?.FindViewById(id) != null ? "error: " + idName + " is not visible" : "error: no view " + idName + " on screen";
             return view;
@@ -408,17 +413,17 @@ namespace Android.Host
             return null;
         }
 
-        private static View FindVisible(View view, int id)
+        private static View FindVisible(View view, int id, ref int skip)
         {
             if (view.Visibility != ViewStates.Visible)
                 return null;
-            if (view.Id == id)
+            if (view.Id == id && skip-- == 0)
                 return view;
             if (view is ViewGroup group)
             {
                 for (var i = 0; i < group.ChildCount; i++)
                 {
-                    var found = FindVisible(group.GetChildAt(i), id);
+                    var found = FindVisible(group.GetChildAt(i), id, ref skip);
                     if (found != null)
                         return found;
                 }
