@@ -78,7 +78,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
         public void AuditHistoryOnARefusedLicenceAsksToSignInAgain()
         {
             using var app = Dashboard();
-            Assert.Contains("reauth_sign_in_btn", app.Run("tap auditHistoryStatus", "screen"));
+            Assert.Contains("FragmentDialog over AuditHistoryLandingPageView", app.Run("tap auditHistoryStatus", "screen"));
         }
     }
 }

@@ -18,7 +18,8 @@ namespace Zenvinex.Mobile.Fusion.Tests
         public void DrawerMenuItemsGiveTabsPerContentContainer()
         {
             using var app = Dashboard();
-            var home = app.Screen();
+            var home = app.Run("network off", "screen");
+            Assert.Contains("offlineIndicator", home);
             Assert.Contains("[x] \"Home\"", home);
             Assert.Contains("[ ] \"Apps\"", home);
             Assert.Contains("#1: My Performance", app.Run("tap menuButton", "screen"));
@@ -56,6 +57,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
         {
             using var app = Dashboard();
             Assert.Contains("reauth_sign_in_btn", app.Run("tap image_start_dataSync", "screen"));
+            Assert.Contains("reauth_sign_in_btn", app.Run("tap reauth_cancel_btn", "tap menuButton", "item navigationMenuList 4", "back", "tap image_start_dataSync", "screen"));
         }
 
         [Fact]

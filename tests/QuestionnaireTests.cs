@@ -134,7 +134,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Equal((768, 1152), (photo.Width, photo.Height));
             Assert.Equal("FieldCam", photo.Metadata.ExifProfile.GetValue(ExifTag.Make).Value);
             Assert.Equal("GEOTAGGING_SUCCESSFUL", photo.Metadata.ExifProfile.GetValue(ExifTag.UserComment).Value.Text);
-            Assert.NotNull(photo.Metadata.ExifProfile.GetValue(ExifTag.GPSLatitude));
+            Assert.Equal("53/1 48/1 0/1000", string.Join(" ", photo.Metadata.ExifProfile.GetValue(ExifTag.GPSLatitude).Value.Select(r => r.Numerator + "/" + r.Denominator)));
         }
     }
 }

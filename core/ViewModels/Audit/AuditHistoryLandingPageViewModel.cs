@@ -83,7 +83,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Audit
 
         public IMvxCommand ShowReportCommand { get; }
 
-        public override Task Initialize() => LoadAudits();
+        public override void ViewAppeared() => _ = LoadAudits();
 
         private async Task LoadAudits()
         {

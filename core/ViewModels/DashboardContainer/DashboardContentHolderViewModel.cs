@@ -8,6 +8,7 @@ using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;
+using Plugin.Connectivity.Abstractions;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Dashboard;
 using Zenvinex.Mobile.Fusion.Core.Services.DialogService;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
@@ -204,13 +205,17 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
         public void AddNetworkConnectivityMonitoring()
         {
             IsMonitoringConnectivity = true;
+            CrossConnectivity.Current.ConnectivityChanged += OnConnectivityChanged;
             RefreshConnectivity();
         }
 
         public void RemoveNetworkConnectivityMonitoring()
         {
             IsMonitoringConnectivity = false;
+            CrossConnectivity.Current.ConnectivityChanged -= OnConnectivityChanged;
         }
+
+        private void OnConnectivityChanged(object sender, ConnectivityChangedEventArgs e) => RefreshConnectivity();
 
         private bool IsMonitoringConnectivity { get; set; }
 

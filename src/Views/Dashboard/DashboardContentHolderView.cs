@@ -447,5 +447,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
             base.OnStop();
             ViewModel.RemoveNetworkConnectivityMonitoring();
         }
+
+        /// <summary>
+        /// Screens opened from here register for the same dialogs, so this host registers again
+        /// whenever it is back on top.
+        /// </summary>
+        protected override void OnResume()
+        {
+            base.OnResume();
+            InitiatePresenter();
+        }
     }
 }

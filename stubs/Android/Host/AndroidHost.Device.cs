@@ -12,6 +12,9 @@ namespace Android.Host
 		/// <summary>Whether the device is online (`network on|off`); online by default.</summary>
 		public bool IsNetworkConnected { get; set; } = true;
 
+		/// <summary>Raised with the new state when the driver turns the network on or off.</summary>
+		public static event Action<bool> NetworkChanged;
+
 		/// <summary>Whether the caller runs on the host's UI thread.</summary>
 		public bool IsMainThread => IsUiThread;
 
@@ -47,6 +50,7 @@ namespace Android.Host
 					return "";
 				case "network":
 					IsNetworkConnected = argument != "off";
+					NetworkChanged?.Invoke(IsNetworkConnected);
 					return "";
 				case "sign":
 					return Sign(argument);

@@ -175,7 +175,7 @@ namespace Android.Media
 		{
 			var parts = value.Split('/');
 			if (parts.Length == 2)
-				return new Rational(uint.Parse(parts[0].Trim(), Inv), uint.Parse(parts[1].Trim(), Inv));
+				return new Rational(uint.Parse(parts[0].Trim(), Inv), uint.Parse(parts[1].Trim(), Inv), false);
 			return new Rational(double.Parse(value, Inv), true);
 		}
 	}
