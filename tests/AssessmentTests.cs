@@ -53,7 +53,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
             var master = Master(app);
             Assert.Contains("#6: Wrap-up", master);
             Assert.Contains("Abandon this assessment", master);
-            Assert.True(File.Exists(app.StorePath("assessment-activity.json")));
+            Assert.True(File.Exists(app.StorePath("assessment-activity-701.json")));
         }
 
         [Theory]
@@ -76,6 +76,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
             app.Run("item assessmentMasterList 1", "tap objectivePickScore");
             Assert.Contains("objectiveScore TextView \"3 Established\"", app.Run("item growthMapScores 2", "screen"));
             Assert.Contains("#1: Practical | 3.0", app.Run("item assessmentMasterList 0", "screen"));
+            app.Run("back", "tap menuButton", "item navigationMenuList 4", "item assessmentLandingPage 7", "tap overviewStartButton", "back", "tap menuButton", "item navigationMenuList 4");
+            Master(app);
+            Assert.Contains("objectiveScore TextView \"3 Established\"", app.Run("item assessmentMasterList 1", "screen"));
         }
 
         [Fact]
@@ -84,10 +87,10 @@ namespace Zenvinex.Mobile.Fusion.Tests
             using var app = Landing();
             Master(app);
             app.Run("item assessmentMasterList 2", "type objectiveComment Listens well");
-            Assert.Contains("Listens well", File.ReadAllText(app.StorePath("assessment-activity.json")));
+            Assert.Contains("Listens well", File.ReadAllText(app.StorePath("assessment-activity-701.json")));
             Assert.Contains("Remove the comment on Customer rapport?", app.Run("tap objectiveRemoveComment", "screen"));
             Assert.Contains("objectiveComment EditText \"\"", app.Run("tap removeCommentConfirm", "screen"));
-            Assert.DoesNotContain("Listens well", File.ReadAllText(app.StorePath("assessment-activity.json")));
+            Assert.DoesNotContain("Listens well", File.ReadAllText(app.StorePath("assessment-activity-701.json")));
         }
 
         [Fact]
@@ -157,9 +160,10 @@ namespace Zenvinex.Mobile.Fusion.Tests
             app.Run("item assessmentMasterList 6", "item wrapUpOutcomes 0");
             var review = app.Run("tap masterReview", "screen");
             Assert.Contains("Competent", review);
+            Assert.Contains("#0: Ben Carter | Field Sales Level 2 | InProgress", review);
             Assert.Contains("DashboardContentHolderView", app.Run("tap reviewUploadButton", "screen"));
             Assert.Equal(1, Uploads(app));
-            Assert.False(File.Exists(app.StorePath("assessment-activity.json")));
+            Assert.False(File.Exists(app.StorePath("assessment-activity-701.json")));
         }
 
         [Fact]

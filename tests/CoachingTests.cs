@@ -7,7 +7,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
     /// <summary>Coaching from the assessment landing page's coaching row (Ben Carter, anna's synced data set), on a tablet unless said.</summary>
     public class CoachingTests
     {
-        private const string ActivityFile = "coaching-activity.json";
+        private const string ActivityFile = "coaching-activity-801.json";
 
         private static AppSession Master(bool tablet = true, bool licenceValid = false)
         {
@@ -38,10 +38,11 @@ namespace Zenvinex.Mobile.Fusion.Tests
         public void FinishedConversationIsReadBackReadOnly()
         {
             using var app = Master();
-            app.Run("type coachingConversation Agreed to greet by name", "tap coachingFinishConversation");
+            app.Run("type coachingConversation Agreed to greet by name", "tap coachingFinishConversation", "back", "item assessmentLandingPage 8", "type coachingConversation Asks for the order");
             var again = app.Run("back", "item assessmentLandingPage 3", "screen");
             Assert.Contains("coachingConversation TextView \"Agreed to greet by name\"", again);
             Assert.DoesNotContain("coachingFinishConversation", again);
+            Assert.Contains("coachingConversation EditText \"Asks for the order\"", app.Run("back", "item assessmentLandingPage 8", "screen"));
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
     /// </summary>
     public class AssessmentWork
     {
-        public const string ActivityFile = "assessment-activity.json";
+        public static string ActivityFile(int id) => "assessment-activity-" + id + ".json";
         /// <summary>The growth map's scores, 1 to 4 in this order.</summary>
         public static readonly List<string> GrowthMap = new List<string> { "1 Emerging", "2 Developing", "3 Established", "4 Leading" };
         private readonly LocalStore _store;
@@ -43,7 +43,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
         /// <summary>Resumes the chosen assessment's stored activity, else starts one from the assessment.</summary>
         public void StartActivity()
         {
-            var stored = _store.Read<AssessmentInstance>(ActivityFile);
+            var stored = _store.Read<AssessmentInstance>(ActivityFile(Assessment.Id));
             Instance = stored?.AssessmentId == Assessment.Id ? stored : new AssessmentInstance
             {
                 AssessmentId = Assessment.Id,
@@ -61,7 +61,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
 
         public void Save()
         {
-            _store.Write(ActivityFile, Instance);
+            _store.Write(ActivityFile(Instance.AssessmentId), Instance);
             Changed?.Invoke();
         }
 
@@ -90,7 +90,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
             }
             if (code == SyncCode.Success && kind == "activity")
             {
-                _store.Delete(ActivityFile);
+                _store.Delete(ActivityFile(Instance.AssessmentId));
                 Instance = null;
             }
             return code;

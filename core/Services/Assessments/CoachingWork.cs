@@ -12,7 +12,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
     /// </summary>
     public class CoachingWork
     {
-        public const string ActivityFile = "coaching-activity.json";
+        public static string ActivityFile(int id) => "coaching-activity-" + id + ".json";
         private readonly LocalStore _store;
         private readonly AssessmentWork _assessments;
 
@@ -32,7 +32,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
         /// <summary>Resumes the chosen item's stored activity, else starts one on the item's topic and planned session.</summary>
         public void StartActivity()
         {
-            var stored = _store.Read<CoachingActivity>(ActivityFile);
+            var stored = _store.Read<CoachingActivity>(ActivityFile(Item.Id));
             Activity = stored?.CoachingId == Item.Id ? stored : new CoachingActivity
             {
                 CoachingId = Item.Id,
@@ -45,7 +45,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
 
         public void Save(bool listChanged = false)
         {
-            _store.Write(ActivityFile, Activity);
+            _store.Write(ActivityFile(Activity.CoachingId), Activity);
             if (listChanged)
                 Changed?.Invoke();
         }
@@ -56,7 +56,7 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Assessments
             var code = await _assessments.Upload("coaching", Activity, Item.Id);
             if (code == SyncCode.Success)
             {
-                _store.Delete(ActivityFile);
+                _store.Delete(ActivityFile(Activity.CoachingId));
                 Activity = null;
             }
             return code;
