@@ -38,14 +38,17 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Equal("Yes", (string)Kept(app, "audits")["answers"]["Shelf clean"]);
         }
 
-        [Fact]
-        public void AnnotatedPhotoIsKeptWithTheAuditAndShownInTheGallery()
+        [Theory]
+        [InlineData(40, 30)]
+        [InlineData(30, 40)]
+        public void AnnotatedPhotoIsKeptWithTheAuditAndShownInTheGallery(int width, int height)
         {
             using var app = Audit();
             var camera = Path.Combine(app.DataDir, "camera.jpg");
-            using (var image = new Image<Rgb24>(40, 30))
+            using (var image = new Image<Rgb24>(width, height))
                 image.SaveAsJpeg(camera);
-            app.Run("photo " + camera, "location 53.8 -1.55", "tap field_photo_take", "tap field_photo_annotate", "type annotate_text Gap on shelf 2", "tap annotate_save");
+            Assert.Equal(height > width, app.Run("photo " + camera, "location 53.8 -1.55", "tap field_photo_take", "tap field_photo_annotate", "screen").Contains("annotate_portrait"));
+            app.Run("type annotate_text Gap on shelf 2", "tap annotate_save");
             Assert.Contains("audit_observations", app.Screen());
             Assert.Contains("1/1 Gap on shelf 2 (Shelf-photo-", app.Run("tap field_photo_gallery", "screen"));
             app.Run("back", "type field_option No", "tap dialog_save");
@@ -56,9 +59,8 @@ namespace Zenvinex.Mobile.Fusion.Tests
         public void CapturedObservationIsListed()
         {
             using var app = Audit();
-            app.Run("tap audit_observations", "tap observation_add", "type field_title BrandCo", "type field_text 1.99", "tap dialog_save");
+            Assert.Contains("BrandCo, 1.99", app.Run("tap audit_observations", "tap observation_add", "type field_title BrandCo", "type field_text 1.99", "tap dialog_save", "screen"));
             Assert.Equal("BrandCo", (string)Kept(app, "observations")["answers"]["Competitor"]);
-            Assert.Contains("BrandCo, 1.99", app.Run("item form_list 0", "tap control_audit", "tap audit_observations", "screen"));
         }
 
         [Fact]

@@ -5,16 +5,14 @@ using Xunit;
 
 namespace Zenvinex.Mobile.Fusion.Tests
 {
-    /// <summary>A call's related records, opened from the drawer of call 5003 (target 1003).</summary>
+    /// <summary>A call's related records, opened from the drawer of call 5003 (target 1003), contacts from call 5002's.</summary>
     public class RelatedRecordsTests
     {
-        /// <summary>Starts call 5003 and opens its records of that type from the call's drawer (Notes or Objectives), or switches to it (Contacts).</summary>
+        /// <summary>Starts call 5003 (5002 for Contacts) and opens its records of that type from the call's drawer.</summary>
         private static AppSession Holder(string type, bool tablet = false)
         {
-            var app = CallInstanceTests.Call(2, tablet);
-            app.Run("tap features_button", "menu " + (type == "Contacts" ? "Notes" : type));
-            if (type == "Contacts")
-                app.Run("tap button_records_container", "menu Contacts");
+            var app = CallInstanceTests.Call(type == "Contacts" ? 1 : 2, tablet);
+            app.Run("tap features_button", "menu " + type);
             return app;
         }
 
@@ -26,7 +24,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
         public void ObjectiveCreatedInTheNewTabIsKeptInTheCall(bool tablet)
         {
             using var app = Holder("Objectives", tablet);
-            Assert.Contains("Extend shelf space", app.Screen());
+            var holder = app.Screen();
+            Assert.Contains("Extend shelf space", holder);
+            Assert.NotEqual(tablet, holder.Contains("button_records_container"));
             app.Run("tab 1", "tap button_create_record", "type field_title Window display", "type field_date 2025-13-01", "tap dialog_save");
             Assert.Contains("DueDate must be a date as yyyy-mm-dd", app.Screen());
             var screen = app.Run("type field_date 2025-04-01", "tap dialog_save", "screen");
@@ -53,14 +53,16 @@ namespace Zenvinex.Mobile.Fusion.Tests
         public void NewNoteIsDeletedAfterConfirm()
         {
             using var app = Holder("Notes");
-            app.Run("tab 1", "tap button_create_record", "tap dialog_save");
-            Assert.Contains("Title is required", app.Screen());
-            app.Run("type field_title Back door", "tap dialog_save");
+            var creator = app.Run("tab 1", "tap button_create_record", "tap dialog_save", "screen");
+            Assert.Contains("Title is required", creator);
+            Assert.Contains("Status | Open / Closed", creator);
+            Assert.Contains("Back door | Closed", app.Run("type field_title Back door", "type field_title:2 Closed", "tap dialog_save", "screen"));
             Assert.Contains("Back door", app.Run("tap button_view_note", "screen"));
             app.Run("back", "tap button_delete_record");
             Assert.Contains("Are you sure you want to delete this item?", app.Screen());
             Assert.DoesNotContain("Back door", app.Run("tap button1", "screen"));
             Assert.Empty(Kept(app, "relatedRecords"));
+            Assert.Contains("no menu item Contacts", app.Run("tap button_records_container", "menu Contacts"));
         }
 
         [Fact]
@@ -79,6 +81,8 @@ namespace Zenvinex.Mobile.Fusion.Tests
             using var app = Holder("Objectives");
             Assert.Contains("#0: Agreed with the manager", app.Run("tap button_view_comments", "screen"));
             app.Run("back", "item record_list 0", "type field_title Extend shelf space to 8 facings", "tap dialog_save");
+            app.Run("tap button_objective_status", "item status_options 1", "type status_comment Agreed", "tap objective_status_save", "tap alert_dialog_positive_button");
+            Assert.Contains("Extend shelf space to 8 facings | Open", app.Run("tap button_objective_status", "tap objective_status_reset", "tap alert_dialog_positive_button", "screen"));
             var kept = Kept(app, "relatedRecords").Single();
             Assert.Equal("Extend shelf space to 8 facings", (string)kept["Title"]);
             Assert.False((bool)kept["IsNew"]);

@@ -196,10 +196,12 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
             Save();
         }
 
-        /// <summary>Drops the call's change of the record: its status and comments are the target's again.</summary>
+        /// <summary>Drops the call's status change: the record's status and comments are the target's again.</summary>
         protected void ResetStatus()
         {
-            LocalCallRecords.Delete(Store, Request.CallId, Request.Type, Record.Id);
+            Record.Status = Original?.Status;
+            Record.Comments = Original?.Comments ?? new List<string>();
+            Save();
             SelectedStatus = Original?.Status;
             Comment = null;
         }

@@ -45,9 +45,9 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
 
         public RelatedRecordsCallHeader CallHeader { get; private set; }
 
-        public bool AllowObjectiveCreation => !LocalCallRecords.IsClosed(_store, CallId);
-        public bool AllowNoteCreation => AllowObjectiveCreation;
-        public bool AllowContactCreation => AllowObjectiveCreation;
+        public bool AllowObjectiveCreation => AllowNoteCreation && _store.ReadDataSet().Calls.FirstOrDefault(c => c.Id == CallId)?.EnableRelatedRecordObjectiveCreation == true;
+        public bool AllowNoteCreation => !LocalCallRecords.IsClosed(_store, CallId);
+        public bool AllowContactCreation => AllowNoteCreation;
 
         public override void Prepare(RelatedRecordsTab tab)
         {
@@ -56,11 +56,14 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
             CallHeader = new RelatedRecordsCallHeader { CallId = CallId, TargetId = _store.ReadDataSet().Calls.FirstOrDefault(c => c.Id == CallId)?.TargetId ?? 0 };
         }
 
-        /// <summary>The type titles of the menu: those the data set has a template for.</summary>
+        /// <summary>The type titles of the menu: those the call at the target enables and the data set has a template for.</summary>
         public IEnumerable<string> RelatedRecordsTypeList(int targetId, int callId)
         {
-            var types = _store.ReadDataSet().Templates.Select(t => t.Type).ToList();
-            return new[] { Service.OBJECTIVE, Service.NOTE, Service.CONTACT }.Where(title => types.Contains(Service.TypeOf(title)));
+            var dataSet = _store.ReadDataSet();
+            var call = dataSet.Calls.FirstOrDefault(c => c.Id == callId && c.TargetId == targetId);
+            var enabled = new[] { call?.EnableRelatedRecordObjectives == true, call?.EnableRelatedRecordNotes == true, call?.EnableRelatedRecordContacts == true };
+            var types = dataSet.Templates.Select(t => t.Type).ToList();
+            return new[] { Service.OBJECTIVE, Service.NOTE, Service.CONTACT }.Where((title, i) => enabled[i] && types.Contains(Service.TypeOf(title)));
         }
 
         public void ShowEditorModeObjectivesCreatorScreen(int recordId) => Open<ObjectiveCreatorViewModel>("Objective", recordId);

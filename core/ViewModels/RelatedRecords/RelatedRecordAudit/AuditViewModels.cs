@@ -69,7 +69,8 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAud
 
         private void Annotate(PhotoTemplateFieldViewModel photo)
         {
-            if (DeviceHelper.IsTabletIdiom)
+            var size = string.IsNullOrEmpty(photo.Value) ? default : MvvmCross.Mvx.IoCProvider.Resolve<Services.Image.IImageResizer>().GetSize(photo.Value);
+            if (size.Height <= size.Width)
                 Navigation.Navigate<AuditLandscapePhotoAnnotateViewModel, PhotoTemplateFieldViewModel>(photo);
             else
                 Navigation.Navigate<AuditPortraitPhotoAnnotateViewModel, PhotoTemplateFieldViewModel>(photo);

@@ -51,7 +51,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordObs
         protected override void Saved()
         {
             _messenger.Publish(new ReloadRelatedRecordsMessage(this));
-            Navigation.Close(this);
+            Navigation.Navigate<ObservationsHolderViewModel, int>(CallId);
         }
     }
 }

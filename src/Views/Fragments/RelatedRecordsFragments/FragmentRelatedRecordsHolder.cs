@@ -42,6 +42,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             }
 
             View view = this.BindingInflate(Resource.Layout.fragment_related_records_holder, null);
+            view.FindViewById(Resource.Id.haeder_call_buttons_toolbar).Visibility = ViewStates.Gone;
             // LoadViewPager reads _callId, so SetCallId must be called before the view is created
             // or every tab gets 0.
             LoadViewPager(view);
