@@ -36,10 +36,11 @@ namespace Zenvinex.Mobile.Fusion.Tests
         [Fact]
         public void AttributeFilterKeepsTheMatchingCallsUntilReset()
         {
-            using var app = CallFile();
+            using var app = CallFile(tablet: true);
             Assert.Contains("Convenience, Market, Supermarket", app.Run("tap attributeFilterButton", "screen"));
             var filtered = app.Run("type attributeFilterText market", "tap okbtn", "screen");
             Assert.Contains("\"1 call with market\"", filtered);
+            Assert.Contains("callTitle TextView \"Briggate Market\"", filtered);
             Assert.DoesNotContain("Northgate Superstore", filtered);
             Assert.Contains("\"3 calls\"", app.Run("tap resetFilterImageView", "screen"));
         }
@@ -62,16 +63,20 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Contains("Upload only 1 drafts", app.Run("tap uploadButtonFromDrafts", "screen"));
             Assert.Contains("1 call uploaded successfully", app.Run("tap upload_only", "screen"));
             Assert.False(File.Exists(app.StorePath("closed-calls.json")));
+            File.WriteAllText(app.StorePath("closed-calls.json"), "[{\"callId\":5002}]");
+            app.StopServer();
+            Assert.Contains("okbtn Button \"Retry\"", app.Run("tap okbtn", "tap uploadButtonFromDrafts", "tap upload_only", "screen"));
         }
 
-        [Fact]
-        public void ExpiredSessionAsksToSignInAgain()
+        [Theory]
+        [InlineData(false, "tap full_sync")]
+        [InlineData(true, "tap imageUpload")]
+        public void ExpiredSessionAsksToSignInAgain(bool tablet, string sync)
         {
-            using var app = CallFile(licenceValid: true);
+            using var app = CallFile(tablet, licenceValid: true);
             var session = app.StorePath("session.json");
             File.WriteAllText(session, Regex.Replace(File.ReadAllText(session), "\"Token\": \"[^\"]*\"", "\"Token\": \"expired\""));
-            app.Run("tap full_sync", "tap syncBackButton");
-            Assert.Contains("reauth_sign_in_btn", app.Run("tap full_sync", "screen"));
+            Assert.Contains("reauth_sign_in_btn", app.Run(sync, "screen"));
         }
 
         [Theory]
@@ -104,8 +109,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
         public void PlannedDateStaysWithinTheCallsRange(string picked, string planned)
         {
             using var app = CallFile();
-            app.Run("item callList 1", "tap planCallButton", "date " + picked, "tap okbtn");
-            Assert.Contains("planCallButton Button \"" + planned + "\"", app.Screen());
+            var landing = app.Run("item callList 1", "tap planCallButton", "date " + picked, "tap okbtn", "screen");
+            Assert.Contains("planCallButton Button \"" + planned + "\"", landing);
+            Assert.Contains("callPlannedStart TextView \"" + planned + "\"", landing);
             Assert.Contains(planned, app.Run("back", "screen"));
         }
 

@@ -77,7 +77,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
         /// run it off the UI thread). The check is the same for a new install. A refused token marks
         /// the session as needing reauthentication.
         /// </summary>
-        public SyncCode UpgradeResponseRequest(bool isNewApplicationInstall)
+        public virtual SyncCode UpgradeResponseRequest(bool isNewApplicationInstall)
         {
             var session = Store.Read<UserSession>(LocalStore.SessionFile);
             if (string.IsNullOrEmpty(session?.Token))
@@ -108,7 +108,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
         /// Uploads the closed calls, then downloads the user's data set and keeps it exactly as served.
         /// Never throws: a failure comes back as a SyncLog with SyncSuccess false.
         /// </summary>
-        public async Task<SyncLog> SyncData()
+        public virtual async Task<SyncLog> SyncData()
         {
             IsBusy = true;
             SyncStatusMessage = "Connecting to Fusion...";
@@ -150,7 +150,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels
         /// Sends the closed calls the app holds, without downloading. A retry (isRetry) sends the
         /// same calls again, as they are kept until the web API has received them. Never throws.
         /// </summary>
-        public async Task<SyncLog> UploadOnly(bool isRetry)
+        public virtual async Task<SyncLog> UploadOnly(bool isRetry)
         {
             IsBusy = true;
             try

@@ -7,6 +7,7 @@ using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Calls;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Modules.Filter;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
 using Zenvinex.Mobile.Fusion.Core.Services.DialogService;
 using Zenvinex.Mobile.Fusion.Core.Services.FusionWebApi;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
@@ -22,6 +23,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
     public class CallHeaderListViewModel : DataSyncViewModel
     {
         private readonly GroupingProperties _grouping = new GroupingProperties();
+        private readonly IMvxMessenger _messenger;
         private List<CallHeader> _calls = new List<CallHeader>();
         private bool _hasCalls;
         private string _callListSummary;
@@ -31,6 +33,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
         public CallHeaderListViewModel(LocalStore store, FusionWebApiClient webApi, IMvxNavigationService navigation, IDialogService dialogService, IMvxMessenger messenger)
             : base(store, webApi, navigation, dialogService)
         {
+            _messenger = messenger;
             GroupByCommand = new MvxCommand<string>(key =>
             {
                 _grouping.GroupBy = key;
@@ -125,7 +128,28 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
         {
             _grouping.Attribute = AttributeFilter?.Trim();
             LoadCallList();
+            _messenger.Publish(new DismissDialogMessage(this));
         }
+
+        public override SyncCode UpgradeResponseRequest(bool isNewApplicationInstall) => ScreenCode(base.UpgradeResponseRequest(isNewApplicationInstall));
+
+        public override async Task<SyncLog> SyncData() => ScreenLog(await base.SyncData());
+
+        public override async Task<SyncLog> UploadOnly(bool isRetry) => ScreenLog(await base.UploadOnly(isRetry));
+
+        private static SyncLog ScreenLog(SyncLog log)
+        {
+            log.SyncCode = ScreenCode(log.SyncCode);
+            return log;
+        }
+
+        /// <summary>The Call File reads a refused session as AuthenticationTokenExpired and a failed call upload as UploadData.</summary>
+        private static SyncCode ScreenCode(SyncCode code) => code switch
+        {
+            SyncCode.UNAUTHORISED or SyncCode.RefreshTokenNotFound => SyncCode.AuthenticationTokenExpired,
+            SyncCode.UploadFail => SyncCode.UploadData,
+            _ => code
+        };
 
         /// <summary>Reads the calls from the data set, filters and groups them.</summary>
         public void LoadCallList()

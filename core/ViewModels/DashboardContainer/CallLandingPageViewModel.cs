@@ -2,9 +2,11 @@ using System;
 using System.Linq;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
+using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Calls;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
+using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance;
 
@@ -15,12 +17,14 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
     {
         private readonly LocalStore _store;
         private readonly IMvxNavigationService _navigation;
+        private readonly IMvxMessenger _messenger;
         private CallHeader _activeCallHeader;
 
-        public CallLandingPageViewModel(LocalStore store, IMvxNavigationService navigation)
+        public CallLandingPageViewModel(LocalStore store, IMvxNavigationService navigation, IMvxMessenger messenger)
         {
             _store = store;
             _navigation = navigation;
+            _messenger = messenger;
             StartCallCommand = new MvxCommand(() => _ = _navigation.Navigate<InitializingCallLandingPageViewModel, int>(ActiveCallHeader.CallId));
         }
 
@@ -46,6 +50,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.DashboardContainer
                 return;
             LocalCalls.SetPlannedStart(_store, ActiveCallHeader.CallId, date.Date);
             Load(ActiveCallHeader.CallId);
+            _messenger.Publish(new CallPlannedMessage(this));
         }
 
         /// <summary>Back to the calls list.</summary>
