@@ -105,6 +105,7 @@ namespace Zenvinex.Mobile.Fusion.Android
             // call various registry.RegisterCustomBindingFactory<T> 
             // to register custom factories for various android.view.View-derived types
             registry.RegisterCustomBindingFactory<ImageView>("TintColor", view => new TintColorMvxTargetBinding(view));
+            registry.RegisterCustomBindingFactory<ImageView>("ImagePath", view => new ImagePathTargetBinding(view));
             // RegisterCustomBindingFactory is a shorthand for RegisterFactory with an
             // MvxCustomBindingFactory, so both registration styles below behave the same.
             registry.RegisterCustomBindingFactory<LinearLayout>("LinearLayoutRoundedBackground", view => new LinearLayoutRoundedBackgroundTargetBinding(view));

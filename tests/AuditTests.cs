@@ -47,7 +47,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
                 image.SaveAsJpeg(camera);
             app.Run("photo " + camera, "location 53.8 -1.55", "tap field_photo_take", "tap field_photo_annotate", "type annotate_text Gap on shelf 2", "tap annotate_save");
             Assert.Contains("audit_observations", app.Screen());
-            Assert.Contains("1/1 Gap on shelf 2 (Shelf-photo-", app.Run("tap field_photo_gallery", "screen"));
+            var gallery = app.Run("tap field_photo_gallery", "screen");
+            Assert.Contains("image ImageView picture " + app.StorePath("photos/Shelf-photo-"), gallery);
+            Assert.Contains("1/1 Gap on shelf 2 (Shelf-photo-", gallery);
             app.Run("back", "type field_option No", "tap dialog_save");
             Assert.Equal("Gap on shelf 2", (string)Kept(app, "audits")["annotations"]["Shelf photo"]);
         }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -21,6 +22,15 @@ namespace Zenvinex.Mobile.Fusion.Tests
 
         public static void Start(AppSession app, int row, int callFileMenuRow = 3) =>
             app.Run("tap menuButton", "item navigationMenuList " + callFileMenuRow, "item callList " + row, "tap startCallButton");
+
+        /// <summary>A 40x30 photo for the device's camera to give.</summary>
+        private static string Camera(AppSession app)
+        {
+            var camera = Path.Combine(app.DataDir, "camera.jpg");
+            using (var image = new Image<Rgb24>(40, 30))
+                image.SaveAsJpeg(camera);
+            return camera;
+        }
 
         private static JArray Calls(AppSession app, string file) =>
             File.Exists(app.StorePath(file)) ? JArray.Parse(File.ReadAllText(app.StorePath(file))) : new JArray();
@@ -86,19 +96,27 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Contains("save_call_submit", app.Run("tap submit_button", "screen"));
         }
 
-        [Fact]
-        public void SavedCallIsClosedAndUploadedFromHome()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SavedCallIsClosedAndUploadedFromHome(bool tablet)
         {
-            using var app = Call(1, licenceValid: true);
-            app.Run("item form_list 0", "type control_text_answer Priya Shah", "back");
+            using var app = Call(1, tablet, licenceValid: true);
+            app.Run("item form_list 0", "type control_text_answer Priya Shah");
+            if (tablet)
+                app.Run("tap control_audit", "photo " + Camera(app), "location 53.8 -1.55", "tap field_photo_take", "type field_option No", "tap dialog_save");
+            app.Run("back");
             Assert.Contains("Requested questions answered", app.Run("tap submit_button", "screen"));
             Assert.StartsWith("DashboardContentHolderView", app.Run("tap save_call_submit", "screen"));
             Assert.Empty(Calls(app, "open-calls.json"));
-            Assert.Equal("Priya Shah", (string)Calls(app, "closed-calls.json").Single()["answers"][0]["value"]);
+            var closed = Calls(app, "closed-calls.json").Single();
+            Assert.Equal("Priya Shah", (string)closed["answers"][0]["value"]);
+            var photos = tablet ? new[] { Convert.ToBase64String(File.ReadAllBytes((string)closed["audits"][0]["answers"]["Shelf photo"])) } : new string[0];
             var uploaded = app.Run("tap image_start_upload_required", "tap upload_dialog_positive_btn", "screen");
             Assert.Contains("1 call uploaded", uploaded);
             var stored = Directory.GetFiles(app.State.UploadsDir, "calls-*.json", SearchOption.AllDirectories).Single();
             Assert.Contains("Priya Shah", File.ReadAllText(stored));
+            Assert.Equal(photos, JArray.Parse(File.ReadAllText(stored)).Single()["photos"].Select(p => (string)p["data"]));
             Assert.False(File.Exists(app.StorePath("closed-calls.json")));
         }
 
@@ -142,12 +160,12 @@ namespace Zenvinex.Mobile.Fusion.Tests
         public void PhotoThumbnailOpensThePictureFullScreen()
         {
             using var app = Call(1);
-            var camera = Path.Combine(app.DataDir, "camera.jpg");
-            using (var image = new Image<Rgb24>(40, 30))
-                image.SaveAsJpeg(camera);
-            var picture = app.Run("item form_list 0", "photo " + camera, "location 53.8 -1.55", "tap control_photo_take", "tap control_photo_thumbnail", "screen");
-            Assert.Contains("expanded_picture_name TextView \"5002-1-10-.jpg\"", picture);
-            Assert.StartsWith("SurveyView", app.Run("back", "screen"));
+            var picture = app.Run("item form_list 0", "photo " + Camera(app), "location 53.8 -1.55", "tap control_photo_take", "tap control_photo_thumbnail", "screen");
+            var shown = "picture " + app.StorePath("photos/5002-1-10-.jpg") + " 1152x864";
+            Assert.Contains("expanded_picture ImageView " + shown + "\nexpanded_picture_name TextView \"5002-1-10-.jpg\"", picture);
+            var form = app.Run("back", "screen");
+            Assert.StartsWith("SurveyView", form);
+            Assert.Contains("#9: Photo of the display | Take photo | " + app.StorePath("photos/5002-1-10-.jpg") + " | " + shown, form);
         }
 
         [Theory]

@@ -135,6 +135,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Equal("FieldCam", photo.Metadata.ExifProfile.GetValue(ExifTag.Make).Value);
             Assert.Equal("GEOTAGGING_SUCCESSFUL", photo.Metadata.ExifProfile.GetValue(ExifTag.UserComment).Value.Text);
             Assert.NotNull(photo.Metadata.ExifProfile.GetValue(ExifTag.GPSLatitude));
+            var first = File.ReadAllBytes(kept);
+            app.Run("photo " + camera, "tap control_photo_take");
+            Assert.Equal(first, File.ReadAllBytes(kept));
         }
     }
 }

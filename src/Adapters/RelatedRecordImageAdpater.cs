@@ -1,4 +1,5 @@
 using Android.Content;
+using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using AndroidX.ViewPager.Widget;
@@ -24,6 +25,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Adapters
         {
             var page = LayoutInflater.From(_context).Inflate(Resource.Layout.item_related_record_image, container, false);
             page.FindViewById<TextView>(Resource.Id.imageCaption).Text = (position + 1) + "/" + _pages.Length + " " + _pages[position].Caption + " (" + System.IO.Path.GetFileName(_pages[position].Path) + ")";
+            page.FindViewById<ImageView>(Resource.Id.image).SetImageBitmap(BitmapFactory.DecodeFile(_pages[position].Path));
             container.AddView(page);
             return page;
         }

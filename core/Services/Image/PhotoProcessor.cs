@@ -32,8 +32,8 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Image
             using (var original = new MemoryStream(File.ReadAllBytes(target)))
                 File.WriteAllBytes(target, Mvx.IoCProvider.Resolve<IImageOrientationCorrector>().CorrectRotation(exif.Orientation ?? "0", original).ToArray());
 
-            var settings = Mvx.IoCProvider.Resolve<IRepository>().GetPhotoSettings();
             var photo = resizer.ResizeImage(PictureSource.Camera, target);
+            var settings = Mvx.IoCProvider.Resolve<IRepository>().GetPhotoSettings();
             for (var quality = settings.CompressionQualityAndroid - 10; photo.Data.Length / 1024 > settings.MaxImageFileSize && quality > 0; quality -= 10)
             {
                 photo.Data.Position = 0;

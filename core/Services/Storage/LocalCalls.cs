@@ -58,7 +58,8 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
 
         /// <summary>
         /// Closes the open call for upload: its record (answers, related records, audits, observations) goes to the
-        /// closed calls with the day it was saved and the photos its answers name, each as {"file", "data" (base64)}.
+        /// closed calls with the day it was saved and the photos its answers, audits and observations name, each as
+        /// {"file", "data" (base64)}.
         /// </summary>
         public static void Close(LocalStore store, int callId, DateTime saved)
         {
@@ -68,7 +69,8 @@ namespace Zenvinex.Mobile.Fusion.Core.Services.Storage
             record.Remove();
             record.Remove("retained");
             record["saved"] = saved.ToString("yyyy-MM-dd HH:mm");
-            record["photos"] = new JArray(((JArray)record["answers"]).Select(a => (string)a["value"])
+            record["photos"] = new JArray(record.SelectTokens("answers[*].value").Concat(record.SelectTokens("$['audits','observations'][*].answers.*"))
+                .Select(v => (v as JValue)?.Value as string)
                 .Where(v => v != null && v.StartsWith(store.Folder) && System.IO.File.Exists(v))
                 .Select(v => new JObject { ["file"] = System.IO.Path.GetFileName(v), ["data"] = Convert.ToBase64String(System.IO.File.ReadAllBytes(v)) }));
             var closed = Array(store, LocalStore.ClosedCallsFile);

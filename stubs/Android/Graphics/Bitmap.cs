@@ -30,6 +30,9 @@ namespace Android.Graphics
 		public int Width { get; }
 		public int Height { get; }
 
+		// The file it was decoded from, if any.
+		internal string SourceFile { get; set; }
+
 		public static Bitmap CreateBitmap(int width, int height, Config config)
 		{
 			return new Bitmap(new Image<Rgba32>(width, height));

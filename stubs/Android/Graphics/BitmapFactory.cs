@@ -13,12 +13,19 @@ namespace Android.Graphics
 			public Bitmap.Config InPreferredConfig { get; set; } = Bitmap.Config.Argb8888;
 		}
 
+		public static Bitmap DecodeFile(string pathName) => DecodeFile(pathName, null);
+
 		public static Bitmap DecodeFile(string pathName, Options opts)
 		{
 			if (!File.Exists(pathName))
 				return null;
 			using (var stream = File.OpenRead(pathName))
-				return DecodeStream(stream);
+			{
+				var bitmap = DecodeStream(stream);
+				if (bitmap != null)
+					bitmap.SourceFile = pathName;
+				return bitmap;
+			}
 		}
 
 		public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts)

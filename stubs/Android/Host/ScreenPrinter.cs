@@ -68,6 +68,8 @@ namespace Android.Host
                 if (textView.Text.Length == 0 && !string.IsNullOrEmpty(textView.Hint))
                     text.Append(" hint \"").Append(OneLine(textView.Hint)).Append('"');
             }
+            if (view is ImageView { ImageBitmap: { } bitmap })
+                text.Append(' ').Append(Picture(bitmap));
             if (view is ProgressBar progress)
                 text.Append(" progress ").Append(progress.Progress);
             if (!view.Enabled)
@@ -82,6 +84,8 @@ namespace Android.Host
                 yield break;
             if (view is TextView textView && textView.Text.Length > 0)
                 yield return OneLine(textView.Text);
+            if (view is ImageView { ImageBitmap: { } bitmap })
+                yield return Picture(bitmap);
             if (view is ViewGroup group)
             {
                 for (var i = 0; i < group.ChildCount; i++)
@@ -91,6 +95,8 @@ namespace Android.Host
                 }
             }
         }
+
+        private static string Picture(Android.Graphics.Bitmap bitmap) => "picture " + bitmap.SourceFile + " " + bitmap.Width + "x" + bitmap.Height;
 
         private static string OneLine(string text) => text.Replace("\r", "").Replace("\n", "\\n");
 

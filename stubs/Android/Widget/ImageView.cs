@@ -20,6 +20,10 @@ namespace Android.Widget
         public Color? ColorFilter { get; private set; }
 
         public void SetColorFilter(Color color) => ColorFilter = color;
+
+        public Bitmap ImageBitmap { get; private set; }
+
+        public void SetImageBitmap(Bitmap bm) => ImageBitmap = bm;
     }
 
     public partial class ProgressBar : View
