@@ -135,6 +135,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Equal("FieldCam", photo.Metadata.ExifProfile.GetValue(ExifTag.Make).Value);
             Assert.Equal("GEOTAGGING_SUCCESSFUL", photo.Metadata.ExifProfile.GetValue(ExifTag.UserComment).Value.Text);
             Assert.Equal("53/1 48/1 0/1000", string.Join(" ", photo.Metadata.ExifProfile.GetValue(ExifTag.GPSLatitude).Value.Select(r => r.Numerator + "/" + r.Denominator)));
+            var first = File.ReadAllBytes(kept);
+            app.Run("photo " + camera, "tap control_photo_take");
+            Assert.Equal(first, File.ReadAllBytes(kept));
         }
     }
 }
