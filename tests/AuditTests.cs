@@ -36,6 +36,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Contains("1 audit saved, 2 of 3 answers given", app.Screen());
             Assert.Contains("Remarks: Dusty top shelf", app.Run("tap audit_continue", "screen"));
             Assert.Equal("Yes", (string)Kept(app, "audits")["answers"]["Shelf clean"]);
+            Assert.True((bool)Kept(app, "answers")["audited"]);
         }
 
         [Fact]
@@ -59,6 +60,7 @@ namespace Zenvinex.Mobile.Fusion.Tests
             app.Run("tap audit_observations", "tap observation_add", "type field_title BrandCo", "type field_text 1.99", "tap dialog_save");
             Assert.Equal("BrandCo", (string)Kept(app, "observations")["answers"]["Competitor"]);
             Assert.Contains("BrandCo, 1.99", app.Run("item form_list 0", "tap control_audit", "tap audit_observations", "screen"));
+            Assert.DoesNotContain("audited", File.ReadAllText(app.StorePath("open-calls.json")));
         }
 
         [Fact]

@@ -34,6 +34,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
             var forms = app.Screen();
             Assert.Contains("#0: Store Survey | 0 of 11 answered", forms);
             Assert.Equal(tablet, forms.Contains("lstView_QuestionControls"));
+            if (tablet)
+                Assert.Contains("#0: Store Survey | 1 of 11 answered", app.Run("type control_text_answer Priya Shah", "screen"));
+            Assert.Contains("intent: android.intent.action.MAIN com.google.android.apps.maps", app.Run("install com.google.android.apps.maps", "tap smartLinksButton", "item smartLinkList 0"));
             var grid = app.Run("item form_list 1", "screen");
             Assert.Contains("landing_by_question", grid);
             Assert.Equal(tablet, grid.StartsWith("FormListView"));

@@ -70,8 +70,9 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.DoesNotContain("Table Wine", filtered);
             var warning = app.Run("back", "screen");
             Assert.Contains("WarningTitle TextView \"Filter active\"", warning);
-            app.Run("tap HeaderCompleteBtn", "scan 5000002", "tap item_scan");
-            Assert.Contains("#0: Orchard Cider 4x440ml", app.Screen());
+            var scanned = app.Run("tap HeaderCompleteBtn", "scan 5000002", "tap item_scan", "screen");
+            Assert.Contains("#0: Orchard Cider 4x440ml", scanned);
+            Assert.Equal(tablet, scanned.Contains("\"Orchard Cider 4x440ml\""));
             var reset = app.Run("back", "tap HeaderOkayButton", "screen");
             Assert.Contains("Table Wine", reset);
             Assert.DoesNotContain("ItemByQuestionView", app.Run("back", "screen"));
@@ -94,6 +95,8 @@ namespace Zenvinex.Mobile.Fusion.Tests
             using var app = Form(2, tablet: true);
             var audit = app.Run("tap landing_by_question", "tap control_audit", "screen");
             Assert.Contains("Shelf clean", audit);
+            Assert.Null(Answer(app, 21, 201));
+            app.Run("type field_option Yes", "tap dialog_save");
             Assert.True((bool)Answer(app, 21, 201)["audited"]);
         }
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross;
+using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
@@ -18,6 +19,7 @@ using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.Prompts;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.FocusSkus;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAudit;
+using Zenvinex.Mobile.Fusion.Core.ViewModels.SmartLinks;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
 {
@@ -105,17 +107,28 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
 
         public void DisplayPromptsScreen() => Navigation.Navigate<PromptsListViewModel, int>(CallId);
 
+        /// <summary>Whether the toolbar shows the smart link button: the data set has smart links.</summary>
+        public bool IsSmartLinksButtonVisible => Store.ReadDataSet().SmartLinks.Count > 0;
+
+        /// <summary>The toolbar's smart link button: the menu of smart links.</summary>
+        public IMvxCommand ShowSmartLinksCommand => new MvxCommand(() => _ = Navigation.Navigate<SmartLinkSelectionMenuViewModel>());
+
         public void OpenFilesPage(string path) => Navigation.Navigate<FileListViewModel, FilesRequest>(new FilesRequest(CallId, path));
 
-        /// <summary>Marks the answer audited in the call, tells the screens, and opens the call's audit.</summary>
+        /// <summary>Opens the call's audit; once it is saved, marks the answer audited in the call and tells the screens.</summary>
         public void ShowAuditScreen(OnAuditAnswerMessage message)
         {
-            LocalAnswers.Save(Store, CallId, message.FormId, message.QuestionId, message.ItemId, "audited", true);
-            Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new OnAnnotationChangeMessage(this)
+            var audit = Mvx.IoCProvider.IoCConstruct<AuditViewModel>();
+            audit.Prepare(CallId);
+            audit.Audited = () =>
             {
-                FormId = message.FormId, Questionid = message.QuestionId, ItemId = message.ItemId, IsAudited = true
-            });
-            Navigation.Navigate<AuditViewModel, int>(CallId);
+                LocalAnswers.Save(Store, CallId, message.FormId, message.QuestionId, message.ItemId, "audited", true);
+                Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new OnAnnotationChangeMessage(this)
+                {
+                    FormId = message.FormId, Questionid = message.QuestionId, ItemId = message.ItemId, IsAudited = true
+                });
+            };
+            Navigation.Navigate(audit);
         }
 
         /// <summary>Sets the call the screen works on, and its target.</summary>

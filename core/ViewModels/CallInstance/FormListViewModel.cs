@@ -8,6 +8,7 @@ using Zenvinex.Mobile.Fusion.Core.DataCapture.Calls;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Content.Prompts;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Forms;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
+using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.Services.RelatedRecordsService;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
@@ -35,6 +36,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
         }
 
         private MvxSubscriptionToken _reloadToken;
+        private MvxSubscriptionToken _answerToken;
 
         public FormListViewModel(LocalStore store) : base(store)
         {
@@ -78,10 +80,11 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
 
         public void ShowPromptsView(PromptLevel level, int targetId) => Navigation.Navigate<PromptsListViewModel, int>(CallId);
 
-        /// <summary>The form list follows the related records a screen of the call reloads.</summary>
+        /// <summary>The form list follows the related records a screen of the call reloads, and each saved answer.</summary>
         public void ManageSubscriptions()
         {
             _reloadToken ??= Messenger().Subscribe<ReloadRelatedRecordsMessage>(_ => LoadForms(), MvxReference.Strong);
+            _answerToken ??= Messenger().Subscribe<AnswerSavedMessage>(_ => LoadForms(), MvxReference.Strong);
         }
 
         public void OpenCallSummaryPageFromToolbar() => OpenCallSummaryPage();
@@ -149,7 +152,8 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance
         public void Dispose()
         {
             _reloadToken?.Dispose();
-            _reloadToken = null;
+            _answerToken?.Dispose();
+            _reloadToken = _answerToken = null;
         }
 
         private void GoToDashboard()

@@ -82,6 +82,13 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.Grid
         protected override void LoadRows() => Rows.ReplaceWith(VisibleItems.Select(i => new GridRow { Id = i.Id, Title = i.Name }));
 
         protected override Task Open(int id) => EnterItem(id);
+
+        protected override void FiltersChanged()
+        {
+            base.FiltersChanged();
+            if (DeviceHelper.IsTabletIdiom)
+                _ = ShowFirstListElement();
+        }
     }
 
     /// <summary>A grid pane: answer controls for one question or one item.</summary>

@@ -5,6 +5,7 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using Zenvinex.Mobile.Fusion.Core.DataCapture.Forms;
+using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.QuestionControls.Date;
@@ -71,6 +72,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.CallInstance.QuestionControls
                     return;
                 _answer = value;
                 LocalAnswers.Save(Store, Key.CallId, Key.FormId, Key.QuestionId, Key.ItemId, "value", value);
+                Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new AnswerSavedMessage(this));
                 RaisePropertyChanged();
                 AnswerChanged();
             }

@@ -103,7 +103,14 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAud
         {
         }
 
-        protected override void Saved() => Navigation.Navigate<BasicAuditProgressViewModel, int>(CallId);
+        /// <summary>Runs as the audit is saved, before the progress opens.</summary>
+        public Action Audited { get; set; }
+
+        protected override void Saved()
+        {
+            Audited?.Invoke();
+            Navigation.Navigate<BasicAuditProgressViewModel, int>(CallId);
+        }
 
         /// <summary>Opens the call's observations beside the audit.</summary>
         public IMvxCommand ObservationsCommand => new MvxCommand(() => Navigation.Navigate<ObservationsHolderViewModel, int>(CallId));
