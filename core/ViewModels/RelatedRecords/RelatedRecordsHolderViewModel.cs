@@ -3,6 +3,7 @@ using System.Linq;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
+using Zenvinex.Mobile.Fusion.Core.DataCapture.Sync;
 using Zenvinex.Mobile.Fusion.Core.Services.Messenger.Message.RelatedRecords;
 using Zenvinex.Mobile.Fusion.Core.Services.Storage;
 using Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordContacts;
@@ -31,6 +32,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
         private readonly LocalStore _store;
         private readonly IMvxMessenger _messenger;
         private readonly IMvxNavigationService _navigation;
+        private DataSetCall _call;
 
         public RelatedRecordsHolderViewModel(LocalStore store, IMvxMessenger messenger, IMvxNavigationService navigation)
         {
@@ -45,7 +47,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
 
         public RelatedRecordsCallHeader CallHeader { get; private set; }
 
-        public bool AllowObjectiveCreation => AllowNoteCreation && _store.ReadDataSet().Calls.FirstOrDefault(c => c.Id == CallId)?.EnableRelatedRecordObjectiveCreation == true;
+        public bool AllowObjectiveCreation => AllowNoteCreation && _call?.EnableRelatedRecordObjectiveCreation == true;
         public bool AllowNoteCreation => !LocalCallRecords.IsClosed(_store, CallId);
         public bool AllowContactCreation => AllowNoteCreation;
 
@@ -53,7 +55,8 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords
         {
             CallId = tab.CallId;
             LocalRelatedRecordTypeIdentifier = tab.RecordType;
-            CallHeader = new RelatedRecordsCallHeader { CallId = CallId, TargetId = _store.ReadDataSet().Calls.FirstOrDefault(c => c.Id == CallId)?.TargetId ?? 0 };
+            _call = _store.ReadDataSet().Calls.FirstOrDefault(c => c.Id == CallId);
+            CallHeader = new RelatedRecordsCallHeader { CallId = CallId, TargetId = _call?.TargetId ?? 0 };
         }
 
         /// <summary>The type titles of the menu: those the call at the target enables and the data set has a template for.</summary>
