@@ -82,6 +82,18 @@ namespace Zenvinex.Mobile.Fusion.Tests
         }
 
         [Fact]
+        public void OnAPhoneAPickedScoreClosesItsDialogAndGoesIntoTheRollUps()
+        {
+            using var app = Landing(tablet: false);
+            Master(app);
+            app.Run("item assessmentMasterList 1", "tap objectivePickScore", "item growthMapScores 2");
+            var objective = app.Screen();
+            Assert.StartsWith("AssessmentActivityMasterView", objective);
+            Assert.Contains("objectiveScore TextView \"3 Established\"", objective);
+            Assert.Contains("#1: Practical | 3.0", app.Run("item assessmentMasterList 0", "screen"));
+        }
+
+        [Fact]
         public void ObjectiveCommentIsRemoved()
         {
             using var app = Landing();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Zenvinex.Mobile.Fusion.Tests
 {
-    /// <summary>Audits, photo annotation, observations and the gallery beside call 5003's form on a tablet; the audit history.</summary>
+    /// <summary>Audits, photo annotation, observations and the gallery beside call 5003's form on a tablet (and over it on a phone); the audit history.</summary>
     public class AuditTests
     {
         private static AppSession Dashboard(bool licenceValid = false)
@@ -55,6 +55,22 @@ namespace Zenvinex.Mobile.Fusion.Tests
             Assert.Contains("image ImageView picture " + app.StorePath("photos/Shelf-photo-"), gallery);
             Assert.Contains("1/1 Gap on shelf 2 (Shelf-photo-", gallery);
             app.Run("back", "type field_option No", "tap dialog_save");
+            Assert.Equal("Gap on shelf 2", (string)Kept(app, "audits")["annotations"]["Shelf photo"]);
+        }
+
+        [Fact]
+        public void OnAPhoneTheAuditOpensOverTheSurveyAndItsAnnotatedPhotoIsKept()
+        {
+            using var app = CallInstanceTests.Call(2);
+            var audit = app.Run("item form_list 0", "tap control_audit", "tap dialog_save", "screen");
+            Assert.Contains("SurveyView", audit);
+            Assert.Contains("dialog_error TextView \"Shelf clean is required\"", audit);
+            var camera = Path.Combine(app.DataDir, "camera.jpg");
+            using (var image = new Image<Rgb24>(30, 40))
+                image.SaveAsJpeg(camera);
+            Assert.Contains("annotate_portrait", app.Run("photo " + camera, "location 53.8 -1.55", "tap field_photo_take", "tap field_photo_annotate", "screen"));
+            Assert.Contains("audit_observations", app.Run("type annotate_text Gap on shelf 2", "tap annotate_save", "screen"));
+            Assert.Contains("1 audit saved", app.Run("type field_option Yes", "tap dialog_save", "screen"));
             Assert.Equal("Gap on shelf 2", (string)Kept(app, "audits")["annotations"]["Shelf photo"]);
         }
 

@@ -56,6 +56,15 @@ namespace Zenvinex.Mobile.Fusion.Tests
         }
 
         [Fact]
+        public void OnAPhoneTheConversationAndTopicFormKeepWhatWasTyped()
+        {
+            using var app = Master(tablet: false);
+            app.Run("item coachingMasterList 0", "type coachingConversation Agreed to greet by name", "item coachingMasterList 1", "type topicFormText Greeting");
+            Assert.Contains("coachingConversation EditText \"Agreed to greet by name\"", app.Run("item coachingMasterList 0", "screen"));
+            Assert.Contains("topicFormText EditText \"Greeting\"", app.Run("item coachingMasterList 1", "screen"));
+        }
+
+        [Fact]
         public void PickedTopicJoinsTheMasterList()
         {
             using var app = Master();

@@ -1,12 +1,15 @@
 using System;
+using MvvmCross;
 using MvvmCross.Commands;
+using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
+using Zenvinex.Mobile.Fusion.Core.Utils;
 
 namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments
 {
     /// <summary>
-    /// A dialog of the assessment activity: the view dismisses it when DialogVisible turns false and then
-    /// calls Dispose. Done runs after the dialog changed the activity, so the pane behind it can refresh.
+    /// A dialog of the assessment activity: the tablet's view dismisses it when DialogVisible turns false and then
+    /// calls Dispose; a phone's is closed through navigation. Done runs after the dialog changed the activity, so the pane behind it can refresh.
     /// </summary>
     public abstract class AssessmentDialogViewModel : MvxViewModel
     {
@@ -16,7 +19,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments
         protected AssessmentDialogViewModel(Action done)
         {
             Done = done;
-            CloseCommand = new MvxCommand(() => DialogVisible = false);
+            CloseCommand = new MvxCommand(Close);
         }
 
         protected Action Done { get; private set; }
@@ -40,7 +43,14 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments
         protected void Finish()
         {
             Done?.Invoke();
+            Close();
+        }
+
+        private void Close()
+        {
             DialogVisible = false;
+            if (DeviceHelper.IsPhoneIdiom)
+                _ = Mvx.IoCProvider.Resolve<IMvxNavigationService>().Close(this);
         }
 
         public void Dispose() => Done = null;

@@ -9,7 +9,7 @@ namespace Android.Views
     {
         internal Window(Context context)
         {
-            Content = new FrameLayout(context);
+            Content = new FrameLayout(context) { Id = Resource.Id.Content };
         }
 
         // The frame that SetContentView fills.

@@ -54,6 +54,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAud
             foreach (var photo in Fields.OfType<PhotoTemplateFieldViewModel>())
             {
                 photo.AnnotateCommand = new MvxCommand(() => Annotate(photo));
+                photo.Holder = this;
                 photo.ViewPhotosCommand = new MvxCommand(() => Navigation.Navigate<RelatedRecordsGalleryViewModel, List<ImagePage>>(Photos()));
             }
         }
@@ -117,7 +118,7 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAud
         public IMvxCommand ObservationsCommand => new MvxCommand(() => Navigation.Navigate<ObservationsHolderViewModel, int>(CallId));
     }
 
-    /// <summary>Annotates an audit photo; done (saved or cancelled) tells the host to pop the screen.</summary>
+    /// <summary>Annotates an audit photo; done (saved or cancelled) tells the host to pop the screen, and a phone shows the photo's holder again.</summary>
     public abstract class PhotoAnnotateViewModel : MvxViewModel<PhotoTemplateFieldViewModel>
     {
         private readonly IMvxMessenger _messenger;
@@ -155,7 +156,12 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordAud
             _annotation = photo.Annotation;
         }
 
-        private void Done() => _messenger.Publish(new OnPhotoAnnotationChangeMessage(this) { FragmentTag = Constants.PHOTO_ANNOTATE_FRAGMENT });
+        private void Done()
+        {
+            _messenger.Publish(new OnPhotoAnnotationChangeMessage(this) { FragmentTag = Constants.PHOTO_ANNOTATE_FRAGMENT });
+            if (DeviceHelper.IsPhoneIdiom)
+                _ = MvvmCross.Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate(_photo.Holder);
+        }
     }
 
     public class AuditLandscapePhotoAnnotateViewModel : PhotoAnnotateViewModel

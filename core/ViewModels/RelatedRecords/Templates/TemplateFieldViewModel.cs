@@ -122,6 +122,9 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.Templates
 
         public IMvxCommand ViewPhotosCommand { get; set; }
 
+        /// <summary>The screen the row is on, which a phone shows again once the photo is annotated.</summary>
+        public IMvxViewModel Holder { get; set; }
+
         /// <summary>Takes the photo with the camera, readied for upload as a question's photo is.</summary>
         public IMvxCommand TakePhotoCommand => new MvxAsyncCommand(async () =>
         {
