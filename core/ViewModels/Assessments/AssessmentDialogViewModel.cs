@@ -9,7 +9,8 @@ namespace Zenvinex.Mobile.Fusion.Core.ViewModels.Assessments
 {
     /// <summary>
     /// A dialog of the assessment activity: the tablet's view dismisses it when DialogVisible turns false and then
-    /// calls Dispose; a phone's is closed through navigation. Done runs after the dialog changed the activity, so the pane behind it can refresh.
+    /// calls Dispose; a phone's is closed through navigation. Done runs after the dialog changed the activity, so the
+    /// pane behind it can refresh.
     /// </summary>
     public abstract class AssessmentDialogViewModel : MvxViewModel
     {

@@ -78,9 +78,8 @@ namespace MvvmCross.Platforms.Android.Presenters
         /// <summary>Replaces the content root's fragment, off the back stack, unless the presentation names another host.</summary>
         private bool ShowFragment(MvxViewModelRequest request, FragmentActivity activity)
         {
-            Type fragmentType = null;
-            var hostType = request.ViewModelType != null && _fragmentTypes.TryGetValue(request.ViewModelType, out fragmentType)
-                ? fragmentType.GetCustomAttributes<MvxFragmentPresentationAttribute>().FirstOrDefault()?.ActivityHostViewModelType : null;
+            var fragmentType = request.ViewModelType != null && _fragmentTypes.TryGetValue(request.ViewModelType, out var type) ? type : null;
+            var hostType = fragmentType?.GetCustomAttributes<MvxFragmentPresentationAttribute>().FirstOrDefault()?.ActivityHostViewModelType;
             if (fragmentType == null || activity == null || hostType != null && hostType != (activity as IMvxView)?.ViewModel?.GetType())
             {
                 MvxLogHost.Warn("No view found for " + request.ViewModelType?.Name);
@@ -100,11 +99,15 @@ namespace MvvmCross.Platforms.Android.Presenters
         {
             _fragments.RemoveAll(f => f.ParentFragmentManager == null);
             var fragment = _fragments.LastOrDefault(f => ReferenceEquals(((IMvxView)f).ViewModel, viewModel));
-            if (fragment is DialogFragment dialog)
-                dialog.Dismiss();
-            else if (fragment != null)
-                fragment.ParentFragmentManager.BeginTransaction().Remove(fragment).Commit();
-            if (fragment != null) return Task.FromResult(_fragments.Remove(fragment));
+            if (fragment != null)
+            {
+                _fragments.Remove(fragment);
+                if (fragment is DialogFragment dialog)
+                    dialog.Dismiss();
+                else
+                    fragment.ParentFragmentManager.BeginTransaction().Remove(fragment).Commit();
+                return Task.FromResult(true);
+            }
             var activity = MvxActivity.Live.LastOrDefault(a => ReferenceEquals(a.ViewModel, viewModel));
             activity?.Finish();
             if (activity == null) MvxLogHost.Warn("Close: no activity shows " + viewModel?.GetType().Name);
