@@ -60,16 +60,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.DialogService
 				var okButton = (Button)dialog.FindViewById(Resource.Id.okButton);
 				okButton.Click += (b, e) =>
 				{
-					// SetResult throws if called twice, so a rapid double tap before the dismiss
-					// takes effect would throw.
-					tcs.SetResult(true);
+					// TrySetResult ignores a second tap that lands before the dismiss takes effect.
+					tcs.TrySetResult(true);
 					dialog.Dismiss();
 				};
 
 				var cancelButton = (Button)dialog.FindViewById(Resource.Id.cancelButton);
 				cancelButton.Click += (b, e) =>
 				{
-					tcs.SetResult(false);
+					tcs.TrySetResult(false);
 					dialog.Dismiss();
 				};
 
@@ -94,7 +93,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.DialogService
 				var okButton = (Button)dialog.FindViewById(Resource.Id.okButton);
 				okButton.Click += (b, e) =>
 				{
-					tcs.SetResult(true);
+					tcs.TrySetResult(true);
 					dialog.Dismiss();
 				};
 

@@ -271,8 +271,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.Exif
 		}
 
 		/// <summary>
-		/// This builder is shared static state, so concurrent calls to ConvertLatLongToRational can
-		/// interleave.
+		/// This builder is shared static state, so ConvertLatLongToRational locks it while it
+		/// builds a value.
 		/// </summary>
 		private static StringBuilder sb =
 			new StringBuilder(20);
@@ -299,14 +299,17 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.Exif
 			value -= minute * 60.0d;
 			var second = (int)(value * 1000.0d);
 
-			sb.Length = 0;
-			sb.Append(degree);
-			sb.Append("/1,");
-			sb.Append(minute);
-			sb.Append("/1,");
-			sb.Append(second);
-			sb.Append("/1000,");
-			return sb.ToString();
+			lock (sb)
+			{
+				sb.Length = 0;
+				sb.Append(degree);
+				sb.Append("/1,");
+				sb.Append(minute);
+				sb.Append("/1,");
+				sb.Append(second);
+				sb.Append("/1000,");
+				return sb.ToString();
+			}
 		}
 	}
 }

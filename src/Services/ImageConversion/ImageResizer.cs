@@ -60,10 +60,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.ImageConversion
 					var orginalbitmap = GetPhotoBitmap(file.AbsolutePath);
 
 					// The quality is measured on the rescaled bitmap, because that is what
-					// CompressAndRescaleImage encodes. The rescaled bitmap itself is not recycled
-					// here.
-					photoSettings.CompressionQualityAndroid = CalculateCompression(RescaleImage(orginalbitmap, GetOrientation(orginalbitmap.Width, orginalbitmap.Height)), photoSettings);
+					// CompressAndRescaleImage encodes.
+					var rescaledBitmap = RescaleImage(orginalbitmap, GetOrientation(orginalbitmap.Width, orginalbitmap.Height));
+					photoSettings.CompressionQualityAndroid = CalculateCompression(rescaledBitmap, photoSettings);
 
+					rescaledBitmap.Recycle();
 					orginalbitmap.Recycle();
 
 					// The flag is set and saved only after the quality is stored, so a failure
@@ -79,7 +80,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.ImageConversion
 			else
 			{
 				var bitmap = GetPhotoBitmap(file.AbsolutePath);
-				var compressionAmount = CalculateCompression(RescaleImage(bitmap, GetOrientation(bitmap.Width, bitmap.Height)), photoSettings);
+				var rescaledBitmap = RescaleImage(bitmap, GetOrientation(bitmap.Width, bitmap.Height));
+				var compressionAmount = CalculateCompression(rescaledBitmap, photoSettings);
+				// A bitmap already at the target size can come back as the same object.
+				if (rescaledBitmap != bitmap)
+					rescaledBitmap.Recycle();
 
 				return CompressAndRescaleImage(bitmap, compressionAmount);
 			}
@@ -121,8 +126,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.ImageConversion
 
 		private PhotoData CompressAndRescaleImage(Bitmap bitmap, int compressionAmount)
 		{
-			// Rescaling creates a new bitmap. Only that new bitmap is recycled below, not the
-			// original.
+			// Rescaling creates a new bitmap. Both it and the original are recycled below.
+			var originalBitmap = bitmap;
 			bitmap = RescaleImage(bitmap, GetOrientation(bitmap.Width, bitmap.Height));
 
 			var photoData = new PhotoData
@@ -135,6 +140,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.ImageConversion
 			var memoryStream = new MemoryStream();
 			bitmap.Compress(Bitmap.CompressFormat.Jpeg, compressionAmount, memoryStream);
 			bitmap.Recycle();
+			originalBitmap.Recycle();
 			photoData.Data = memoryStream;
 
 			return photoData;

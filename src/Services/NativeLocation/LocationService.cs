@@ -39,15 +39,16 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.NativeLocation
 
             var locationCallback = new FusedLocationProviderCallback(minnimumRequiredDistanceAccuracy, minnimumTimeCapturedThreshold);
 
-            await locationManager.Result.RequestLocationUpdatesAsync(request, locationCallback, (Looper)null);
-
             // Both the accepted fix and the timeout's null come through here. Updates are removed
-            // once, and TrySetResult ignores any later call.
+            // once, and TrySetResult ignores any later call. The handler is attached before the
+            // updates start, so a fix delivered at once is not lost.
             locationCallback.LocationHandler += trackedLocation =>
             {
                 locationManager.Result.RemoveLocationUpdatesAsync(locationCallback);
                 tcs.TrySetResult(trackedLocation);
             };
+
+            await locationManager.Result.RequestLocationUpdatesAsync(request, locationCallback, (Looper)null);
 
             var trackedResult = await tcs.Task;
             return ProcessLocation(trackedResult);
@@ -92,9 +93,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.NativeLocation
             
 
             var timeInMillis = TimeSpan.FromMilliseconds(nativeLocation.Time);
-            var currentLocationTime = new DateTime(1970, 1, 1) + timeInMillis;
-            // The DateTime has Kind Unspecified, so DateTimeOffset applies the device's local
-            // offset to what is actually a UTC time.
+            var currentLocationTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + timeInMillis;
+            // The DateTime has Kind Utc, so DateTimeOffset keeps it at offset zero.
             location.Timestamp = new DateTimeOffset(currentLocationTime);
 
             return location;

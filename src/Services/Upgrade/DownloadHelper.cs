@@ -16,7 +16,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.Upgrade
         public static async Task<byte[]> CreateDownloadTask(string urlToDownload, IProgress<DownloadBytesProgress> progessReporter)
         {
             var receivedBytes = 0;
-           var client = new WebClient();
+           using var client = new WebClient();
             
             using (var stream = await client.OpenReadTaskAsync(urlToDownload))
             {
@@ -24,9 +24,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.Upgrade
                 {
                     var buffer = new byte[BufferSize];
                     var read = 0;
-                    // Requires a Content-Length header. If it is missing, int.Parse throws, and a
-                    // size over int.MaxValue overflows.
-                    var totalBytes = int.Parse(client.ResponseHeaders[HttpResponseHeader.ContentLength]);
+                    // Without a Content-Length header (a chunked answer) the total stays 0. A size
+                    // over int.MaxValue also leaves it 0.
+                    int.TryParse(client.ResponseHeaders[HttpResponseHeader.ContentLength], out var totalBytes);
                     while ((read = await stream.ReadAsync(buffer, 0, buffer.Length)) > 0)
                     {
                         // Checked after every chunk, so losing the connection fails the download
