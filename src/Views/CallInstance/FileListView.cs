@@ -99,6 +99,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 			{
 				_messenger.Unsubscribe<OpenLinkMessage>(_linkMessageToken);
 			}
+			_linkMessageToken = null;
 		}
 
 		/// <summary>

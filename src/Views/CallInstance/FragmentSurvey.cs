@@ -26,10 +26,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
     {
         private bool _isViewCreated;
         /// <summary>
-        /// Static token, so a second instance's subscription overwrites this one; OnDestroyView
-        /// clears it.
+        /// Each instance keeps its own token; OnDestroyView clears it.
         /// </summary>
-        private static MvxSubscriptionToken _relatedPromptsCollapsedToken;
+        private MvxSubscriptionToken _relatedPromptsCollapsedToken;
         private ListView _questionListView;
         private int _listViewPosition;
         private IMvxMessenger _messenger;

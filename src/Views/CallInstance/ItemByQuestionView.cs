@@ -816,8 +816,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     break;
                 
                 case FragmentType.ContactAmend:
+                    if (_contactAmendFragment != null && _contactAmendFragment.IsAdded) return;
                     _contactAmendFragment = new FragmentContactAmend();
-                    if (_contactAmendFragment.IsAdded) return;
                     var contactAmendVm = (ContactAmendViewModel) viewModel;
                     _contactAmendFragment.ViewModel = contactAmendVm;
                     _contactAmendFragment.Cancelable = false;
@@ -826,8 +826,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     break;
                 
                 case FragmentType.ContactStatus:
+                    if (_contactStatusFragment != null && _contactStatusFragment.IsAdded) return;
                     _contactStatusFragment = new FragmentContactStatus();
-                    if (_contactStatusFragment.IsAdded) return;
                     var contactStatusVm = (ContactStatusViewModel) viewModel;
                     _contactStatusFragment.ViewModel = contactStatusVm;
                     _contactStatusFragment.Cancelable = false;
@@ -835,8 +835,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactStatusFragment.SetParentViewModel((ContactStatusViewModel) viewModel);
                     break;
                 case FragmentType.SmartLinkMenu:
+                    if (_smartLinkSelectionMenuFragment != null && _smartLinkSelectionMenuFragment.IsAdded) return;
                     _smartLinkSelectionMenuFragment = new FragmentSmartLinkSelectionMenu();
-                    if (_smartLinkSelectionMenuFragment.IsAdded) return;
                     var smartLinkSelectionMenuVm = (SmartLinkSelectionMenuViewModel) viewModel;
                     _smartLinkSelectionMenuFragment.ViewModel = smartLinkSelectionMenuVm;
                     _smartLinkSelectionMenuFragment.SetParentViewModel(smartLinkSelectionMenuVm);

@@ -28,10 +28,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
     public class QuestionByItemItemListFragment : MvxFragment
     {
         /// <summary>
-        /// Static, so the token is shared by every instance of this fragment; a second live
-        /// instance would overwrite the first one's token.
+        /// Each instance of this fragment keeps its own token.
         /// </summary>
-        private static MvxSubscriptionToken _relatedPromptsCollapsedToken;
+        private MvxSubscriptionToken _relatedPromptsCollapsedToken;
 
         private ListView _itemListView;
         private int _listViewPosition;

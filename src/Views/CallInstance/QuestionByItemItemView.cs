@@ -49,10 +49,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         private DrawerLayout _navigationDrawer;
         private NavigationView _navigationView;
         /// <summary>
-        /// Static, so all instances of this activity share one token; OnStop of one clears the
-        /// token another instance set in OnStart.
+        /// Each instance of this activity keeps its own token, set in OnStart and cleared in OnStop.
         /// </summary>
-        private static MvxSubscriptionToken _relatedPromptsCollapsedToken;
+        private MvxSubscriptionToken _relatedPromptsCollapsedToken;
 
         private int _listViewPosition;
         private ListView _itemListView;

@@ -812,9 +812,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     break;
 
                 case FragmentType.ContactAmend:
-                    _contactAmendFragment = new FragmentContactAmend();
-                    if (_contactAmendFragment.IsAdded)
+                    if (_contactAmendFragment != null && _contactAmendFragment.IsAdded)
                         return;
+                    _contactAmendFragment = new FragmentContactAmend();
 
                     var contactAmendViewModel = (ContactAmendViewModel)viewModel;
                     _contactAmendFragment.ViewModel = contactAmendViewModel;
@@ -826,9 +826,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     break;
 
                 case FragmentType.ContactStatus:
-                    _contactStatusFragment = new FragmentContactStatus();
-                    if (_contactStatusFragment.IsAdded)
+                    if (_contactStatusFragment != null && _contactStatusFragment.IsAdded)
                         return;
+                    _contactStatusFragment = new FragmentContactStatus();
 
                     var contactStatusViewModel = (ContactStatusViewModel)viewModel;
                     _contactStatusFragment.ViewModel = contactStatusViewModel;
@@ -841,12 +841,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
                 case FragmentType.SmartLinkMenu:
 
-                    _smartLinkSelectionMenuFragment = new FragmentSmartLinkSelectionMenu();
-
-                    if (_smartLinkSelectionMenuFragment.IsAdded)
+                    if (_smartLinkSelectionMenuFragment != null && _smartLinkSelectionMenuFragment.IsAdded)
                     {
                         return;
                     }
+
+                    _smartLinkSelectionMenuFragment = new FragmentSmartLinkSelectionMenu();
 
                     var smartLinkSelectionMenuViewModel = (SmartLinkSelectionMenuViewModel)viewModel;
                     _smartLinkSelectionMenuFragment.ViewModel = smartLinkSelectionMenuViewModel;

@@ -240,10 +240,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         private ListView _questionListView;
         private int _listViewPosition;
         /// <summary>
-        /// The token is static, so it is shared by every instance of this screen; OnStop clears it
-        /// so a later OnStart can subscribe again.
+        /// Each instance of this screen keeps its own token; OnStop clears it so a later OnStart
+        /// can subscribe again.
         /// </summary>
-        private static MvxSubscriptionToken _relatedPromptsCollapsedToken; 
+        private MvxSubscriptionToken _relatedPromptsCollapsedToken; 
         protected override void OnResume()
         {
             base.OnResume();
