@@ -86,6 +86,17 @@ namespace Zenvinex.Mobile.Fusion.Tests
         }
 
         [Fact]
+        public void PlannedSessionNearTheHourOpensOnTheNextHour()
+        {
+            using var app = new AppSession(tablet: true, syncedUser: "anna");
+            File.WriteAllText(app.StorePath("dataset.json"), File.ReadAllText(app.StorePath("dataset.json")).Replace("2027-01-12T09:40:00", "2027-01-12T09:58:00"));
+            app.SignIn("anna", "anna-pass-1");
+            var picker = app.Run("tap menuButton", "item navigationMenuList 4", "item assessmentLandingPage 3", "tap coachingPlanSession", "screen");
+            Assert.Contains("time_display TextView \"10:00 AM\"", picker);
+            Assert.Contains("coachingSession TextView \"Session: Tue 12 Jan 2027 10:00\"", app.Run("tap sessionSave", "screen"));
+        }
+
+        [Fact]
         public void WrapUpIsUploadedAndTheActivityCloses()
         {
             using var app = Master(licenceValid: true);

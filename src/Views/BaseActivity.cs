@@ -389,7 +389,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
 
                     var attachmentIntent = new Intent();
                     attachmentIntent.SetFlags(ActivityFlags.NewTask);
-                    attachmentIntent.SetFlags(ActivityFlags.GrantReadUriPermission);
+                    attachmentIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     attachmentIntent.SetAction(Intent.ActionView);
                     attachmentIntent.SetDataAndType(uriFile, mimeType);
                     StartActivity(attachmentIntent);
@@ -575,6 +575,14 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
                 if (_onPhotoAnnotationChangeMessageToken != null)
                 {
                     Messenger().Unsubscribe<OnPhotoAnnotationChangeMessage>(_onPhotoAnnotationChangeMessageToken);
+                }
+            }
+
+            if (Messenger().HasSubscriptionsFor<OnAuditAnswerMessage>())
+            {
+                if (_auditMessageToken != null)
+                {
+                    Messenger().Unsubscribe<OnAuditAnswerMessage>(_auditMessageToken);
                 }
             }
         }

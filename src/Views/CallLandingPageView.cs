@@ -213,10 +213,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
         public bool Show(MvxViewModelRequest request)
         {
             var viewModel = ((MvxViewModelInstanceRequest) request).ViewModelInstance as IMvxViewModel;
-            // A new fragment is created on every call, so IsAdded is always false here. Repeated
-            // requests can therefore stack dialogs.
+            // The dialog already on screen handles a repeated request, so dialogs do not stack.
+            if (_objectiveCommentsFragment != null && _objectiveCommentsFragment.IsAdded) return true;
             _objectiveCommentsFragment = new RelatedRecordCommentsFragment();
-            if (_objectiveCommentsFragment.IsAdded) return false;
             var viewModelType = (RelatedRecordCommentsViewModel) viewModel;
             _objectiveCommentsFragment.ViewModel = viewModelType;
             _objectiveCommentsFragment.Show(SupportFragmentManager, null);

@@ -44,8 +44,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
 
         private IMvxMessenger Messenger { get; set; }
         /// <summary>
-        /// Set once a data sync starts and never reset in this class. OnStart checks it so that
-        /// returning to the screen does not start a second sync.
+        /// Set once the upgrade check before a data sync starts, and reset only when that check
+        /// sends the user to reauthentication. OnStart checks it so that returning to the screen
+        /// does not start a second sync.
         /// </summary>
         private bool IsSyncInProgress { get; set; }
 
@@ -132,18 +133,19 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
             }
             else
             {
+                IsSyncInProgress = true;
                 DisplayProgressDialog();
                 var response = await IsUpgradeAvailable();
                 if (response.Equals(SyncCode.FUSION_UPGRADE_AVAILABLE) ||
                     response.Equals(SyncCode.UNAUTHORISED))
                 {
+                    IsSyncInProgress = false;
                     HideProgressDialog();
                     this.ParentViewModel.ShowReauthenticationViewModel();
                     DisplayReauthenticationControls();
                 }
                 else
                 {
-                    IsSyncInProgress = true;
                     var syncLog = await ParentViewModel.SyncData();
                     OnSyncComplete(syncLog);
                 }

@@ -49,10 +49,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.FileReader
 
 			var intentOpenPdf = new Intent();
 
-			// SetFlags replaces all flags, so the next call leaves only GrantReadUriPermission and
-			// drops NewTask.
+			// AddFlags keeps NewTask beside GrantReadUriPermission.
 			intentOpenPdf.SetFlags(ActivityFlags.NewTask);
-			intentOpenPdf.SetFlags(ActivityFlags.GrantReadUriPermission);
+			intentOpenPdf.AddFlags(ActivityFlags.GrantReadUriPermission);
 
 			// ReSharper disable once PossibleNullReferenceException
 			intentOpenPdf.SetAction(Intent.ActionView);

@@ -76,6 +76,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Assessments
                     _reauthenticateFragment = new ReauthenticateFragment();
                 }
 
+                // A request that arrives while the dialog is on screen leaves that dialog as it is.
+                SupportFragmentManager.ExecutePendingTransactions();
+                if (_reauthenticateFragment.IsAdded)
+                    return true;
+
                 var viewModel = (ReauthenticateViewModel)viewModelInstance;
                 _reauthenticateFragment.ViewModel = viewModel;
                 // The re-login dialog can be dismissed on this screen.

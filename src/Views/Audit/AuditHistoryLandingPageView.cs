@@ -70,6 +70,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Audit
                     _reauthenticateFragment = new ReauthenticateFragment();
                 }
 
+                // A request that arrives while the dialog is on screen leaves that dialog as it is.
+                SupportFragmentManager.ExecutePendingTransactions();
+                if (_reauthenticateFragment.IsAdded)
+                    return true;
+
                 var viewModel = (ReauthenticateViewModel)viewModelInstance;
                 _reauthenticateFragment.ViewModel = viewModel;
                 // The re-login dialog can be dismissed by the user on this screen.

@@ -29,8 +29,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching
         // lines.
         textInput.ImeOptions = global::Android.Views.InputMethods.ImeAction.Done;
         textInput.SetRawInputType(InputTypes.ClassText);
-        // This replaces the raw class set just above with the capitalise-sentences flag only.
-        textInput.InputType = InputTypes.TextFlagCapSentences;
+        // The text class is given again with the capitalise-sentences flag, as this replaces the raw type.
+        textInput.InputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences;
         // Multi-line input is kept so long notes wrap.
         textInput.SetSingleLine(false);
       }
@@ -40,7 +40,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching
       {
         positiveTextInput.ImeOptions = global::Android.Views.InputMethods.ImeAction.Done;
         positiveTextInput.SetRawInputType(InputTypes.ClassText);
-        positiveTextInput.InputType = InputTypes.TextFlagCapSentences;
+        positiveTextInput.InputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences;
         positiveTextInput.SetSingleLine(false);
       }
 
@@ -49,7 +49,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching
       {
         developTextInput.ImeOptions = global::Android.Views.InputMethods.ImeAction.Done;
         developTextInput.SetRawInputType(InputTypes.ClassText);
-        developTextInput.InputType = InputTypes.TextFlagCapSentences;
+        developTextInput.InputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences;
         developTextInput.SetSingleLine(false);
       }
 

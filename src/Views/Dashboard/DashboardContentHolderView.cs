@@ -267,7 +267,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
 
             if (_fragments != null)
             {
-                _fragments.Clear();
+                // A fresh list, as the live adapter still shows the one it was given.
+                _fragments = new List<MvxViewPagerFragmentInfo>();
             }
             
             var containers = menuItem.Containers;

@@ -92,7 +92,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
                 pwindo.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
 
                 ImageView sortByButton = (_view.FindViewById<ImageView>(Resource.Id.sortImageView));
-                sortByButton.Click += (o, e) => { pwindo.ShowAsDropDown(sortByButton, ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent); };
+                sortByButton.Click += (o, e) => { pwindo.ShowAsDropDown(sortByButton, 0, 0); };
 
                 TextView groupDate = (TextView)popupView.FindViewById(Resource.Id.menu_group_date);
                 TextView groupEarliestDate = (TextView)popupView.FindViewById(Resource.Id.menu_group_earliest_date);
@@ -106,7 +106,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
                     if (DeviceHelper.IsTabletIdiom)
                     {
-                        ParentViewModel.MobileGroupByCommand.Execute(PLANNED_DATE_GROUPING_IDENTIFIER);
+                        ParentViewModel.GroupByCommand.Execute(PLANNED_DATE_GROUPING_IDENTIFIER);
                     }
                     else
                     {

@@ -131,7 +131,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
                     new MvxViewModelRequest(typeof(TargetNoteDetailsViewModel), contacts, null)));
             }
 
-            _viewPager.Adapter = new MvxCachingFragmentStatePagerAdapter(Activity, ParentFragmentManager, viewPagerFragmentInfoList);
+            _viewPager.Adapter = new MvxCachingFragmentStatePagerAdapter(Activity, ChildFragmentManager, viewPagerFragmentInfoList);
             _viewPager.OffscreenPageLimit = 2; // keeps neighbouring pages alive so their state survives swiping
             _tabLayout.SetupWithViewPager(_viewPager);
 

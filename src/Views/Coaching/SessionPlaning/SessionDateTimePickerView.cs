@@ -61,8 +61,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching.SessionPlaning
         timePicker.Hour = ParentViewModel.OriginalPlannedDate.Value.Hour;
 
         // Rounds to the nearest 5 minutes: 7 becomes 5 and 8 becomes 10. 58 rounds to a full hour,
-        // so Minutes is 0 and the hour stays the same.
+        // so Minutes is 0 and the hour moves on by one.
         var newMinute = RoundToNearestMinutes(new TimeSpan(0, 0, ParentViewModel.OriginalPlannedDate.Value.Minute, 0), 5);
+        timePicker.Hour = (timePicker.Hour + newMinute.Hours) % 24;
 
         // Turns minutes into a spinner index, for example 35 / 5 = 7.
         int value = (int)newMinute.Minutes / TimePickerInterval;
@@ -74,6 +75,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching.SessionPlaning
         timePicker.Hour = DateTime.Now.Hour;
 
         var newMinute = RoundToNearestMinutes(new TimeSpan(0, 0, DateTime.Now.Minute, 0), 5);
+        timePicker.Hour = (timePicker.Hour + newMinute.Hours) % 24;
 
         int value = (int)newMinute.Minutes / TimePickerInterval;
 

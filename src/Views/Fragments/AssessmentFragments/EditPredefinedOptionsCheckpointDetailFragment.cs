@@ -11,6 +11,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
     [MvxFragmentPresentation(ViewModelType = typeof(EditPredefinedOptionsCheckpointDetailsViewModel))]
     public class EditPredefinedOptionsCheckpointDetailFragment : MvxDialogFragment<EditPredefinedOptionsCheckpointDetailsViewModel>
     {
+        // Kept so that OnDestroyView can unhook it from the view model, which may outlive this view.
+        private System.ComponentModel.PropertyChangedEventHandler _dialogVisibleChanged;
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, global::Android.OS.Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
@@ -20,7 +23,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable(global::Android.Graphics.Color.Transparent));
             // This listens for DialogVisible turning false, which is how the view model asks for
             // this dialog to close.
-            ViewModel.PropertyChanged += (sender, args) =>
+            ViewModel.PropertyChanged += _dialogVisibleChanged = (sender, args) =>
             {
                 if (args.PropertyName == "DialogVisible")
                 {
@@ -31,6 +34,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
                 }
             };
             return view;
+        }
+
+        public override void OnDestroyView()
+        {
+            ViewModel.PropertyChanged -= _dialogVisibleChanged;
+            base.OnDestroyView();
         }
 
         /// <summary>

@@ -11,6 +11,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
     [MvxFragmentPresentation(ViewModelType = typeof(ManualCheckpointCreatorViewModel))]
     public class ManualCheckpointCreatorFragment : MvxDialogFragment<ManualCheckpointCreatorViewModel>
     {
+        // Kept so that OnDestroyView can unhook it from the view model, which may outlive this view.
+        private System.ComponentModel.PropertyChangedEventHandler _dialogVisibleChanged;
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, global::Android.OS.Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
@@ -22,7 +25,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
 
             // When DialogVisible becomes false, the dialog is dismissed and its view model
             // disposed. Other property changes are ignored.
-            ViewModel.PropertyChanged += (sender, args) =>
+            ViewModel.PropertyChanged += _dialogVisibleChanged = (sender, args) =>
             {
                 if (args.PropertyName == "DialogVisible")
                 {
@@ -33,6 +36,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
                 }
             };
             return view;
+        }
+
+        public override void OnDestroyView()
+        {
+            ViewModel.PropertyChanged -= _dialogVisibleChanged;
+            base.OnDestroyView();
         }
 
         /// <summary>

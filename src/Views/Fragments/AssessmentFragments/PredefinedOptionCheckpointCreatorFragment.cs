@@ -11,6 +11,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
     [MvxFragmentPresentation(ViewModelType = typeof(PredefinedOptionCheckpointCreatorViewModel))]
     public class PredefinedOptionCheckpointCreatorFragment : MvxDialogFragment<PredefinedOptionCheckpointCreatorViewModel>
     {
+        // Kept so that OnDestroyView can unhook it from the view model, which may outlive this view.
+        private System.ComponentModel.PropertyChangedEventHandler _dialogVisibleChanged;
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, global::Android.OS.Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
@@ -22,7 +25,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
 
             // The dialog closes only when the view model sets DialogVisible to false. Other
             // changes, and a true value, leave it open.
-            ViewModel.PropertyChanged += (sender, args) =>
+            ViewModel.PropertyChanged += _dialogVisibleChanged = (sender, args) =>
             {
                 if (args.PropertyName == "DialogVisible")
                 {
@@ -33,6 +36,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
                 }
             };
             return view;
+        }
+
+        public override void OnDestroyView()
+        {
+            ViewModel.PropertyChanged -= _dialogVisibleChanged;
+            base.OnDestroyView();
         }
 
         /// <summary>

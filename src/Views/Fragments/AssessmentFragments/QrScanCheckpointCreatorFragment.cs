@@ -22,6 +22,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
     [MvxFragmentPresentation(ViewModelType = typeof(QrScanCheckpointCreatorViewModel))]
     public class QrScanCheckpointCreatorFragment : MvxDialogFragment<QrScanCheckpointCreatorViewModel>
     {
+        // Kept so that OnDestroyView can unhook it from the view model, which may outlive this view.
+        private System.ComponentModel.PropertyChangedEventHandler _dialogVisibleChanged;
         private IMvxInteraction<ScannerInteraction> _interaction;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -37,7 +39,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
             Dialog.SetCanceledOnTouchOutside(false);
             // Only the transition to hidden closes the dialog; changes to any other property are
             // ignored.
-            ViewModel.PropertyChanged += (sender, args) =>
+            ViewModel.PropertyChanged += _dialogVisibleChanged = (sender, args) =>
             {
                 if (args.PropertyName == nameof(ViewModel.DialogVisible) && !ViewModel.DialogVisible)
                 {
@@ -48,6 +50,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
             SetBindings();
 
             return view;
+        }
+
+        public override void OnDestroyView()
+        {
+            ViewModel.PropertyChanged -= _dialogVisibleChanged;
+            base.OnDestroyView();
         }
 
         /// <summary>

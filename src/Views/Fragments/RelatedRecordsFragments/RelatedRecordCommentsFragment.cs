@@ -69,14 +69,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
 
             if (view != null)
             {
-                // This dialog sizes its root view through layout parameters, while the other
-                // dialogs resize their window.
-                var contentLayoutParams = new FrameLayout.LayoutParams(width, height)
-                {
-                    Gravity = GravityFlags.Center
-                };
-
-                view.LayoutParameters = contentLayoutParams;
+                // The dialog lays its content out to fill its window, so the window takes the size.
+                Dialog?.Window?.SetLayout(width, height);
             }
         }
     }

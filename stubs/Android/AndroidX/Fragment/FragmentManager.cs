@@ -19,9 +19,11 @@ namespace AndroidX.Fragment.App
             Activity = activity;
         }
 
+        // A child manager starts in its fragment's state, as it may be made after the fragment came up.
         internal FragmentManager(Fragment parent)
         {
             Parent = parent;
+            State = parent.State;
         }
 
         internal FragmentActivity Activity { get; }
