@@ -13,7 +13,7 @@ namespace Zenvinex.Mobile.Fusion.Android
     /// </summary>
     public class CustomPresenter : MvxAndroidViewPresenter, ICustomPresenter
     {
-        private readonly Dictionary<Type, IFragmentHost> _dictionary = new Dictionary<Type, IFragmentHost>();
+        private readonly Dictionary<Type, IFragmentHost> _hosts = new Dictionary<Type, IFragmentHost>();
 
         public CustomPresenter(IEnumerable<Assembly> androidViewAssemblies) : base(androidViewAssemblies)
         {
@@ -22,11 +22,11 @@ namespace Zenvinex.Mobile.Fusion.Android
         /// <summary>
         /// Registering the same type again replaces the earlier host.
         /// </summary>
-        public void Register(Type viewModelType, IFragmentHost host) => _dictionary[viewModelType] = host;
+        public void Register(Type viewModelType, IFragmentHost host) => _hosts[viewModelType] = host;
 
         public override Task<bool> Show(MvxViewModelRequest request)
         {
-            if (request.ViewModelType != null && _dictionary.TryGetValue(request.ViewModelType, out var presentationAttribute) && presentationAttribute.Show(request))
+            if (request.ViewModelType != null && _hosts.TryGetValue(request.ViewModelType, out var host) && host.Show(request))
                 return Task.FromResult(true);
 
             return base.Show(request);
