@@ -29,8 +29,7 @@ namespace Zenvinex.Mobile.Fusion.Android
 
             if (switchClickable != null && value is bool)
             {
-                bool val = (bool)value;
-                switchClickable.Clickable = val;
+                switchClickable.Clickable = (bool)value;
             }
         }
 
