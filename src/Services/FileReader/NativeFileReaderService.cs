@@ -20,7 +20,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.FileReader
 
 			// Below API 24, a raw file URI is used. From API 24 on, a FileProvider content URI is
 			// used instead, because file URIs cannot be passed to other apps there.
-			if ((int)Build.VERSION.SdkInt < 24)
+			if (Build.VERSION.SdkInt < BuildVersionCodes.N)
 			{
 				var uri = Uri.Parse("file:///" + filePath);
 			
