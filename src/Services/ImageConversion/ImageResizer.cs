@@ -108,13 +108,13 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.ImageConversion
 		/// </summary>
 		public int CalculateCompression(Bitmap bitmap, PhotoSettings photoSettings)
 		{
-			var minumumImageSize = photoSettings.MaxImageFileSize;
+			var maxImageFileSize = photoSettings.MaxImageFileSize;
 			var newFileSize = photoSettings.MaxImageFileSize;
 			var compressionAmount = 100;
 			var memoryStream = new MemoryStream();
 
 			// newFileSize starts equal to the limit so that the loop always runs at least once.
-			while (newFileSize >= minumumImageSize && compressionAmount >= 50)
+			while (newFileSize >= maxImageFileSize && compressionAmount >= 50)
 			{
 				memoryStream.SetLength(0);
 				bitmap.Compress(Bitmap.CompressFormat.Jpeg, compressionAmount, memoryStream);
@@ -169,25 +169,25 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.ImageConversion
 			// same way, so the orientation argument does not change the result.
 			var newDimensions = GetRequiredXyDimensions(photoBitmap.Width, photoBitmap.Height);
 
-			int maxNewX;
-			int maxNewY;
+			int maxNewHeight;
+			int maxNewWidth;
 
 			if(orientation.Equals(Orientation.Portrait))
 			{
-				maxNewY = newDimensions.Item1;
-				maxNewX = newDimensions.Item2;
+				maxNewWidth = newDimensions.Item1;
+				maxNewHeight = newDimensions.Item2;
 			}
 			else
 			{
-				maxNewY = newDimensions.Item1;
-				maxNewX = newDimensions.Item2;
+				maxNewWidth = newDimensions.Item1;
+				maxNewHeight = newDimensions.Item2;
 			}
 
 			var originalWidth = photoBitmap.Width;
 			var originalHeight = photoBitmap.Height;
 			
-			var resizeWidth = (float)maxNewY  / originalWidth;
-			var resizeHeight = (float)maxNewX / originalHeight;
+			var resizeWidth = (float)maxNewWidth  / originalWidth;
+			var resizeHeight = (float)maxNewHeight / originalHeight;
 
 			var  matrix = new Matrix();
 			matrix.PostScale(resizeWidth, resizeHeight);
