@@ -20,7 +20,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.Upgrade
         /// This is a 0 to 1 fraction, not a percentage. For example, 2048 of 8192 gives 0.25. If
         /// TotalBytes is 0, float division gives NaN or Infinity instead of throwing.
         /// </summary>
-        public float PercentComplete => (float)BytesReceived / (float)TotalBytes;
+        public float PercentComplete => (float)BytesReceived / TotalBytes;
 
         public string Filename { get; private set; }
 
