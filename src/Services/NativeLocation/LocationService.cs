@@ -27,10 +27,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.NativeLocation
 
             // The fused client is created on the main thread; .Result is read only after this
             // point.
-            var locationManager = MainThread.InvokeOnMainThreadAsync(() =>
+            var locationClientTask = MainThread.InvokeOnMainThreadAsync(() =>
                 LocationServices.GetFusedLocationProviderClient(CrossCurrentActivity.Current.Activity));
 
-            var tcs = new TaskCompletionSource<global::Android.Locations.Location>(locationManager);
+            var tcs = new TaskCompletionSource<global::Android.Locations.Location>(locationClientTask);
 
             var request = new LocationRequest()
                 .SetPriority(102) /* LocationRequest.PRIORITY_BALANCED_POWER_ACCURACY */
@@ -44,11 +44,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Services.NativeLocation
             // updates start, so a fix delivered at once is not lost.
             locationCallback.LocationHandler += trackedLocation =>
             {
-                locationManager.Result.RemoveLocationUpdatesAsync(locationCallback);
+                locationClientTask.Result.RemoveLocationUpdatesAsync(locationCallback);
                 tcs.TrySetResult(trackedLocation);
             };
 
-            await locationManager.Result.RequestLocationUpdatesAsync(request, locationCallback, (Looper)null);
+            await locationClientTask.Result.RequestLocationUpdatesAsync(request, locationCallback, (Looper)null);
 
             var trackedResult = await tcs.Task;
             return ProcessLocation(trackedResult);
