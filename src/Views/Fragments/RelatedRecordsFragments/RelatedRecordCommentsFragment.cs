@@ -53,10 +53,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             {
                 // On tablets a seventh of each side is removed, e.g. 2100 x 1400 px becomes 1800 x
                 // 1200.
-                int tenthsHeightOfScreen = height / 7;
-                int tenthsWidthOfScreen = width / 7;
-                height = height - tenthsHeightOfScreen;
-                width = width - tenthsWidthOfScreen;
+                int heightMargin = height / 7;
+                int widthMargin = width / 7;
+                height = height - heightMargin;
+                width = width - widthMargin;
             }
             else
             {

@@ -102,11 +102,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             // 171. Phones lose a fixed 60 and 40 raw pixels, not dp.
             if (DeviceHelper.IsTabletIdiom)
             {
-                int recordHeight = height / 10;
-                int recordWidth = width / 7;
+                int heightMargin = height / 10;
+                int widthMargin = width / 7;
 
-                height -= recordHeight;
-                width -= recordWidth;
+                height -= heightMargin;
+                width -= widthMargin;
             }
             else
             {

@@ -129,11 +129,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             // removed. Phones lose a fixed 60 and 40 raw pixels.
             if (DeviceHelper.IsTabletIdiom)
             {
-                int recordHeight = height / 7;
-                int recordWidth = width / 7;
+                int heightMargin = height / 7;
+                int widthMargin = width / 7;
 
-                height -= recordHeight;
-                width -= recordWidth;
+                height -= heightMargin;
+                width -= widthMargin;
             }
             else
             {

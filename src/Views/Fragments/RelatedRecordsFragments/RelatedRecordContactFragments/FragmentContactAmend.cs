@@ -95,10 +95,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
 			{
 				// Height loses a tenth but width a seventh, e.g. 2000 x 1200 px becomes 1800 x
 				// 1029.
-				int tenthsHeightOfScreen = height / 10;
-				int tenthsWidthOfScreen = width / 7;
-				height = height - tenthsHeightOfScreen;
-				width = width - tenthsWidthOfScreen;
+				int heightMargin = height / 10;
+				int widthMargin = width / 7;
+				height = height - heightMargin;
+				width = width - widthMargin;
 			}
 			else
 			{

@@ -99,10 +99,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
 			if (DeviceHelper.IsTabletIdiom)
 			{
 				// On tablets each side loses a seventh, e.g. 2100 x 1400 px becomes 1800 x 1200.
-				var tenthsHeightOfScreen = height / 7;
-				var tenthsWidthOfScreen = width / 7;
-				height = height - tenthsHeightOfScreen;
-				width = width - tenthsWidthOfScreen;
+				var heightMargin = height / 7;
+				var widthMargin = width / 7;
+				height = height - heightMargin;
+				width = width - widthMargin;
 			}
 			else
 			{

@@ -41,10 +41,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
 			// off the width.
 			if (DeviceHelper.IsTabletIdiom)
 			{
-				var tenthsHeightOfScreen = height / 7;
-				var tenthsWidthOfScreen = width / 7;
-				height = height - tenthsHeightOfScreen;
-				width = width - tenthsWidthOfScreen;
+				var heightMargin = height / 7;
+				var widthMargin = width / 7;
+				height = height - heightMargin;
+				width = width - widthMargin;
 			}
 			else
 			{

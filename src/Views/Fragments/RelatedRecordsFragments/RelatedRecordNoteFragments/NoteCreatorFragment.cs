@@ -75,10 +75,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
 			// On tablets each side loses a seventh, e.g. 1400 px wide becomes 1200.
 			if (DeviceHelper.IsTabletIdiom)
 			{
-				int tenthsHeightOfScreen = height / 7;
-				int tenthsWidthOfScreen = width / 7;
-				height = height - tenthsHeightOfScreen;
-				width = width - tenthsWidthOfScreen;
+				int heightMargin = height / 7;
+				int widthMargin = width / 7;
+				height = height - heightMargin;
+				width = width - widthMargin;
 			}
 			else
 			{
