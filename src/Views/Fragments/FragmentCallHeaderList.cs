@@ -87,12 +87,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
                 // OutsideTouchable and Focusable let a tap outside or the back key close the menu.
                 // The transparent background leaves the layout's own look.
-                PopupWindow pwindo = new PopupWindow(popupView, ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) { OutsideTouchable = true, Focusable = true };
+                PopupWindow popupWindow = new PopupWindow(popupView, ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) { OutsideTouchable = true, Focusable = true };
 
-                pwindo.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
+                popupWindow.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
 
                 ImageView sortByButton = (_view.FindViewById<ImageView>(Resource.Id.sortImageView));
-                sortByButton.Click += (o, e) => { pwindo.ShowAsDropDown(sortByButton, 0, 0); };
+                sortByButton.Click += (o, e) => { popupWindow.ShowAsDropDown(sortByButton, 0, 0); };
 
                 TextView groupDate = (TextView)popupView.FindViewById(Resource.Id.menu_group_date);
                 TextView groupEarliestDate = (TextView)popupView.FindViewById(Resource.Id.menu_group_earliest_date);
@@ -102,7 +102,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
                 groupDate.Click += (o, e) =>
                 {
-                    pwindo.Dismiss();
+                    popupWindow.Dismiss();
 
                     if (DeviceHelper.IsTabletIdiom)
                     {
@@ -116,7 +116,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
                 groupEarliestDate.Click += (o, e) =>
                 {
-                    pwindo.Dismiss();
+                    popupWindow.Dismiss();
 
                     // Tablets use GroupByCommand and phones use MobileGroupByCommand with the same
                     // key.
@@ -132,7 +132,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
                 groupStatus.Click += (o, e) =>
                 {
-                    pwindo.Dismiss();
+                    popupWindow.Dismiss();
 
                     if (DeviceHelper.IsTabletIdiom)
                     {
@@ -146,7 +146,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
                 groupPostCode.Click += (o, e) =>
                 {
-                    pwindo.Dismiss();
+                    popupWindow.Dismiss();
 
                     if (DeviceHelper.IsTabletIdiom)
                     {
@@ -160,7 +160,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
                 groupProject.Click += (o, e) =>
                 {
-                    pwindo.Dismiss();
+                    popupWindow.Dismiss();
 
                     if (DeviceHelper.IsTabletIdiom)
                     {
@@ -602,8 +602,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
                 RetryUpload();
             };
 
-            Button ok = dialog.FindViewById<Button>(Resource.Id.cancelbtn);
-            ok.Click += (object b, EventArgs e) =>
+            Button cancel = dialog.FindViewById<Button>(Resource.Id.cancelbtn);
+            cancel.Click += (object b, EventArgs e) =>
             {
                 dialog.Dismiss();
             };
