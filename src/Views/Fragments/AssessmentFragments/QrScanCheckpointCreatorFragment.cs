@@ -84,18 +84,18 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
             try
             {
                 var overlay = LayoutInflater.FromContext(Activity).Inflate(Resource.Layout.qrScan, null);
-                var globalQrScanner = new MobileBarcodeScanner();
+                var scanner = new MobileBarcodeScanner();
                 
                 // The scanner shows the inflated qrScan layout instead of its default overlay.
-                globalQrScanner.UseCustomOverlay = true;
-                globalQrScanner.CustomOverlay = overlay;
+                scanner.UseCustomOverlay = true;
+                scanner.CustomOverlay = overlay;
 
                 var scanOptions = new MobileBarcodeScanningOptions
                 {
                     AutoRotate = true,
                 };
 
-                var result = await globalQrScanner.Scan(scanOptions);
+                var result = await scanner.Scan(scanOptions);
                 // A null result means no code was read, for example when the scan is backed out
                 // of. It is reported as an empty result, not as an error.
                 if (result != null)
