@@ -33,13 +33,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
                 { typeof(AssessmentOverviewAbandonControlViewModel), Resource.Layout.template_assessment_overview_abandon_control}
             };
 
-            // The list is an MvxListView even though the variable calls it a recycler view. The id
-            // must match the list in fragment_assessment_activity_instance_overview.
-            var recyclerView = view.FindViewById<MvvmCross.Platforms.Android.Binding.Views.MvxListView>(Resource.Id.poll_progress_list);
+            // The id must match the list in fragment_assessment_activity_instance_overview.
+            var listView = view.FindViewById<MvvmCross.Platforms.Android.Binding.Views.MvxListView>(Resource.Id.poll_progress_list);
 
             // The adapter gets this fragment's binding context so each row template binds against
             // its own row view model. ToDictionary passes a separate copy of the mappings.
-            recyclerView.Adapter = (MvvmCross.Platforms.Android.Binding.Views.IMvxAdapter)PolymorphicListAdapter.Create(this.Activity, (IMvxAndroidBindingContext)this.BindingContext, templateMappings.ToDictionary(o => o.Key, o => o.Value));
+            listView.Adapter = (MvvmCross.Platforms.Android.Binding.Views.IMvxAdapter)PolymorphicListAdapter.Create(this.Activity, (IMvxAndroidBindingContext)this.BindingContext, templateMappings.ToDictionary(o => o.Key, o => o.Value));
 
             return view;
         }
