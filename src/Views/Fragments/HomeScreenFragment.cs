@@ -320,7 +320,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             }
 
             // The count is read once after the pending check and reused for the dialog text.
-            var noAssessment = ParentViewModel.CallsToUploadCount();
+            var callsToUploadCount = ParentViewModel.CallsToUploadCount();
 
             var dialog = new Dialog(Activity);
             dialog.SetContentView(Resource.Layout.UploadOnlyDialog);
@@ -329,7 +329,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             var textDialog = dialog.FindViewById<TextView>(Resource.Id.upload_dialog_body_text);
 
             textDialog.Text = GetString(Resource.String.this_will_initiate_an_upload_of)
-                + " " + noAssessment + " " + GetString(Resource.String.closed_calls_to_fusion_web);
+                + " " + callsToUploadCount + " " + GetString(Resource.String.closed_calls_to_fusion_web);
 
             dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             Activity.RunOnUiThread(() => { dialog.Show(); });
