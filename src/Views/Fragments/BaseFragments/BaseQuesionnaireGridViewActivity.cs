@@ -43,34 +43,34 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.BaseFragments
 
         protected void DisplayFilterActiveDialog()
         {
-            var _dialog = new Dialog(this);
+            var dialog = new Dialog(this);
             var warning = this.Resources.GetString(Resource.String.dialog_dashboard_filter_active_warning);
             var title = this.Resources.GetString(Resource.String.dialog_dashboard_filter_active_title);
 
-            _dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
+            dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             // The content view has to be set before the FindViewById calls below, which search it.
-            _dialog.SetContentView(Resource.Layout.dialog_header_warning_message);
+            dialog.SetContentView(Resource.Layout.dialog_header_warning_message);
 
-            var warningTitle = (TextView)_dialog.FindViewById(Resource.Id.WarningTitle);
+            var warningTitle = (TextView)dialog.FindViewById(Resource.Id.WarningTitle);
             warningTitle.Text = title;
-            _dialog.SetCancelable(false);
+            dialog.SetCancelable(false);
 
-            var warningBody = (TextView)_dialog.FindViewById(Resource.Id.WarningBody);
+            var warningBody = (TextView)dialog.FindViewById(Resource.Id.WarningBody);
             warningBody.Text = warning;
 
-            ((Button)_dialog.FindViewById(Resource.Id.HeaderOkayButton)).Click += (b, e) =>
+            ((Button)dialog.FindViewById(Resource.Id.HeaderOkayButton)).Click += (b, e) =>
             {
                 // Filters are reset before the dialog closes; the complete button closes it
                 // without resetting.
                 ResetFilters();
-                _dialog.Dismiss();
+                dialog.Dismiss();
             };
-            ((Button)_dialog.FindViewById(Resource.Id.HeaderCompleteBtn)).Click += (b, e) =>
+            ((Button)dialog.FindViewById(Resource.Id.HeaderCompleteBtn)).Click += (b, e) =>
             {
-                _dialog.Dismiss();
+                dialog.Dismiss();
             };
 
-            RunOnUiThread(() => _dialog.Show());
+            RunOnUiThread(() => dialog.Show());
         }
 
         protected void DismissFilterDialog()
