@@ -55,26 +55,26 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.Dashboard
             // The clicked cell's Tag must be a string equal to the ResourceCode of some stored
             // link.
             string resourceIdentifier = (string)view.Tag;
-            ResourceLink appProfiles = _appLauncherProfile.First(ap =>
+            ResourceLink selectedApp = _appLauncherProfile.First(ap =>
                 ap.ResourceCode == resourceIdentifier);
 
             try
             {
                 // BuildIntent runs for every link, but SystemInfo is handled in-app whatever
                 // intent it returns. A null intent means no app could be resolved.
-                Intent intent = AppLauncherManager.BuildIntent(appProfiles, Activity.PackageManager);
-                if (appProfiles.ResourceCode == "SystemInfo")
+                Intent intent = AppLauncherManager.BuildIntent(selectedApp, Activity.PackageManager);
+                if (selectedApp.ResourceCode == "SystemInfo")
                 {
                     ViewModel.ShowSystemInfoPage();
                 }
                 else if (intent != null)
                     StartActivity(intent);
                 else
-                    AppNotFoundNotification(appProfiles.LinkTitle);
+                    AppNotFoundNotification(selectedApp.LinkTitle);
             }
             catch (Exception exception)
             {
-                Toaster.LongToastString(Activity, Resources.GetString(Resource.String.error_prefix) + " " + appProfiles.LinkTitle + " " +  exception);
+                Toaster.LongToastString(Activity, Resources.GetString(Resource.String.error_prefix) + " " + selectedApp.LinkTitle + " " +  exception);
             }
         }
 
