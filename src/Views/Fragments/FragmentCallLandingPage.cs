@@ -94,18 +94,18 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             // This one bundle, keyed "callid", goes to the details, contacts, objectives and notes
             // requests. Dictionary keys are case-sensitive, so it is not the same key as the focus
             // tab's "callId".
-            var contacts = new MvxBundle(new Dictionary<string, string> { { "callid", json } });
+            var callIdBundle = new MvxBundle(new Dictionary<string, string> { { "callid", json } });
             // Details is always the first tab. The others follow in this fixed order, each only
             // when its flag on the call is set.
-            viewPagerFragmentInfoList.Add(new MvxViewPagerFragmentInfo("Details", "", typeof(TargetDetailsFragment), new MvxViewModelRequest(typeof(TargetDetailsViewModel), contacts, null)));
+            viewPagerFragmentInfoList.Add(new MvxViewPagerFragmentInfo("Details", "", typeof(TargetDetailsFragment), new MvxViewModelRequest(typeof(TargetDetailsViewModel), callIdBundle, null)));
 
             ////call focus
             if (ParentViewModel.CurrentCall.IsFocusSkusEnabled)
             {
-                var jsonObjective = Newtonsoft.Json.JsonConvert.SerializeObject(ParentViewModel.ActiveCallHeader.CallId);
+                var focusCallIdJson = Newtonsoft.Json.JsonConvert.SerializeObject(ParentViewModel.ActiveCallHeader.CallId);
                 // The focus plan request gets its own bundle under "callId", which differs in case
                 // from the shared "callid" key.
-                var bundle = new MvxBundle(new Dictionary<string, string> { { "callId", jsonObjective } });
+                var bundle = new MvxBundle(new Dictionary<string, string> { { "callId", focusCallIdJson } });
                 viewPagerFragmentInfoList.Add(new MvxViewPagerFragmentInfo("Call Focus", "", typeof(ExternalFocusPlanFragment), new MvxViewModelRequest(typeof(ExternalFocusPlanViewModel), bundle, null)));
             }
 
@@ -113,14 +113,14 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             if (ParentViewModel.CurrentCall.EnableRelatedRecordContacts)
             {
                 viewPagerFragmentInfoList.Add(new MvxViewPagerFragmentInfo("Contacts", "", typeof(TargetContactDetailsFragment),
-                    new MvxViewModelRequest(typeof(TargetContactDetailsViewModel), contacts, null)));
+                    new MvxViewModelRequest(typeof(TargetContactDetailsViewModel), callIdBundle, null)));
             }
 
             //objectives
             if (ParentViewModel.CurrentCall.EnableRelatedRecordObjectives)
             {
                 viewPagerFragmentInfoList.Add(new MvxViewPagerFragmentInfo("Objectives", "", typeof(TargetObjectiveDetailsFragment),
-                new MvxViewModelRequest(typeof(TargetObjectiveDetailsViewModel), contacts, null)));
+                new MvxViewModelRequest(typeof(TargetObjectiveDetailsViewModel), callIdBundle, null)));
             }
 
             ////notes section
@@ -128,7 +128,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             {
 
                 viewPagerFragmentInfoList.Add(new MvxViewPagerFragmentInfo("Notes", "", typeof(TargetNoteDetailsFragment),
-                    new MvxViewModelRequest(typeof(TargetNoteDetailsViewModel), contacts, null)));
+                    new MvxViewModelRequest(typeof(TargetNoteDetailsViewModel), callIdBundle, null)));
             }
 
             _viewPager.Adapter = new MvxCachingFragmentStatePagerAdapter(Activity, ChildFragmentManager, viewPagerFragmentInfoList);
@@ -136,8 +136,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             _tabLayout.SetupWithViewPager(_viewPager);
 
             //set font for customized tabs
-            ViewGroup vgTabs = (ViewGroup)_tabLayout.GetChildAt(0);
-            int tabsCount = vgTabs.ChildCount;
+            ViewGroup tabStrip = (ViewGroup)_tabLayout.GetChildAt(0);
+            int tabsCount = tabStrip.ChildCount;
 
             // Loaded once per call and shared by every tab. The asset must be in the app's assets
             // folder.
@@ -145,11 +145,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
 
             for (int i = 0; i < tabsCount; i++)
             {
-                var t = (ViewGroup)vgTabs.GetChildAt(i);
-                int tabChildsCount = t.ChildCount;
+                var tab = (ViewGroup)tabStrip.GetChildAt(i);
+                int tabChildsCount = tab.ChildCount;
                 for (int j = 0; j < tabChildsCount; j++)
                 {
-                    var tabViewChild = t.GetChildAt(j);
+                    var tabViewChild = tab.GetChildAt(j);
                     if (tabViewChild is TextView)
                     {
                         (tabViewChild as TextView).Typeface = typeface;

@@ -151,25 +151,25 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
 
                 // Child 0 of the TabLayout is taken as the strip with one view per tab.
                 // SetupWithViewPager must run first so those tab views exist.
-                ViewGroup vg = (ViewGroup) tabLayout.GetChildAt(0);
+                ViewGroup tabStrip = (ViewGroup) tabLayout.GetChildAt(0);
 
-                int tabsCount = vg.ChildCount;
+                int tabsCount = tabStrip.ChildCount;
 
                 // The font is loaded once and applied to every TextView inside each tab.
                 // SetAllCaps(false) keeps the titles as written.
-                global::Android.Graphics.Typeface face = global::Android.Graphics.Typeface.CreateFromAsset(global::Android.App.Application.Context.Assets, "fonts/Montserrat-SemiBold.ttf");
+                global::Android.Graphics.Typeface typeface = global::Android.Graphics.Typeface.CreateFromAsset(global::Android.App.Application.Context.Assets, "fonts/Montserrat-SemiBold.ttf");
 
                 for (int j = 0; j < tabsCount; j++)
                 {
-                    ViewGroup vgTab = (ViewGroup)vg.GetChildAt(j);
-                    int tabChildsCount = vgTab.ChildCount;
+                    ViewGroup tab = (ViewGroup)tabStrip.GetChildAt(j);
+                    int tabChildsCount = tab.ChildCount;
 
                     for (int i = 0; i < tabChildsCount; i++)
                     {
-                        global::Android.Views.View tabViewChild = vgTab.GetChildAt(i);
+                        global::Android.Views.View tabViewChild = tab.GetChildAt(i);
                         if (tabViewChild is global::Android.Widget.TextView)
                         {
-                            ((global::Android.Widget.TextView)tabViewChild).Typeface = face;
+                            ((global::Android.Widget.TextView)tabViewChild).Typeface = typeface;
                             ((global::Android.Widget.TextView)tabViewChild).SetAllCaps(false);
                         }
                     }
