@@ -82,7 +82,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
         {
             try
             {
-                LayoutInflater inflater = (LayoutInflater)Activity.LayoutInflater;
+                LayoutInflater inflater = Activity.LayoutInflater;
                 View popupView = inflater.Inflate(Resource.Layout.menu_group_filter, null);
 
                 // OutsideTouchable and Focusable let a tap outside or the back key close the menu.

@@ -38,7 +38,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.AssessmentFragments
 
             // The adapter gets this fragment's binding context so each row template binds against
             // its own row view model. ToDictionary passes a separate copy of the mappings.
-            listView.Adapter = (MvvmCross.Platforms.Android.Binding.Views.IMvxAdapter)PolymorphicListAdapter.Create(this.Activity, (IMvxAndroidBindingContext)this.BindingContext, templateMappings.ToDictionary(o => o.Key, o => o.Value));
+            listView.Adapter = PolymorphicListAdapter.Create(this.Activity, (IMvxAndroidBindingContext)this.BindingContext, templateMappings.ToDictionary(o => o.Key, o => o.Value));
 
             return view;
         }

@@ -41,7 +41,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.Dashboard
 
             var gridView = _view.FindViewById<GridView>(Resource.Id.gridview);
 
-            gridView.Adapter = new AppLauncherAdapter((ICollection<ResourceLink>)_appLauncherProfile);
+            gridView.Adapter = new AppLauncherAdapter(_appLauncherProfile);
 
             gridView.ItemClick += ((sender, args) =>
             {

@@ -62,7 +62,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
 
         public void LoadViewPager(View view)
         {
-            RelatedRecordsHolderViewModel relatedRecordsHolderViewModel = ViewModel as RelatedRecordsHolderViewModel;
+            RelatedRecordsHolderViewModel relatedRecordsHolderViewModel = ViewModel;
 
             // Any other view model leaves the pager without an adapter and the tabs empty.
             if (relatedRecordsHolderViewModel == null)

@@ -41,7 +41,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             // The list's id here is radioGroupListView, not the listview id used by the objective
             // dialogs.
             var listView = view.FindViewById<MvxListView>(Resource.Id.radioGroupListView);
-            listView.Adapter = (IMvxAdapter)PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
+            listView.Adapter = PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
 
             return view;
         }

@@ -51,7 +51,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
                 {typeof(ItemListTemplateFieldViewModel), Resource.Layout.list_template_item_list_dialog},
                 {typeof(RelatedRecordListTemplateViewModel), Resource.Layout.list_template_item_list_dialog}
             };
-            listView.Adapter = (IMvxAdapter)PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
+            listView.Adapter = PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
 
             // A transparent window background means only the layout's own background is drawn, not
             // the default dialog frame.

@@ -53,7 +53,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
                 {typeof(ItemListTemplateFieldViewModel), Resource.Layout.list_template_item_list_dialog},
                 {typeof(RelatedRecordListTemplateViewModel), Resource.Layout.list_template_item_list_dialog}
             };
-            listView.Adapter = (IMvxAdapter)PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
+            listView.Adapter = PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
 
             _listView = listView;
 
@@ -65,7 +65,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             {
                 navigateDown.Click += (o, e) =>
                 {
-                    var count = ((IListAdapter)listView.Adapter).Count;
+                    var count = listView.Adapter.Count;
 
                     _listView.SetSelection(count - 1);
                 };
