@@ -504,10 +504,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             else
                 message = uploadedCount.ToString() + " " + Resources.GetString(Resource.String.successful_callsheets_uploads);
 
-            // Quantity always equals downloadCount.
-            int quantity = int.Parse(downloadCount.ToString());
-
-            if (quantity == 1)
+            if (downloadCount == 1)
                 calls = downloadCount.ToString() + " " + Resources.GetString(Resource.String.new_call_sync);
             else
                 calls = downloadCount.ToString() + " " + Resources.GetString(Resource.String.new_calls_sync);

@@ -426,9 +426,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
                 ? callUploadCount.ToString() + " " + Resources.GetString(Resource.String.call_uploaded)
                 : callUploadCount.ToString() + " " + Resources.GetString(Resource.String.calls_uploaded);
 
-            // Parsing the count's own string gives back the same int. So the singular text is used
-            // only for exactly 1, and 0 gives the plural, for example "0 new calls downloaded".
-            var downloadTextMessage = int.Parse(callDownloadCount.ToString()) == 1
+            // The singular text is used only for exactly 1, and 0 gives the plural, for example
+            // "0 new calls downloaded".
+            var downloadTextMessage = callDownloadCount == 1
                 ? callDownloadCount.ToString() + " " + Resources.GetString(Resource.String.new_call_downloaded)
                 : callDownloadCount.ToString() + " " + Resources.GetString(Resource.String.new_calls_downloaded);
 

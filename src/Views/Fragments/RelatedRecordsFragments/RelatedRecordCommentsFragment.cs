@@ -65,9 +65,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
                 width = width - 40;
             }
 
-            var view = View;
-
-            if (view != null)
+            if (View != null)
             {
                 // The dialog lays its content out to fill its window, so the window takes the size.
                 Dialog?.Window?.SetLayout(width, height);

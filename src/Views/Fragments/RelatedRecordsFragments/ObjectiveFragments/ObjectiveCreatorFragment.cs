@@ -99,11 +99,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             {
                 if (args.PropertyName == "CheckScroll" && _parentViewModel.CheckScroll)
                 {
-                    var view = _listView;
-
                     // The view model is told only when scrolling is possible. If the list fits,
                     // nothing is reported back.
-                    if (view.CanScrollVertically(1) || view.CanScrollVertically(-1)) //If the list view can scroll, tell the view model
+                    if (_listView.CanScrollVertically(1) || _listView.CanScrollVertically(-1)) //If the list view can scroll, tell the view model
                     {
                         _parentViewModel.OnScrollChecked(true);
                     }
