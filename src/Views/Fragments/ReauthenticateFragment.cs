@@ -66,7 +66,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
                 // With nothing focused there is no window token to hide the keyboard from.
                 if (Activity.CurrentFocus != null)
                 {
-                    inputMethodService.HideSoftInputFromWindow(Activity.CurrentFocus.WindowToken, 0);
+                    inputMethodService.HideSoftInputFromWindow(Activity.CurrentFocus.WindowToken, HideSoftInputFlags.None);
                 }
             }
             catch (System.Exception)
