@@ -320,7 +320,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             }
 
             // The count is read once after the pending check and reused for the dialog text.
-            var noAssessment = ParentViewModel.CallsToUploadCount();
+            var callsToUploadCount = ParentViewModel.CallsToUploadCount();
 
             var dialog = new Dialog(Activity);
             dialog.SetContentView(Resource.Layout.UploadOnlyDialog);
@@ -329,7 +329,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
             var textDialog = dialog.FindViewById<TextView>(Resource.Id.upload_dialog_body_text);
 
             textDialog.Text = GetString(Resource.String.this_will_initiate_an_upload_of)
-                + " " + noAssessment + " " + GetString(Resource.String.closed_calls_to_fusion_web);
+                + " " + callsToUploadCount + " " + GetString(Resource.String.closed_calls_to_fusion_web);
 
             dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             Activity.RunOnUiThread(() => { dialog.Show(); });
@@ -426,9 +426,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments
                 ? callUploadCount.ToString() + " " + Resources.GetString(Resource.String.call_uploaded)
                 : callUploadCount.ToString() + " " + Resources.GetString(Resource.String.calls_uploaded);
 
-            // Parsing the count's own string gives back the same int. So the singular text is used
-            // only for exactly 1, and 0 gives the plural, for example "0 new calls downloaded".
-            var downloadTextMessage = int.Parse(callDownloadCount.ToString()) == 1
+            // The singular text is used only for exactly 1, and 0 gives the plural, for example
+            // "0 new calls downloaded".
+            var downloadTextMessage = callDownloadCount == 1
                 ? callDownloadCount.ToString() + " " + Resources.GetString(Resource.String.new_call_downloaded)
                 : callDownloadCount.ToString() + " " + Resources.GetString(Resource.String.new_calls_downloaded);
 

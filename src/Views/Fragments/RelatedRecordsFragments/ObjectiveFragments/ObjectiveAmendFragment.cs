@@ -51,7 +51,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
                 {typeof(ItemListTemplateFieldViewModel), Resource.Layout.list_template_item_list_dialog},
                 {typeof(RelatedRecordListTemplateViewModel), Resource.Layout.list_template_item_list_dialog}
             };
-            listView.Adapter = (IMvxAdapter)PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
+            listView.Adapter = PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
 
             // A transparent window background means only the layout's own background is drawn, not
             // the default dialog frame.
@@ -102,11 +102,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             // 171. Phones lose a fixed 60 and 40 raw pixels, not dp.
             if (DeviceHelper.IsTabletIdiom)
             {
-                int recordHeight = height / 10;
-                int recordWidth = width / 7;
+                int heightMargin = height / 10;
+                int widthMargin = width / 7;
 
-                height -= recordHeight;
-                width -= recordWidth;
+                height -= heightMargin;
+                width -= widthMargin;
             }
             else
             {

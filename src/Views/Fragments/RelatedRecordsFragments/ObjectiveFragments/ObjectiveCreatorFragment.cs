@@ -53,7 +53,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
                 {typeof(ItemListTemplateFieldViewModel), Resource.Layout.list_template_item_list_dialog},
                 {typeof(RelatedRecordListTemplateViewModel), Resource.Layout.list_template_item_list_dialog}
             };
-            listView.Adapter = (IMvxAdapter)PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
+            listView.Adapter = PolymorphicListAdapter.Create(Activity, (IMvxAndroidBindingContext)BindingContext, templates);
 
             _listView = listView;
 
@@ -65,7 +65,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             {
                 navigateDown.Click += (o, e) =>
                 {
-                    var count = ((IListAdapter)listView.Adapter).Count;
+                    var count = listView.Adapter.Count;
 
                     _listView.SetSelection(count - 1);
                 };
@@ -99,11 +99,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             {
                 if (args.PropertyName == "CheckScroll" && _parentViewModel.CheckScroll)
                 {
-                    var view = _listView;
-
                     // The view model is told only when scrolling is possible. If the list fits,
                     // nothing is reported back.
-                    if (view.CanScrollVertically(1) || view.CanScrollVertically(-1)) //If the list view can scroll, tell the view model
+                    if (_listView.CanScrollVertically(1) || _listView.CanScrollVertically(-1)) //If the list view can scroll, tell the view model
                     {
                         _parentViewModel.OnScrollChecked(true);
                     }
@@ -129,11 +127,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Fragments.RelatedRecordsFragments
             // removed. Phones lose a fixed 60 and 40 raw pixels.
             if (DeviceHelper.IsTabletIdiom)
             {
-                int recordHeight = height / 7;
-                int recordWidth = width / 7;
+                int heightMargin = height / 7;
+                int widthMargin = width / 7;
 
-                height -= recordHeight;
-                width -= recordWidth;
+                height -= heightMargin;
+                width -= widthMargin;
             }
             else
             {
