@@ -696,9 +696,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 			{
 				if(SupportFragmentManager.GetBackStackEntryAt(i).Name == fragmentTag)
 				{
-					// Flag 1 is PopBackStackInclusive, so the named entry is popped along with
+					// An inclusive pop takes the named entry along with
 					// everything above it.
-					SupportFragmentManager.PopBackStack(fragmentTag, 1);
+					SupportFragmentManager.PopBackStack(fragmentTag, (int)PopBackStackFlags.Inclusive);
 					break;
 				}
 			}

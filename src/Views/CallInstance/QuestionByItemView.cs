@@ -1088,9 +1088,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         }
 
         /// <summary>
-        /// Pops every back-stack entry whose name matches the tag. The flag value 1 is
-        /// FragmentManager's inclusive flag, so the matching entry is popped as well as everything
-        /// above it.
+        /// Pops every back-stack entry whose name matches the tag. The inclusive flag pops the
+        /// matching entry as well as everything above it.
         /// </summary>
         private void PopBackStack(string fragmentTag)
         {
@@ -1098,7 +1097,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             {
                 if (SupportFragmentManager.GetBackStackEntryAt(i).Name == fragmentTag)
                 {
-                    SupportFragmentManager.PopBackStack(SupportFragmentManager.GetBackStackEntryAt(i).Id, 1);
+                    SupportFragmentManager.PopBackStack(SupportFragmentManager.GetBackStackEntryAt(i).Id, (int)PopBackStackFlags.Inclusive);
                 }
             }
         }
