@@ -80,7 +80,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             if (_isViewCreated)
             {
-                var res = (ViewModel as SurveyViewModel)!.LoadAndroidQuestionControlViewModelsAsync();
+                (ViewModel as SurveyViewModel)!.LoadAndroidQuestionControlViewModelsAsync();
             }
 
         }

@@ -921,7 +921,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 // int.Parse throws FormatException if the id text is empty or not numeric.
                 var relatedRecordId = holderId.Text;
                 
-                ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowObjectiveNoteViewModel(int.Parse(relatedRecordId));
+                _relatedRecordsHolderFragment.ViewModel.ShowObjectiveNoteViewModel(int.Parse(relatedRecordId));
             }
         }
        
@@ -949,7 +949,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             var holderId = v.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
             var relatedRecordId = holderId.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowNoteViewerScreen(int.Parse(relatedRecordId), localRelatedRecordTypeIdentifier);
+            _relatedRecordsHolderFragment.ViewModel.ShowNoteViewerScreen(int.Parse(relatedRecordId), localRelatedRecordTypeIdentifier);
         }
         
         [Export]
@@ -960,7 +960,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             var holderId = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
             var relatedRecordId = holderId.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowObjectiveCommentsScreen(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveCommentsScreen(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -969,7 +969,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             var holderId = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
             var relatedRecordId = holderId.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowObjectiveStatusViewModel(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveStatusViewModel(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -983,7 +983,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
                 var relatedRecordId = holderId.Text;
                 
-                ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowEditorModeObjectivesCreatorScreen(int.Parse(relatedRecordId));
+                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeObjectivesCreatorScreen(int.Parse(relatedRecordId));
             }
         }
          
@@ -1001,7 +1001,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
             var relatedRecordId = holderId.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowEditorModeContactCreatorScreen(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowEditorModeContactCreatorScreen(int.Parse(relatedRecordId));
         }
         
         [Export]
@@ -1018,7 +1018,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
             var relatedRecordId = holderId.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowContactAmendScreen(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowContactAmendScreen(int.Parse(relatedRecordId));
         }
         
         [Export]
@@ -1035,7 +1035,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
             var relatedRecordId = holderId.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowContactStatusViewModel(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowContactStatusViewModel(int.Parse(relatedRecordId));
         }
         
         [Export]
@@ -1049,7 +1049,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
                 var relatedRecordId = holderId.Text;
 
-                ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowEditorModeNoteCreatorScreen(int.Parse(relatedRecordId));
+                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeNoteCreatorScreen(int.Parse(relatedRecordId));
             }
         }
         
@@ -1071,14 +1071,14 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 builder.SetTitle(title);
                 builder.SetMessage(message);
                 builder.SetCancelable(false);
-                builder.SetPositiveButton(Resource.String.text_yes, (EventHandler<DialogClickEventArgs>)((senderAlert, args) =>
+                builder.SetPositiveButton(Resource.String.text_yes, (senderAlert, args) =>
                 {
-                    ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).DeleteNewRelatedRecordData(int.Parse(relatedRecordId));
+                    _relatedRecordsHolderFragment.ViewModel.DeleteNewRelatedRecordData(int.Parse(relatedRecordId));
                     // After the record is deleted, a reload is broadcast so the lists showing new
                     // related records refresh.
                     ParentViewModel.BroadcastReloadNewRelatedRecordData();
-                }));
-                builder.SetNegativeButton(Resource.String.text_cancel, (EventHandler<DialogClickEventArgs>)DismissDialog);
+                });
+                builder.SetNegativeButton(Resource.String.text_cancel, DismissDialog);
 
                 Dialog dialog = builder.Create();
                 // A transparent window background lets the dialog layout's own background show

@@ -148,7 +148,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         
         private void SetUserInterface()
         {
-            var appBar = (View)FindViewById<Toolbar>(Resource.Id.appBar);
+            var appBar = FindViewById<Toolbar>(Resource.Id.appBar);
             // The close button goes through OnBackPressed, so it removes the audit subscriptions
             // the same way the back key does.
             appBar.FindViewById<RelativeLayout>(Resource.Id.close_call_button).Click += (sender,args)=>  OnBackPressed();
