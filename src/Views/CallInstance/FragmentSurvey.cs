@@ -39,11 +39,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
             var view = this.BindingInflate(Resource.Layout.fragment_survey, null);
             _questionListView = view.FindViewById<ListView>(Resource.Id.lstView_QuestionControls);
-            QuestionControlAdapter bandSearchViewTemplateSelector = new QuestionControlAdapter();
+            var adapter = new QuestionControlAdapter();
 
             // The list uses a template adapter tied to this fragment's binding context, so rows
             // bind against the survey view model.
-            _questionListView.Adapter = bandSearchViewTemplateSelector.Create(Activity, BindingContext);
+            _questionListView.Adapter = adapter.Create(Activity, BindingContext);
 
             if (_messenger is null)
             {
@@ -85,7 +85,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
         }
 
-        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage obj)
+        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage message)
         {
             SaveListViewPosition();
         }

@@ -43,8 +43,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
             _questionListView = view.FindViewById<ListView>(Resource.Id.lstView_QuestionControls);
 
-            QuestionControlAdapter bandSearchViewTemplateSelector = new QuestionControlAdapter();
-            _questionListView.Adapter = bandSearchViewTemplateSelector.Create(Activity, BindingContext);
+            var adapter = new QuestionControlAdapter();
+            _questionListView.Adapter = adapter.Create(Activity, BindingContext);
 
             if (_messenger is null)
             {
@@ -76,7 +76,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         /// <summary>
         /// Keeps the first visible row in place after related prompts collapse.
         /// </summary>
-        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage obj)
+        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage message)
         {
             SaveListViewPosition();
         }

@@ -72,8 +72,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
             _questionListView = view.FindViewById<ListView>(Resource.Id.list_questions);
 
-            QuestionControlAdapter QuestionControlAdapter = new QuestionControlAdapter();
-            _questionListView.Adapter = QuestionControlAdapter.Create(this, BindingContext);
+            var adapter = new QuestionControlAdapter();
+            _questionListView.Adapter = adapter.Create(this, BindingContext);
 
             // The content view must be set before the drawer and toolbar setup, because those look
             // up views on the activity and would get null otherwise.
@@ -253,7 +253,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
         #region Messenger Events
 
-        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage obj)
+        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage message)
         {
             SaveListViewPosition();
         }

@@ -251,7 +251,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             return;
         }
 
-        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage obj)
+        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage message)
         {
             SaveListViewPosition();
         }

@@ -213,7 +213,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             }
         }
 
-        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage obj)
+        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage message)
         { 
             SaveListViewPosition();
         }
