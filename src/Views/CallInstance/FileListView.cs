@@ -72,9 +72,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 			{
 				try
 				{
-					var linkIntent = global::Android.Net.Uri.Parse(openLinkMessage.Link);
-					var positionIntent = new Intent(Intent.ActionView, linkIntent);
-					StartActivity(positionIntent);
+					var linkUri = global::Android.Net.Uri.Parse(openLinkMessage.Link);
+					var viewIntent = new Intent(Intent.ActionView, linkUri);
+					StartActivity(viewIntent);
 				}
 				catch(ActivityNotFoundException)
 				{

@@ -726,15 +726,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 		[Export]
 		public void OnViewNewNoteData(View v)
 		{
-			var basev = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
-			ViewNote(basev, LocalRelatedRecordTypeIdentifier.NewDataNote);
+			var row = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
+			ViewNote(row, LocalRelatedRecordTypeIdentifier.NewDataNote);
 		}
 
 		[Export]
 		public void OnViewCurrentNoteData(View v)
 		{
-			var basev = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
-			ViewNote(basev, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
+			var row = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
+			ViewNote(row, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
 		}
 
 		private void ViewNote(View v, LocalRelatedRecordTypeIdentifier localRelatedRecordTypeIdentifier)

@@ -187,8 +187,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
             // Opens the feature drawer only after InitNavigationDrawer has set both the drawer and
             // its view.
-            var featuresBackBtn = (RelativeLayout)toolbarFooter.FindViewById(Resource.Id.zenranix_actionbar_features_btn);
-            featuresBackBtn.Click += (o, e) =>
+            var featuresBtn = (RelativeLayout)toolbarFooter.FindViewById(Resource.Id.zenranix_actionbar_features_btn);
+            featuresBtn.Click += (o, e) =>
             {
                 if (_navigationDrawer != null && _navigationView != null)
                 {

@@ -588,8 +588,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     // so the old one does not keep running alongside the new one.
                     if (_itemListFragment != null)
                     {
-                        var viewModelCleaner = _itemListFragment.ViewModel as QuestionByItemItemViewModel;
-                        viewModelCleaner?.CleanUp();
+                        var previousViewModel = _itemListFragment.ViewModel as QuestionByItemItemViewModel;
+                        previousViewModel?.CleanUp();
                     }
                     else
                     {

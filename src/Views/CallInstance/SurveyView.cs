@@ -89,11 +89,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             // menu would shift the indexes and put icons on the wrong entries.
             for (var i = 0; i < activeFeatures.Count; i++)
             {
-                var value = activeFeatures.ElementAt(i);
-                menu.Add(value.Key);
+                var feature = activeFeatures.ElementAt(i);
+                menu.Add(feature.Key);
                 // GetIdentifier returns 0 when no drawable matches the name, and the item is then
                 // shown without an icon.
-                var imageId = Resources.GetIdentifier(value.Value, "drawable", PackageName);
+                var imageId = Resources.GetIdentifier(feature.Value, "drawable", PackageName);
                  menu.GetItem(i).SetIcon(imageId);
             }
             _navigationView.Invalidate();
