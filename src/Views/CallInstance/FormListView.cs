@@ -218,12 +218,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 var iconResourceId = Resources.GetIdentifier(featureItem.Value, "drawable", PackageName);
 				menu.GetItem(i).SetIcon(iconResourceId);
 
-				Typeface tf = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
-				var s = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
+				Typeface font = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
+				var title = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
 				// The span covers the whole title, from 0 to Length, so the custom typeface
 				// applies to every character.
-				s.SetSpan(new CustomTypefaceSpan("", tf), 0, s.Length(), SpanTypes.ExclusiveExclusive);
-				menu.GetItem(i).SetTitle(s);
+				title.SetSpan(new CustomTypefaceSpan("", font), 0, title.Length(), SpanTypes.ExclusiveExclusive);
+				menu.GetItem(i).SetTitle(title);
 
 			}
 			_navigationView.Invalidate();

@@ -126,9 +126,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 Typeface mediumTypeFace = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
                 // The span changes only the font; ToString still yields the plain key, which
                 // OnNavigationItemSelected compares against.
-                SpannableString s = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
-                s.SetSpan(new CustomTypefaceSpan("", mediumTypeFace), 0, s.Length(), SpanTypes.InclusiveInclusive);
-                menu.GetItem(i).SetTitle(s);
+                SpannableString title = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
+                title.SetSpan(new CustomTypefaceSpan("", mediumTypeFace), 0, title.Length(), SpanTypes.InclusiveInclusive);
+                menu.GetItem(i).SetTitle(title);
             }
             _navigationView.Invalidate();
         }

@@ -111,10 +111,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 // loop.
                 menu.GetItem(i).SetIcon(resourceId);
                 // The typeface is recreated from assets on every pass of the loop.
-                Typeface tf = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
-                SpannableString s = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
-                s.SetSpan(new CustomTypefaceSpan("", tf), 0, s.Length(), SpanTypes.InclusiveInclusive);
-                menu.GetItem(i).SetTitle(s);
+                Typeface font = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
+                SpannableString title = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
+                title.SetSpan(new CustomTypefaceSpan("", font), 0, title.Length(), SpanTypes.InclusiveInclusive);
+                menu.GetItem(i).SetTitle(title);
             }
             _navigationView.Invalidate();
         }

@@ -133,15 +133,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 var item = callFeatureList.ElementAt(i);
                 menu.Add(item.Key);
                 // GetIdentifier returns 0 when no drawable has that name.
-                var tmpId = Resources.GetIdentifier(item.Value, "drawable",PackageName);
-                menu.GetItem(i).SetIcon(tmpId);
+                var iconId = Resources.GetIdentifier(item.Value, "drawable",PackageName);
+                menu.GetItem(i).SetIcon(iconId);
 
                 // The title is re-set as a span in a custom font, because menu items take no
                 // typeface directly. Its text still equals the feature key.
-                var newFont = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
-                var s = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
-                s.SetSpan(new CustomTypefaceSpan("", newFont), 0, s.Length(), SpanTypes.ExclusiveExclusive);
-                menu.GetItem(i).SetTitle(s);
+                var font = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
+                var title = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
+                title.SetSpan(new CustomTypefaceSpan("", font), 0, title.Length(), SpanTypes.ExclusiveExclusive);
+                menu.GetItem(i).SetTitle(title);
             }
 
             _navigationView.Invalidate();
