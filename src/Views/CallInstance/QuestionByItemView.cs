@@ -866,55 +866,55 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 // Row buttons sit two layouts below the row root, and the record id is read from a
                 // hidden TextView in that root. Changing the row layout nesting breaks this
                 // lookup. int.Parse throws if the text is not an integer.
-                var temp = v.Parent as RelativeLayout; // parent tag
-                var newTempLayout = temp.Parent as RelativeLayout; // parent tag
-                var idv = newTempLayout.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+                var parent = v.Parent as RelativeLayout; // parent tag
+                var row = parent.Parent as RelativeLayout; // parent tag
+                var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
                 
-                _relatedRecordsHolderFragment.ViewModel.ShowObjectiveNoteViewModel(int.Parse(idv));
+                _relatedRecordsHolderFragment.ViewModel.ShowObjectiveNoteViewModel(int.Parse(relatedRecordId));
             }
         }
 
         [Export]
         public void OnViewNewNoteData(View v)
         {
-            var layout = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = layout.Parent as RelativeLayout; // parent tag
-            ViewNote(layoutParentView, LocalRelatedRecordTypeIdentifier.NewDataNote);
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
+            ViewNote(row, LocalRelatedRecordTypeIdentifier.NewDataNote);
         }
 
         [Export]
         public void OnViewCurrentNoteData(View v)
         {
-            var layout = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = layout.Parent as RelativeLayout; // parent tag
-            ViewNote(layoutParentView, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
+            ViewNote(row, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
         }
 
         private void ViewNote(View v, Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.LocalRelatedRecordTypeIdentifier localRelatedRecordTypeIdentifier)
         {
             // The id text must parse as an integer, or int.Parse throws.
-            var idv = v.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var relatedRecordId = v.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowNoteViewerScreen(int.Parse(idv), localRelatedRecordTypeIdentifier);
+            _relatedRecordsHolderFragment.ViewModel.ShowNoteViewerScreen(int.Parse(relatedRecordId), localRelatedRecordTypeIdentifier);
         }
 
         [Export]
         public void OnViewComments(View v)
         {
             // Here the id view is only one level up, unlike in the note and contact rows.
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var idCommentView = tempView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var relatedRecordId = parent.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveCommentsScreen(int.Parse(idCommentView));
+            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveCommentsScreen(int.Parse(relatedRecordId));
         }
 
         [Export]
         public void OnChangeObjectiveStatus(View v)
         {
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var idStatusView = tempView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var relatedRecordId = parent.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveStatusViewModel(int.Parse(idStatusView));
+            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveStatusViewModel(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -925,12 +925,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 return;
             }
 
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = tempView.Parent as RelativeLayout; // parent tag
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
 
-            var idv = layoutParentView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowEditorModeContactCreatorScreen(int.Parse(idv));
+            _relatedRecordsHolderFragment.ViewModel.ShowEditorModeContactCreatorScreen(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -941,12 +941,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 return;
             }
 
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = tempView.Parent as RelativeLayout; // parent tag
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
 
-            var idv = layoutParentView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
 
-            _relatedRecordsHolderFragment.ViewModel.ShowContactAmendScreen(int.Parse(idv));
+            _relatedRecordsHolderFragment.ViewModel.ShowContactAmendScreen(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -957,12 +957,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 return;
             }
 
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = tempView.Parent as RelativeLayout; // parent tag
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
 
-            var idv = layoutParentView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowContactStatusViewModel(int.Parse(idv));
+            _relatedRecordsHolderFragment.ViewModel.ShowContactStatusViewModel(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -970,12 +970,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             if (_relatedRecordsHolderFragment != null)
             {
-                var temp = v.Parent as RelativeLayout; // parent tag
-                var newTempLayout = temp.Parent as RelativeLayout; // parent tag
+                var parent = v.Parent as RelativeLayout; // parent tag
+                var row = parent.Parent as RelativeLayout; // parent tag
 
-                var idv = newTempLayout.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+                var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
                 
-                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeObjectivesCreatorScreen(int.Parse(idv));
+                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeObjectivesCreatorScreen(int.Parse(relatedRecordId));
             }
         }
 
@@ -984,12 +984,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             if (_relatedRecordsHolderFragment != null)
             {
-                var temp = v.Parent as RelativeLayout; // parent tag
-                var newTempLayout = temp.Parent as RelativeLayout; // parent tag
+                var parent = v.Parent as RelativeLayout; // parent tag
+                var row = parent.Parent as RelativeLayout; // parent tag
 
-                var idv = newTempLayout.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+                var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
                 
-                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeNoteCreatorScreen(int.Parse(idv));
+                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeNoteCreatorScreen(int.Parse(relatedRecordId));
             }
         }
 
@@ -1002,9 +1002,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
             if (_relatedRecordsHolderFragment != null)
             {
-                var tempView = v.Parent as RelativeLayout; // parent tag
-                var layoutParentView = tempView.Parent as RelativeLayout; // parent tag
-                var idView = layoutParentView.FindViewById<TextView>(Resource.Id.field_id_for_current_data);
+                var parent = v.Parent as RelativeLayout; // parent tag
+                var row = parent.Parent as RelativeLayout; // parent tag
+                var idView = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data);
                 relatedRecordId = idView.Text;
 
                 var builder = new AlertDialog.Builder(this);
