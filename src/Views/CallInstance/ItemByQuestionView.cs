@@ -917,9 +917,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 RelativeLayout parent = (RelativeLayout)v.Parent;
                 RelativeLayout parentContent = (RelativeLayout)parent.Parent;
                 
-                var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+                var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
                 // int.Parse throws FormatException if the id text is empty or not numeric.
-                var relatedRecordId = holderId.Text;
+                var relatedRecordId = idView.Text;
                 
                 _relatedRecordsHolderFragment.ViewModel.ShowObjectiveNoteViewModel(int.Parse(relatedRecordId));
             }
@@ -946,8 +946,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
         private void ViewNote(View v, LocalRelatedRecordTypeIdentifier localRelatedRecordTypeIdentifier)
         {
-            var holderId = v.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = v.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
             _relatedRecordsHolderFragment.ViewModel.ShowNoteViewerScreen(int.Parse(relatedRecordId), localRelatedRecordTypeIdentifier);
         }
@@ -957,8 +957,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             // Here the id TextView is a sibling of the tapped view, so the lookup goes up only one
             // level.
-            var holderId = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
             _relatedRecordsHolderFragment.ViewModel.ShowObjectiveCommentsScreen(int.Parse(relatedRecordId));
         }
@@ -966,8 +966,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         [Export]
         public void OnChangeObjectiveStatus(View v)
         {
-            var holderId = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
             _relatedRecordsHolderFragment.ViewModel.ShowObjectiveStatusViewModel(int.Parse(relatedRecordId));
         }
@@ -980,8 +980,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 RelativeLayout parent = (RelativeLayout)v.Parent;
                 RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-                var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-                var relatedRecordId = holderId.Text;
+                var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+                var relatedRecordId = idView.Text;
                 
                 _relatedRecordsHolderFragment.ViewModel.ShowEditorModeObjectivesCreatorScreen(int.Parse(relatedRecordId));
             }
@@ -998,8 +998,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             RelativeLayout parent = (RelativeLayout)v.Parent;
             RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-            var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
             _relatedRecordsHolderFragment.ViewModel.ShowEditorModeContactCreatorScreen(int.Parse(relatedRecordId));
         }
@@ -1015,8 +1015,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             RelativeLayout parent = (RelativeLayout)v.Parent;
             RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-            var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
             _relatedRecordsHolderFragment.ViewModel.ShowContactAmendScreen(int.Parse(relatedRecordId));
         }
@@ -1032,8 +1032,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             RelativeLayout parent = (RelativeLayout)v.Parent;
             RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-            var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
             _relatedRecordsHolderFragment.ViewModel.ShowContactStatusViewModel(int.Parse(relatedRecordId));
         }
@@ -1046,8 +1046,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 RelativeLayout parent = (RelativeLayout)v.Parent;
                 RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-                var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-                var relatedRecordId = holderId.Text;
+                var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+                var relatedRecordId = idView.Text;
 
                 _relatedRecordsHolderFragment.ViewModel.ShowEditorModeNoteCreatorScreen(int.Parse(relatedRecordId));
             }
@@ -1061,8 +1061,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 RelativeLayout parent = (RelativeLayout)v.Parent;
                 RelativeLayout parentContent = (RelativeLayout)parent.Parent;
 
-                var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-                var relatedRecordId = holderId.Text;
+                var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+                var relatedRecordId = idView.Text;
                 // Deletion waits for confirmation in a dialog that cannot be dismissed by tapping
                 // outside it.
                 var builder = new AlertDialog.Builder(this);
