@@ -311,29 +311,29 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         /// </summary>
         private void RegisterForDetailRequests()
         {
-            var _customPresenter = Mvx.IoCProvider.Resolve<ICustomPresenter>();
+            var customPresenter = Mvx.IoCProvider.Resolve<ICustomPresenter>();
 
-            _customPresenter.Register(typeof(ItemByQuestionViewModel), this);
-            _customPresenter.Register(typeof(PromptsListViewModel), this);
-            _customPresenter.Register(typeof(ItemByQuestionQuestionViewModel), this);
-            _customPresenter.Register(typeof(FileListViewModel), this);
-            _customPresenter.Register(typeof(RelatedRecordsHolderViewModel), this);
-            _customPresenter.Register(typeof(ObjectiveCreatorViewModel), this);
-            _customPresenter.Register(typeof(RelatedRecordCommentsViewModel), this);
-            _customPresenter.Register(typeof(ObjectiveStatusViewModel), this);
-            _customPresenter.Register(typeof(NoteCreatorViewModel), this);
-            _customPresenter.Register(typeof(NoteViewerViewModel), this);
-            _customPresenter.Register(typeof(NoteStatusViewModel), this);
-            _customPresenter.Register(typeof(ObjectiveAmendViewModel), this);
-            _customPresenter.Register(typeof(AuditViewModel), this);
-            _customPresenter.Register(typeof(AuditLandscapePhotoAnnotateViewModel), this);
-            _customPresenter.Register(typeof(AuditPortraitPhotoAnnotateViewModel), this);
-            _customPresenter.Register(typeof(ObservationsHolderViewModel), this);
-            _customPresenter.Register(typeof(ObservationCreatorViewModel), this);
-            _customPresenter.Register(typeof(ContactCreatorViewModel), this);
-            _customPresenter.Register(typeof(ContactAmendViewModel), this);
-            _customPresenter.Register(typeof(ContactStatusViewModel), this);
-            _customPresenter.Register(typeof(SmartLinkSelectionMenuViewModel), this);
+            customPresenter.Register(typeof(ItemByQuestionViewModel), this);
+            customPresenter.Register(typeof(PromptsListViewModel), this);
+            customPresenter.Register(typeof(ItemByQuestionQuestionViewModel), this);
+            customPresenter.Register(typeof(FileListViewModel), this);
+            customPresenter.Register(typeof(RelatedRecordsHolderViewModel), this);
+            customPresenter.Register(typeof(ObjectiveCreatorViewModel), this);
+            customPresenter.Register(typeof(RelatedRecordCommentsViewModel), this);
+            customPresenter.Register(typeof(ObjectiveStatusViewModel), this);
+            customPresenter.Register(typeof(NoteCreatorViewModel), this);
+            customPresenter.Register(typeof(NoteViewerViewModel), this);
+            customPresenter.Register(typeof(NoteStatusViewModel), this);
+            customPresenter.Register(typeof(ObjectiveAmendViewModel), this);
+            customPresenter.Register(typeof(AuditViewModel), this);
+            customPresenter.Register(typeof(AuditLandscapePhotoAnnotateViewModel), this);
+            customPresenter.Register(typeof(AuditPortraitPhotoAnnotateViewModel), this);
+            customPresenter.Register(typeof(ObservationsHolderViewModel), this);
+            customPresenter.Register(typeof(ObservationCreatorViewModel), this);
+            customPresenter.Register(typeof(ContactCreatorViewModel), this);
+            customPresenter.Register(typeof(ContactAmendViewModel), this);
+            customPresenter.Register(typeof(ContactStatusViewModel), this);
+            customPresenter.Register(typeof(SmartLinkSelectionMenuViewModel), this);
         }
         
         //SET UI
