@@ -677,7 +677,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveCreatorFragment.Show(SupportFragmentManager, null);
                     // The parent view model is set after Show has been called on the same fragment
                     // instance.
-                    _objectiveCreatorFragment.SetParentViewModel((ObjectiveCreatorViewModel) viewModel);
+                    _objectiveCreatorFragment.SetParentViewModel(objectiveCreatorVm);
                     break;
                 
                 case FragmentType.RelatedRecordComments:
@@ -694,7 +694,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveStatusFragment.ViewModel = objectiveStatusViewModel;
                     _objectiveStatusFragment.Cancelable = false;
                     _objectiveStatusFragment.Show(SupportFragmentManager, null);
-                    _objectiveStatusFragment.SetParentViewModel((ObjectiveStatusViewModel) viewModel);
+                    _objectiveStatusFragment.SetParentViewModel(objectiveStatusViewModel);
                     break;
                 
                 case FragmentType.ObjectiveAmend:
@@ -706,7 +706,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveAmendFragment.Cancelable = false;
                     _objectiveAmendFragment.Show(SupportFragmentManager, null);
                 
-                    _objectiveAmendFragment.SetParentViewModel((ObjectiveAmendViewModel) viewModel);
+                    _objectiveAmendFragment.SetParentViewModel(objectiveAmendViewModel);
                     break;
                 
                 case FragmentType.NotesCreator:
@@ -716,7 +716,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteCreatorFragment.ViewModel = noteCreatorVm;
                     _noteCreatorFragment.Cancelable = false;
                     _noteCreatorFragment.Show(SupportFragmentManager, null);
-                    _noteCreatorFragment.SetParentViewModel((NoteCreatorViewModel) viewModel);
+                    _noteCreatorFragment.SetParentViewModel(noteCreatorVm);
                     break;
                 
                 case FragmentType.NotesViewer:
@@ -726,7 +726,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteViewerFragment.ViewModel = noteViewerVm;
                     _noteViewerFragment.Cancelable = true;
                     _noteViewerFragment.Show(SupportFragmentManager, null);
-                    _noteViewerFragment.SetParentViewModel((NoteViewerViewModel) viewModel);
+                    _noteViewerFragment.SetParentViewModel(noteViewerVm);
                     break;
                 
                 case FragmentType.NoteStatus:
@@ -736,7 +736,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteStatusFragment.ViewModel = noteStatusVm;
                     _noteStatusFragment.Cancelable = false;
                     _noteStatusFragment.Show(SupportFragmentManager, null);
-                    _noteStatusFragment.SetParentViewModel((NoteStatusViewModel) viewModel);
+                    _noteStatusFragment.SetParentViewModel(noteStatusVm);
                     break;
                 
                 // The audit fragment is added on top of the question list and the question list is
@@ -812,7 +812,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactCreatorFragment.ViewModel = createContactVm;
                     _contactCreatorFragment.Cancelable = false;
                     _contactCreatorFragment.Show(SupportFragmentManager, null);
-                    _contactCreatorFragment.SetParentViewModel((ContactCreatorViewModel) viewModel);
+                    _contactCreatorFragment.SetParentViewModel(createContactVm);
                     break;
                 
                 case FragmentType.ContactAmend:
@@ -822,7 +822,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactAmendFragment.ViewModel = contactAmendVm;
                     _contactAmendFragment.Cancelable = false;
                     _contactAmendFragment.Show(SupportFragmentManager, null);
-                    _contactAmendFragment.SetParentViewModel((ContactAmendViewModel) viewModel);
+                    _contactAmendFragment.SetParentViewModel(contactAmendVm);
                     break;
                 
                 case FragmentType.ContactStatus:
@@ -832,7 +832,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactStatusFragment.ViewModel = contactStatusVm;
                     _contactStatusFragment.Cancelable = false;
                     _contactStatusFragment.Show(SupportFragmentManager, null);
-                    _contactStatusFragment.SetParentViewModel((ContactStatusViewModel) viewModel);
+                    _contactStatusFragment.SetParentViewModel(contactStatusVm);
                     break;
                 case FragmentType.SmartLinkMenu:
                     if (_smartLinkSelectionMenuFragment != null && _smartLinkSelectionMenuFragment.IsAdded) return;

@@ -652,7 +652,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     // Show attaches the dialog first. The parent view model is set afterwards,
                     // against the instance just shown.
                     _objectiveCreatorFragment.Show(SupportFragmentManager, null);
-                    _objectiveCreatorFragment.SetParentViewModel((ObjectiveCreatorViewModel)viewModel);
+                    _objectiveCreatorFragment.SetParentViewModel(objectiveCreatorViewModel);
 
                     break;
 
@@ -679,7 +679,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveStatusFragment.Cancelable = false;
 
                     _objectiveStatusFragment.Show(SupportFragmentManager, null);
-                    _objectiveStatusFragment.SetParentViewModel((ObjectiveStatusViewModel)viewModel);
+                    _objectiveStatusFragment.SetParentViewModel(statusViewModel);
                     break;
                 case FragmentType.ObjectiveAmend:
                     if (_objectiveAmendFragment.IsAdded)
@@ -691,7 +691,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveAmendFragment.Cancelable = false;
 
                     _objectiveAmendFragment.Show(SupportFragmentManager, null);
-                    _objectiveAmendFragment.SetParentViewModel((ObjectiveAmendViewModel)viewModel);
+                    _objectiveAmendFragment.SetParentViewModel(amendViewModel);
                     break;
                 case FragmentType.NotesCreator:
                     if (_noteCreatorFragment.IsAdded)
@@ -703,7 +703,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteCreatorFragment.Cancelable = false;
 
                     _noteCreatorFragment.Show(SupportFragmentManager, null);
-                    _noteCreatorFragment.SetParentViewModel((Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordNotes.NoteCreatorViewModel)viewModel);
+                    _noteCreatorFragment.SetParentViewModel(noteCreatorViewModel);
                     break;
                 case FragmentType.NotesViewer:
                     if (_noteViewerFragment.IsAdded)
@@ -715,7 +715,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteViewerFragment.Cancelable = true;
 
                     _noteViewerFragment.Show(SupportFragmentManager, null);
-                    _noteViewerFragment.SetParentViewModel((Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordNotes.NoteViewerViewModel)viewModel);
+                    _noteViewerFragment.SetParentViewModel(noteViewerViewModel);
                     break;
                 case FragmentType.NoteStatus:
                     if (_noteStatusFragment.IsAdded)
@@ -727,7 +727,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteStatusFragment.Cancelable = false;
 
                     _noteStatusFragment.Show(SupportFragmentManager, null);
-                    _noteStatusFragment.SetParentViewModel((Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordNotes.NoteStatusViewModel)viewModel);
+                    _noteStatusFragment.SetParentViewModel(noteStatusViewModel);
                     break;
 
                 case FragmentType.Audit:
@@ -808,7 +808,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
                     _contactCreatorFragment.Show(SupportFragmentManager, null);
 
-                    _contactCreatorFragment.SetParentViewModel((ContactCreatorViewModel)viewModel);
+                    _contactCreatorFragment.SetParentViewModel(createViewModel);
                     break;
 
                 case FragmentType.ContactAmend:
@@ -821,7 +821,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactAmendFragment.Cancelable = false;
 
                     _contactAmendFragment.Show(SupportFragmentManager, null);
-                    _contactAmendFragment.SetParentViewModel((ContactAmendViewModel)viewModel);
+                    _contactAmendFragment.SetParentViewModel(contactAmendViewModel);
 
                     break;
 
@@ -835,7 +835,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactStatusFragment.Cancelable = false;
 
                     _contactStatusFragment.Show(SupportFragmentManager, null);
-                    _contactStatusFragment.SetParentViewModel((ContactStatusViewModel)viewModel);
+                    _contactStatusFragment.SetParentViewModel(contactStatusViewModel);
 
                     break;
 
