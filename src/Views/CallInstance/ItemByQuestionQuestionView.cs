@@ -123,11 +123,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 int resId = Resources.GetIdentifier(feature.Value, "drawable", PackageName);
                 menu.GetItem(i).SetIcon(resId);
 
-                Typeface mediumTypeFace = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
+                Typeface font = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
                 // The span changes only the font; ToString still yields the plain key, which
                 // OnNavigationItemSelected compares against.
                 SpannableString title = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
-                title.SetSpan(new CustomTypefaceSpan("", mediumTypeFace), 0, title.Length(), SpanTypes.InclusiveInclusive);
+                title.SetSpan(new CustomTypefaceSpan("", font), 0, title.Length(), SpanTypes.InclusiveInclusive);
                 menu.GetItem(i).SetTitle(title);
             }
             _navigationView.Invalidate();

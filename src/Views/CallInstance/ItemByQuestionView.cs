@@ -872,8 +872,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             if (_questionListFragment != null && _questionListFragment.ViewModel != null)
             {
-                var itemByQuestionViewModel = _questionListFragment.ViewModel as ItemByQuestionQuestionViewModel;
-                ParentViewModel.RefreshAuditAnnotations(itemByQuestionViewModel, annotationChangeMessage.FormId, 
+                var questionViewModel = _questionListFragment.ViewModel as ItemByQuestionQuestionViewModel;
+                ParentViewModel.RefreshAuditAnnotations(questionViewModel, annotationChangeMessage.FormId, 
                         annotationChangeMessage.Questionid, annotationChangeMessage.ItemId, annotationChangeMessage.IsAudited);
             }
 
