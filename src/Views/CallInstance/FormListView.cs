@@ -218,12 +218,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 var iconResourceId = Resources.GetIdentifier(featureItem.Value, "drawable", PackageName);
 				menu.GetItem(i).SetIcon(iconResourceId);
 
-				Typeface tf = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
-				var s = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
+				Typeface font = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
+				var title = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
 				// The span covers the whole title, from 0 to Length, so the custom typeface
 				// applies to every character.
-				s.SetSpan(new CustomTypefaceSpan("", tf), 0, s.Length(), SpanTypes.ExclusiveExclusive);
-				menu.GetItem(i).SetTitle(s);
+				title.SetSpan(new CustomTypefaceSpan("", font), 0, title.Length(), SpanTypes.ExclusiveExclusive);
+				menu.GetItem(i).SetTitle(title);
 
 			}
 			_navigationView.Invalidate();
@@ -696,9 +696,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 			{
 				if(SupportFragmentManager.GetBackStackEntryAt(i).Name == fragmentTag)
 				{
-					// Flag 1 is PopBackStackInclusive, so the named entry is popped along with
+					// An inclusive pop takes the named entry along with
 					// everything above it.
-					SupportFragmentManager.PopBackStack(fragmentTag, 1);
+					SupportFragmentManager.PopBackStack(fragmentTag, (int)PopBackStackFlags.Inclusive);
 					break;
 				}
 			}
@@ -726,15 +726,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 		[Export]
 		public void OnViewNewNoteData(View v)
 		{
-			var basev = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
-			ViewNote(basev, LocalRelatedRecordTypeIdentifier.NewDataNote);
+			var row = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
+			ViewNote(row, LocalRelatedRecordTypeIdentifier.NewDataNote);
 		}
 
 		[Export]
 		public void OnViewCurrentNoteData(View v)
 		{
-			var basev = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
-			ViewNote(basev, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
+			var row = (RelativeLayout)((RelativeLayout)v.Parent).Parent;
+			ViewNote(row, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
 		}
 
 		private void ViewNote(View v, LocalRelatedRecordTypeIdentifier localRelatedRecordTypeIdentifier)

@@ -72,8 +72,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
             _questionListView = view.FindViewById<ListView>(Resource.Id.list_questions);
 
-            QuestionControlAdapter QuestionControlAdapter = new QuestionControlAdapter();
-            _questionListView.Adapter = QuestionControlAdapter.Create(this, BindingContext);
+            var adapter = new QuestionControlAdapter();
+            _questionListView.Adapter = adapter.Create(this, BindingContext);
 
             // The content view must be set before the drawer and toolbar setup, because those look
             // up views on the activity and would get null otherwise.
@@ -123,12 +123,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 int resId = Resources.GetIdentifier(feature.Value, "drawable", PackageName);
                 menu.GetItem(i).SetIcon(resId);
 
-                Typeface mediumTypeFace = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
+                Typeface font = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
                 // The span changes only the font; ToString still yields the plain key, which
                 // OnNavigationItemSelected compares against.
-                SpannableString s = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
-                s.SetSpan(new CustomTypefaceSpan("", mediumTypeFace), 0, s.Length(), SpanTypes.InclusiveInclusive);
-                menu.GetItem(i).SetTitle(s);
+                SpannableString title = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
+                title.SetSpan(new CustomTypefaceSpan("", font), 0, title.Length(), SpanTypes.InclusiveInclusive);
+                menu.GetItem(i).SetTitle(title);
             }
             _navigationView.Invalidate();
         }
@@ -253,7 +253,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
         #region Messenger Events
 
-        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage obj)
+        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage message)
         {
             SaveListViewPosition();
         }

@@ -311,29 +311,29 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         /// </summary>
         private void RegisterForDetailRequests()
         {
-            var _customPresenter = Mvx.IoCProvider.Resolve<ICustomPresenter>();
+            var customPresenter = Mvx.IoCProvider.Resolve<ICustomPresenter>();
 
-            _customPresenter.Register(typeof(ItemByQuestionViewModel), this);
-            _customPresenter.Register(typeof(PromptsListViewModel), this);
-            _customPresenter.Register(typeof(ItemByQuestionQuestionViewModel), this);
-            _customPresenter.Register(typeof(FileListViewModel), this);
-            _customPresenter.Register(typeof(RelatedRecordsHolderViewModel), this);
-            _customPresenter.Register(typeof(ObjectiveCreatorViewModel), this);
-            _customPresenter.Register(typeof(RelatedRecordCommentsViewModel), this);
-            _customPresenter.Register(typeof(ObjectiveStatusViewModel), this);
-            _customPresenter.Register(typeof(NoteCreatorViewModel), this);
-            _customPresenter.Register(typeof(NoteViewerViewModel), this);
-            _customPresenter.Register(typeof(NoteStatusViewModel), this);
-            _customPresenter.Register(typeof(ObjectiveAmendViewModel), this);
-            _customPresenter.Register(typeof(AuditViewModel), this);
-            _customPresenter.Register(typeof(AuditLandscapePhotoAnnotateViewModel), this);
-            _customPresenter.Register(typeof(AuditPortraitPhotoAnnotateViewModel), this);
-            _customPresenter.Register(typeof(ObservationsHolderViewModel), this);
-            _customPresenter.Register(typeof(ObservationCreatorViewModel), this);
-            _customPresenter.Register(typeof(ContactCreatorViewModel), this);
-            _customPresenter.Register(typeof(ContactAmendViewModel), this);
-            _customPresenter.Register(typeof(ContactStatusViewModel), this);
-            _customPresenter.Register(typeof(SmartLinkSelectionMenuViewModel), this);
+            customPresenter.Register(typeof(ItemByQuestionViewModel), this);
+            customPresenter.Register(typeof(PromptsListViewModel), this);
+            customPresenter.Register(typeof(ItemByQuestionQuestionViewModel), this);
+            customPresenter.Register(typeof(FileListViewModel), this);
+            customPresenter.Register(typeof(RelatedRecordsHolderViewModel), this);
+            customPresenter.Register(typeof(ObjectiveCreatorViewModel), this);
+            customPresenter.Register(typeof(RelatedRecordCommentsViewModel), this);
+            customPresenter.Register(typeof(ObjectiveStatusViewModel), this);
+            customPresenter.Register(typeof(NoteCreatorViewModel), this);
+            customPresenter.Register(typeof(NoteViewerViewModel), this);
+            customPresenter.Register(typeof(NoteStatusViewModel), this);
+            customPresenter.Register(typeof(ObjectiveAmendViewModel), this);
+            customPresenter.Register(typeof(AuditViewModel), this);
+            customPresenter.Register(typeof(AuditLandscapePhotoAnnotateViewModel), this);
+            customPresenter.Register(typeof(AuditPortraitPhotoAnnotateViewModel), this);
+            customPresenter.Register(typeof(ObservationsHolderViewModel), this);
+            customPresenter.Register(typeof(ObservationCreatorViewModel), this);
+            customPresenter.Register(typeof(ContactCreatorViewModel), this);
+            customPresenter.Register(typeof(ContactAmendViewModel), this);
+            customPresenter.Register(typeof(ContactStatusViewModel), this);
+            customPresenter.Register(typeof(SmartLinkSelectionMenuViewModel), this);
         }
         
         //SET UI
@@ -677,7 +677,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveCreatorFragment.Show(SupportFragmentManager, null);
                     // The parent view model is set after Show has been called on the same fragment
                     // instance.
-                    _objectiveCreatorFragment.SetParentViewModel((ObjectiveCreatorViewModel) viewModel);
+                    _objectiveCreatorFragment.SetParentViewModel(objectiveCreatorVm);
                     break;
                 
                 case FragmentType.RelatedRecordComments:
@@ -694,7 +694,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveStatusFragment.ViewModel = objectiveStatusViewModel;
                     _objectiveStatusFragment.Cancelable = false;
                     _objectiveStatusFragment.Show(SupportFragmentManager, null);
-                    _objectiveStatusFragment.SetParentViewModel((ObjectiveStatusViewModel) viewModel);
+                    _objectiveStatusFragment.SetParentViewModel(objectiveStatusViewModel);
                     break;
                 
                 case FragmentType.ObjectiveAmend:
@@ -706,7 +706,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveAmendFragment.Cancelable = false;
                     _objectiveAmendFragment.Show(SupportFragmentManager, null);
                 
-                    _objectiveAmendFragment.SetParentViewModel((ObjectiveAmendViewModel) viewModel);
+                    _objectiveAmendFragment.SetParentViewModel(objectiveAmendViewModel);
                     break;
                 
                 case FragmentType.NotesCreator:
@@ -716,7 +716,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteCreatorFragment.ViewModel = noteCreatorVm;
                     _noteCreatorFragment.Cancelable = false;
                     _noteCreatorFragment.Show(SupportFragmentManager, null);
-                    _noteCreatorFragment.SetParentViewModel((NoteCreatorViewModel) viewModel);
+                    _noteCreatorFragment.SetParentViewModel(noteCreatorVm);
                     break;
                 
                 case FragmentType.NotesViewer:
@@ -726,7 +726,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteViewerFragment.ViewModel = noteViewerVm;
                     _noteViewerFragment.Cancelable = true;
                     _noteViewerFragment.Show(SupportFragmentManager, null);
-                    _noteViewerFragment.SetParentViewModel((NoteViewerViewModel) viewModel);
+                    _noteViewerFragment.SetParentViewModel(noteViewerVm);
                     break;
                 
                 case FragmentType.NoteStatus:
@@ -736,7 +736,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteStatusFragment.ViewModel = noteStatusVm;
                     _noteStatusFragment.Cancelable = false;
                     _noteStatusFragment.Show(SupportFragmentManager, null);
-                    _noteStatusFragment.SetParentViewModel((NoteStatusViewModel) viewModel);
+                    _noteStatusFragment.SetParentViewModel(noteStatusVm);
                     break;
                 
                 // The audit fragment is added on top of the question list and the question list is
@@ -812,7 +812,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactCreatorFragment.ViewModel = createContactVm;
                     _contactCreatorFragment.Cancelable = false;
                     _contactCreatorFragment.Show(SupportFragmentManager, null);
-                    _contactCreatorFragment.SetParentViewModel((ContactCreatorViewModel) viewModel);
+                    _contactCreatorFragment.SetParentViewModel(createContactVm);
                     break;
                 
                 case FragmentType.ContactAmend:
@@ -822,7 +822,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactAmendFragment.ViewModel = contactAmendVm;
                     _contactAmendFragment.Cancelable = false;
                     _contactAmendFragment.Show(SupportFragmentManager, null);
-                    _contactAmendFragment.SetParentViewModel((ContactAmendViewModel) viewModel);
+                    _contactAmendFragment.SetParentViewModel(contactAmendVm);
                     break;
                 
                 case FragmentType.ContactStatus:
@@ -832,7 +832,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactStatusFragment.ViewModel = contactStatusVm;
                     _contactStatusFragment.Cancelable = false;
                     _contactStatusFragment.Show(SupportFragmentManager, null);
-                    _contactStatusFragment.SetParentViewModel((ContactStatusViewModel) viewModel);
+                    _contactStatusFragment.SetParentViewModel(contactStatusVm);
                     break;
                 case FragmentType.SmartLinkMenu:
                     if (_smartLinkSelectionMenuFragment != null && _smartLinkSelectionMenuFragment.IsAdded) return;
@@ -872,8 +872,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             if (_questionListFragment != null && _questionListFragment.ViewModel != null)
             {
-                var itemByQuestionViewModel = _questionListFragment.ViewModel as ItemByQuestionQuestionViewModel;
-                ParentViewModel.RefreshAuditAnnotations(itemByQuestionViewModel, annotationChangeMessage.FormId, 
+                var questionViewModel = _questionListFragment.ViewModel as ItemByQuestionQuestionViewModel;
+                ParentViewModel.RefreshAuditAnnotations(questionViewModel, annotationChangeMessage.FormId, 
                         annotationChangeMessage.Questionid, annotationChangeMessage.ItemId, annotationChangeMessage.IsAudited);
             }
 
@@ -917,11 +917,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 RelativeLayout parent = (RelativeLayout)v.Parent;
                 RelativeLayout parentContent = (RelativeLayout)parent.Parent;
                 
-                var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+                var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
                 // int.Parse throws FormatException if the id text is empty or not numeric.
-                var relatedRecordId = holderId.Text;
+                var relatedRecordId = idView.Text;
                 
-                ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowObjectiveNoteViewModel(int.Parse(relatedRecordId));
+                _relatedRecordsHolderFragment.ViewModel.ShowObjectiveNoteViewModel(int.Parse(relatedRecordId));
             }
         }
        
@@ -946,10 +946,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
         private void ViewNote(View v, LocalRelatedRecordTypeIdentifier localRelatedRecordTypeIdentifier)
         {
-            var holderId = v.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = v.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowNoteViewerScreen(int.Parse(relatedRecordId), localRelatedRecordTypeIdentifier);
+            _relatedRecordsHolderFragment.ViewModel.ShowNoteViewerScreen(int.Parse(relatedRecordId), localRelatedRecordTypeIdentifier);
         }
         
         [Export]
@@ -957,19 +957,19 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             // Here the id TextView is a sibling of the tapped view, so the lookup goes up only one
             // level.
-            var holderId = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowObjectiveCommentsScreen(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveCommentsScreen(int.Parse(relatedRecordId));
         }
 
         [Export]
         public void OnChangeObjectiveStatus(View v)
         {
-            var holderId = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = ((RelativeLayout) v.Parent).FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowObjectiveStatusViewModel(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveStatusViewModel(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -980,10 +980,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 RelativeLayout parent = (RelativeLayout)v.Parent;
                 RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-                var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-                var relatedRecordId = holderId.Text;
+                var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+                var relatedRecordId = idView.Text;
                 
-                ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowEditorModeObjectivesCreatorScreen(int.Parse(relatedRecordId));
+                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeObjectivesCreatorScreen(int.Parse(relatedRecordId));
             }
         }
          
@@ -998,10 +998,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             RelativeLayout parent = (RelativeLayout)v.Parent;
             RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-            var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowEditorModeContactCreatorScreen(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowEditorModeContactCreatorScreen(int.Parse(relatedRecordId));
         }
         
         [Export]
@@ -1015,10 +1015,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             RelativeLayout parent = (RelativeLayout)v.Parent;
             RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-            var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowContactAmendScreen(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowContactAmendScreen(int.Parse(relatedRecordId));
         }
         
         [Export]
@@ -1032,10 +1032,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             RelativeLayout parent = (RelativeLayout)v.Parent;
             RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-            var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-            var relatedRecordId = holderId.Text;
+            var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+            var relatedRecordId = idView.Text;
             
-            ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowContactStatusViewModel(int.Parse(relatedRecordId));
+            _relatedRecordsHolderFragment.ViewModel.ShowContactStatusViewModel(int.Parse(relatedRecordId));
         }
         
         [Export]
@@ -1046,10 +1046,10 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 RelativeLayout parent = (RelativeLayout)v.Parent;
                 RelativeLayout parentContent = (RelativeLayout)parent.Parent;
             
-                var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-                var relatedRecordId = holderId.Text;
+                var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+                var relatedRecordId = idView.Text;
 
-                ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).ShowEditorModeNoteCreatorScreen(int.Parse(relatedRecordId));
+                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeNoteCreatorScreen(int.Parse(relatedRecordId));
             }
         }
         
@@ -1061,8 +1061,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 RelativeLayout parent = (RelativeLayout)v.Parent;
                 RelativeLayout parentContent = (RelativeLayout)parent.Parent;
 
-                var holderId = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
-                var relatedRecordId = holderId.Text;
+                var idView = parentContent.FindViewById<TextView>(Resource.Id.zenvinexfusion_activesection_id);
+                var relatedRecordId = idView.Text;
                 // Deletion waits for confirmation in a dialog that cannot be dismissed by tapping
                 // outside it.
                 var builder = new AlertDialog.Builder(this);
@@ -1071,14 +1071,14 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 builder.SetTitle(title);
                 builder.SetMessage(message);
                 builder.SetCancelable(false);
-                builder.SetPositiveButton(Resource.String.text_yes, (EventHandler<DialogClickEventArgs>)((senderAlert, args) =>
+                builder.SetPositiveButton(Resource.String.text_yes, (senderAlert, args) =>
                 {
-                    ((RelatedRecordsHolderViewModel)_relatedRecordsHolderFragment.ViewModel).DeleteNewRelatedRecordData(int.Parse(relatedRecordId));
+                    _relatedRecordsHolderFragment.ViewModel.DeleteNewRelatedRecordData(int.Parse(relatedRecordId));
                     // After the record is deleted, a reload is broadcast so the lists showing new
                     // related records refresh.
                     ParentViewModel.BroadcastReloadNewRelatedRecordData();
-                }));
-                builder.SetNegativeButton(Resource.String.text_cancel, (EventHandler<DialogClickEventArgs>)DismissDialog);
+                });
+                builder.SetNegativeButton(Resource.String.text_cancel, DismissDialog);
 
                 Dialog dialog = builder.Create();
                 // A transparent window background lets the dialog layout's own background show

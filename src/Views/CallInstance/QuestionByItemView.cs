@@ -133,15 +133,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 var item = callFeatureList.ElementAt(i);
                 menu.Add(item.Key);
                 // GetIdentifier returns 0 when no drawable has that name.
-                var tmpId = Resources.GetIdentifier(item.Value, "drawable",PackageName);
-                menu.GetItem(i).SetIcon(tmpId);
+                var iconId = Resources.GetIdentifier(item.Value, "drawable",PackageName);
+                menu.GetItem(i).SetIcon(iconId);
 
                 // The title is re-set as a span in a custom font, because menu items take no
                 // typeface directly. Its text still equals the feature key.
-                var newFont = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
-                var s = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
-                s.SetSpan(new CustomTypefaceSpan("", newFont), 0, s.Length(), SpanTypes.ExclusiveExclusive);
-                menu.GetItem(i).SetTitle(s);
+                var font = Typeface.CreateFromAsset(Assets, "fonts/Montserrat-Light.ttf");
+                var title = new SpannableString(menu.GetItem(i).TitleFormatted.ToString());
+                title.SetSpan(new CustomTypefaceSpan("", font), 0, title.Length(), SpanTypes.ExclusiveExclusive);
+                menu.GetItem(i).SetTitle(title);
             }
 
             _navigationView.Invalidate();
@@ -588,8 +588,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     // so the old one does not keep running alongside the new one.
                     if (_itemListFragment != null)
                     {
-                        var viewModelCleaner = _itemListFragment.ViewModel as QuestionByItemItemViewModel;
-                        viewModelCleaner?.CleanUp();
+                        var previousViewModel = _itemListFragment.ViewModel as QuestionByItemItemViewModel;
+                        previousViewModel?.CleanUp();
                     }
                     else
                     {
@@ -652,7 +652,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     // Show attaches the dialog first. The parent view model is set afterwards,
                     // against the instance just shown.
                     _objectiveCreatorFragment.Show(SupportFragmentManager, null);
-                    _objectiveCreatorFragment.SetParentViewModel((ObjectiveCreatorViewModel)viewModel);
+                    _objectiveCreatorFragment.SetParentViewModel(objectiveCreatorViewModel);
 
                     break;
 
@@ -679,7 +679,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveStatusFragment.Cancelable = false;
 
                     _objectiveStatusFragment.Show(SupportFragmentManager, null);
-                    _objectiveStatusFragment.SetParentViewModel((ObjectiveStatusViewModel)viewModel);
+                    _objectiveStatusFragment.SetParentViewModel(statusViewModel);
                     break;
                 case FragmentType.ObjectiveAmend:
                     if (_objectiveAmendFragment.IsAdded)
@@ -691,7 +691,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _objectiveAmendFragment.Cancelable = false;
 
                     _objectiveAmendFragment.Show(SupportFragmentManager, null);
-                    _objectiveAmendFragment.SetParentViewModel((ObjectiveAmendViewModel)viewModel);
+                    _objectiveAmendFragment.SetParentViewModel(amendViewModel);
                     break;
                 case FragmentType.NotesCreator:
                     if (_noteCreatorFragment.IsAdded)
@@ -703,7 +703,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteCreatorFragment.Cancelable = false;
 
                     _noteCreatorFragment.Show(SupportFragmentManager, null);
-                    _noteCreatorFragment.SetParentViewModel((Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordNotes.NoteCreatorViewModel)viewModel);
+                    _noteCreatorFragment.SetParentViewModel(noteCreatorViewModel);
                     break;
                 case FragmentType.NotesViewer:
                     if (_noteViewerFragment.IsAdded)
@@ -715,7 +715,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteViewerFragment.Cancelable = true;
 
                     _noteViewerFragment.Show(SupportFragmentManager, null);
-                    _noteViewerFragment.SetParentViewModel((Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordNotes.NoteViewerViewModel)viewModel);
+                    _noteViewerFragment.SetParentViewModel(noteViewerViewModel);
                     break;
                 case FragmentType.NoteStatus:
                     if (_noteStatusFragment.IsAdded)
@@ -727,7 +727,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _noteStatusFragment.Cancelable = false;
 
                     _noteStatusFragment.Show(SupportFragmentManager, null);
-                    _noteStatusFragment.SetParentViewModel((Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.RelatedRecordNotes.NoteStatusViewModel)viewModel);
+                    _noteStatusFragment.SetParentViewModel(noteStatusViewModel);
                     break;
 
                 case FragmentType.Audit:
@@ -808,7 +808,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
                     _contactCreatorFragment.Show(SupportFragmentManager, null);
 
-                    _contactCreatorFragment.SetParentViewModel((ContactCreatorViewModel)viewModel);
+                    _contactCreatorFragment.SetParentViewModel(createViewModel);
                     break;
 
                 case FragmentType.ContactAmend:
@@ -821,7 +821,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactAmendFragment.Cancelable = false;
 
                     _contactAmendFragment.Show(SupportFragmentManager, null);
-                    _contactAmendFragment.SetParentViewModel((ContactAmendViewModel)viewModel);
+                    _contactAmendFragment.SetParentViewModel(contactAmendViewModel);
 
                     break;
 
@@ -835,7 +835,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     _contactStatusFragment.Cancelable = false;
 
                     _contactStatusFragment.Show(SupportFragmentManager, null);
-                    _contactStatusFragment.SetParentViewModel((ContactStatusViewModel)viewModel);
+                    _contactStatusFragment.SetParentViewModel(contactStatusViewModel);
 
                     break;
 
@@ -866,55 +866,55 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 // Row buttons sit two layouts below the row root, and the record id is read from a
                 // hidden TextView in that root. Changing the row layout nesting breaks this
                 // lookup. int.Parse throws if the text is not an integer.
-                var temp = v.Parent as RelativeLayout; // parent tag
-                var newTempLayout = temp.Parent as RelativeLayout; // parent tag
-                var idv = newTempLayout.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+                var parent = v.Parent as RelativeLayout; // parent tag
+                var row = parent.Parent as RelativeLayout; // parent tag
+                var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
                 
-                _relatedRecordsHolderFragment.ViewModel.ShowObjectiveNoteViewModel(int.Parse(idv));
+                _relatedRecordsHolderFragment.ViewModel.ShowObjectiveNoteViewModel(int.Parse(relatedRecordId));
             }
         }
 
         [Export]
         public void OnViewNewNoteData(View v)
         {
-            var layout = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = layout.Parent as RelativeLayout; // parent tag
-            ViewNote(layoutParentView, LocalRelatedRecordTypeIdentifier.NewDataNote);
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
+            ViewNote(row, LocalRelatedRecordTypeIdentifier.NewDataNote);
         }
 
         [Export]
         public void OnViewCurrentNoteData(View v)
         {
-            var layout = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = layout.Parent as RelativeLayout; // parent tag
-            ViewNote(layoutParentView, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
+            ViewNote(row, LocalRelatedRecordTypeIdentifier.CurrentDataNote);
         }
 
         private void ViewNote(View v, Zenvinex.Mobile.Fusion.Core.ViewModels.RelatedRecords.LocalRelatedRecordTypeIdentifier localRelatedRecordTypeIdentifier)
         {
             // The id text must parse as an integer, or int.Parse throws.
-            var idv = v.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var relatedRecordId = v.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowNoteViewerScreen(int.Parse(idv), localRelatedRecordTypeIdentifier);
+            _relatedRecordsHolderFragment.ViewModel.ShowNoteViewerScreen(int.Parse(relatedRecordId), localRelatedRecordTypeIdentifier);
         }
 
         [Export]
         public void OnViewComments(View v)
         {
             // Here the id view is only one level up, unlike in the note and contact rows.
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var idCommentView = tempView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var relatedRecordId = parent.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveCommentsScreen(int.Parse(idCommentView));
+            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveCommentsScreen(int.Parse(relatedRecordId));
         }
 
         [Export]
         public void OnChangeObjectiveStatus(View v)
         {
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var idStatusView = tempView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var relatedRecordId = parent.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveStatusViewModel(int.Parse(idStatusView));
+            _relatedRecordsHolderFragment.ViewModel.ShowObjectiveStatusViewModel(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -925,12 +925,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 return;
             }
 
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = tempView.Parent as RelativeLayout; // parent tag
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
 
-            var idv = layoutParentView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowEditorModeContactCreatorScreen(int.Parse(idv));
+            _relatedRecordsHolderFragment.ViewModel.ShowEditorModeContactCreatorScreen(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -941,12 +941,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 return;
             }
 
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = tempView.Parent as RelativeLayout; // parent tag
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
 
-            var idv = layoutParentView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
 
-            _relatedRecordsHolderFragment.ViewModel.ShowContactAmendScreen(int.Parse(idv));
+            _relatedRecordsHolderFragment.ViewModel.ShowContactAmendScreen(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -957,12 +957,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                 return;
             }
 
-            var tempView = v.Parent as RelativeLayout; // parent tag
-            var layoutParentView = tempView.Parent as RelativeLayout; // parent tag
+            var parent = v.Parent as RelativeLayout; // parent tag
+            var row = parent.Parent as RelativeLayout; // parent tag
 
-            var idv = layoutParentView.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+            var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
             
-            _relatedRecordsHolderFragment.ViewModel.ShowContactStatusViewModel(int.Parse(idv));
+            _relatedRecordsHolderFragment.ViewModel.ShowContactStatusViewModel(int.Parse(relatedRecordId));
         }
 
         [Export]
@@ -970,12 +970,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             if (_relatedRecordsHolderFragment != null)
             {
-                var temp = v.Parent as RelativeLayout; // parent tag
-                var newTempLayout = temp.Parent as RelativeLayout; // parent tag
+                var parent = v.Parent as RelativeLayout; // parent tag
+                var row = parent.Parent as RelativeLayout; // parent tag
 
-                var idv = newTempLayout.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+                var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
                 
-                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeObjectivesCreatorScreen(int.Parse(idv));
+                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeObjectivesCreatorScreen(int.Parse(relatedRecordId));
             }
         }
 
@@ -984,12 +984,12 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         {
             if (_relatedRecordsHolderFragment != null)
             {
-                var temp = v.Parent as RelativeLayout; // parent tag
-                var newTempLayout = temp.Parent as RelativeLayout; // parent tag
+                var parent = v.Parent as RelativeLayout; // parent tag
+                var row = parent.Parent as RelativeLayout; // parent tag
 
-                var idv = newTempLayout.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
+                var relatedRecordId = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data).Text;
                 
-                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeNoteCreatorScreen(int.Parse(idv));
+                _relatedRecordsHolderFragment.ViewModel.ShowEditorModeNoteCreatorScreen(int.Parse(relatedRecordId));
             }
         }
 
@@ -1002,9 +1002,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
 
             if (_relatedRecordsHolderFragment != null)
             {
-                var tempView = v.Parent as RelativeLayout; // parent tag
-                var layoutParentView = tempView.Parent as RelativeLayout; // parent tag
-                var idView = layoutParentView.FindViewById<TextView>(Resource.Id.field_id_for_current_data);
+                var parent = v.Parent as RelativeLayout; // parent tag
+                var row = parent.Parent as RelativeLayout; // parent tag
+                var idView = row.FindViewById<TextView>(Resource.Id.field_id_for_current_data);
                 relatedRecordId = idView.Text;
 
                 var builder = new AlertDialog.Builder(this);
@@ -1088,9 +1088,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         }
 
         /// <summary>
-        /// Pops every back-stack entry whose name matches the tag. The flag value 1 is
-        /// FragmentManager's inclusive flag, so the matching entry is popped as well as everything
-        /// above it.
+        /// Pops every back-stack entry whose name matches the tag. The inclusive flag pops the
+        /// matching entry as well as everything above it.
         /// </summary>
         private void PopBackStack(string fragmentTag)
         {
@@ -1098,7 +1097,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             {
                 if (SupportFragmentManager.GetBackStackEntryAt(i).Name == fragmentTag)
                 {
-                    SupportFragmentManager.PopBackStack(SupportFragmentManager.GetBackStackEntryAt(i).Id, 1);
+                    SupportFragmentManager.PopBackStack(SupportFragmentManager.GetBackStackEntryAt(i).Id, (int)PopBackStackFlags.Inclusive);
                 }
             }
         }

@@ -89,11 +89,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             // menu would shift the indexes and put icons on the wrong entries.
             for (var i = 0; i < activeFeatures.Count; i++)
             {
-                var value = activeFeatures.ElementAt(i);
-                menu.Add(value.Key);
+                var feature = activeFeatures.ElementAt(i);
+                menu.Add(feature.Key);
                 // GetIdentifier returns 0 when no drawable matches the name, and the item is then
                 // shown without an icon.
-                var imageId = Resources.GetIdentifier(value.Value, "drawable", PackageName);
+                var imageId = Resources.GetIdentifier(feature.Value, "drawable", PackageName);
                  menu.GetItem(i).SetIcon(imageId);
             }
             _navigationView.Invalidate();
@@ -148,7 +148,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
         
         private void SetUserInterface()
         {
-            var appBar = (View)FindViewById<Toolbar>(Resource.Id.appBar);
+            var appBar = FindViewById<Toolbar>(Resource.Id.appBar);
             // The close button goes through OnBackPressed, so it removes the audit subscriptions
             // the same way the back key does.
             appBar.FindViewById<RelativeLayout>(Resource.Id.close_call_button).Click += (sender,args)=>  OnBackPressed();
@@ -213,7 +213,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
             }
         }
 
-        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage obj)
+        private void OnRelatedPromptsCollapsed(RelatedPromptsCollapsedMessage message)
         { 
             SaveListViewPosition();
         }
