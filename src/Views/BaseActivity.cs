@@ -162,7 +162,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
 
         protected void InitiateRequiredPermissions(object sender, DialogClickEventArgs e)
         {
-            ((Dialog)(AlertDialog)sender).Dismiss();
+            ((AlertDialog)sender).Dismiss();
             RequestPermissions();
         }
 

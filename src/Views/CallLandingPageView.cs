@@ -212,7 +212,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
         /// </summary>
         public bool Show(MvxViewModelRequest request)
         {
-            var viewModel = ((MvxViewModelInstanceRequest) request).ViewModelInstance as IMvxViewModel;
+            var viewModel = ((MvxViewModelInstanceRequest) request).ViewModelInstance;
             // The dialog already on screen handles a repeated request, so dialogs do not stack.
             if (_objectiveCommentsFragment != null && _objectiveCommentsFragment.IsAdded) return true;
             _objectiveCommentsFragment = new RelatedRecordCommentsFragment();

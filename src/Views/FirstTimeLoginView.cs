@@ -297,7 +297,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
         /// </summary>
         public bool Show(MvxViewModelRequest request)
         {
-            var viewModel = ((MvxViewModelInstanceRequest)request).ViewModelInstance as IMvxViewModel;
+            var viewModel = ((MvxViewModelInstanceRequest)request).ViewModelInstance;
             if (request.ViewModelType == typeof(ReauthenticateViewModel))
             {
                 if (_reauthenticateFragment == null)

@@ -114,7 +114,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
         /// </summary>
         public bool Show(MvxViewModelRequest request)
         {
-            var viewModel = ((request as MvxViewModelInstanceRequest).ViewModelInstance as IMvxViewModel);
+            var viewModel = (request as MvxViewModelInstanceRequest).ViewModelInstance;
 
             if (request.ViewModelType == typeof(ReauthenticateViewModel))
             {

@@ -62,7 +62,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Assessments.Instance
             _assessmentProgressDialog = new GenericProgressDialog(this, "Uploading assessment , one moment...");
             var set = this.CreateBindingSet<AssessmentReviewScreenView, AssessmentReviewScreenViewModel>();
             set.Bind(_assessmentProgressDialog).For(d => d.Visible).To(vm => vm.IsBusy);
-            ((IMvxApplicable)set).Apply();
+            set.Apply();
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching.SessionPlaning
         timePicker.Hour = (timePicker.Hour + newMinute.Hours) % 24;
 
         // Turns minutes into a spinner index, for example 35 / 5 = 7.
-        int value = (int)newMinute.Minutes / TimePickerInterval;
+        int value = newMinute.Minutes / TimePickerInterval;
 
         timePicker.Minute = TimePickerIntervalInvalid ? newMinute.Minutes : value;
       }
@@ -77,7 +77,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching.SessionPlaning
         var newMinute = RoundToNearestMinutes(new TimeSpan(0, 0, DateTime.Now.Minute, 0), 5);
         timePicker.Hour = (timePicker.Hour + newMinute.Hours) % 24;
 
-        int value = (int)newMinute.Minutes / TimePickerInterval;
+        int value = newMinute.Minutes / TimePickerInterval;
 
         timePicker.Minute = TimePickerIntervalInvalid ? newMinute.Minutes : value;
       }
