@@ -99,7 +99,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
 
             // Up to API 29 the storage write permission still applies, and media location is not
             // included.
-            if ((int)Build.VERSION.SdkInt <= 29)
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.Q)
             {
                 permissions = new List<string>
                 {
@@ -174,7 +174,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
         {
             List<string> requiredPermissions;
 
-            if ((int)Build.VERSION.SdkInt <= 29)
+            if (Build.VERSION.SdkInt <= BuildVersionCodes.Q)
             {
                 requiredPermissions = new List<string>
                 {
@@ -295,7 +295,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
         {
             // ACCESS_MEDIA_LOCATION exists only from API 29. It uses request code 1, so its result
             // does not go through the rationale flow above.
-            if ((int)Build.VERSION.SdkInt >= 29)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
             {
                 if (ContextCompat.CheckSelfPermission(this, Manifest.Permission.AccessMediaLocation) != Permission.Granted)
                 {
@@ -364,7 +364,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
 
             try
             {
-                if ((int)Build.VERSION.SdkInt < 24)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.N)
                 {
                     global::Android.Net.Uri uri = global::Android.Net.Uri.Parse("file:///" + path);
 
