@@ -216,8 +216,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
             // The dialog already on screen handles a repeated request, so dialogs do not stack.
             if (_objectiveCommentsFragment != null && _objectiveCommentsFragment.IsAdded) return true;
             _objectiveCommentsFragment = new RelatedRecordCommentsFragment();
-            var viewModelType = (RelatedRecordCommentsViewModel) viewModel;
-            _objectiveCommentsFragment.ViewModel = viewModelType;
+            var commentsViewModel = (RelatedRecordCommentsViewModel) viewModel;
+            _objectiveCommentsFragment.ViewModel = commentsViewModel;
             _objectiveCommentsFragment.Show(SupportFragmentManager, null);
             return true;
         }

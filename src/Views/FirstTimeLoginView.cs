@@ -309,8 +309,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
                 {
                     if (!_reauthenticateFragment.IsAdded)
                     {
-                        var viewModelType = (ReauthenticateViewModel)viewModel;
-                        _reauthenticateFragment.ViewModel = viewModelType;
+                        var reauthenticateViewModel = (ReauthenticateViewModel)viewModel;
+                        _reauthenticateFragment.ViewModel = reauthenticateViewModel;
                         _reauthenticateFragment.Cancelable = true;
                         _reauthenticateFragment.SetParentViewModel((ReauthenticateViewModel)viewModel);
                         _reauthenticateFragment.Show(SupportFragmentManager, null);

@@ -130,8 +130,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
                     SupportFragmentManager.ExecutePendingTransactions();
                     if (_reauthenticateFragment != null && !_reauthenticateFragment.IsAdded)
                     {
-                        var fragment = (ReauthenticateViewModel)viewModel;
-                        _reauthenticateFragment.ViewModel = fragment;
+                        var reauthenticateViewModel = (ReauthenticateViewModel)viewModel;
+                        _reauthenticateFragment.ViewModel = reauthenticateViewModel;
                         _reauthenticateFragment.Cancelable = true;
                         _reauthenticateFragment.SetParentViewModel((ReauthenticateViewModel)viewModel);
                         _reauthenticateFragment.Show(SupportFragmentManager, null);
@@ -154,9 +154,9 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
                 // A new fragment is created on every request, so each showing is bound to its own
                 // view model instance.
                 _smartLinkSelectionMenuFragment = new FragmentSmartLinkSelectionMenu();
-                var fragment = (SmartLinkSelectionMenuViewModel)viewModel;
-                _smartLinkSelectionMenuFragment.ViewModel = fragment;
-                _smartLinkSelectionMenuFragment.SetParentViewModel(fragment);
+                var smartLinkSelectionMenuViewModel = (SmartLinkSelectionMenuViewModel)viewModel;
+                _smartLinkSelectionMenuFragment.ViewModel = smartLinkSelectionMenuViewModel;
+                _smartLinkSelectionMenuFragment.SetParentViewModel(smartLinkSelectionMenuViewModel);
                 _smartLinkSelectionMenuFragment.Cancelable = true;
                 _smartLinkSelectionMenuFragment.Show(SupportFragmentManager, null);
             }

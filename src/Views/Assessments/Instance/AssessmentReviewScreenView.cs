@@ -87,8 +87,8 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Assessments.Instance
             if (request.ViewModelType == typeof(ReauthenticateViewModel))
             {
                 var fragment = new ReauthenticateFragment();
-                var assessmentReviewScreenViewModel = (ReauthenticateViewModel)viewModel;
-                fragment.ViewModel = assessmentReviewScreenViewModel;
+                var reauthenticateViewModel = (ReauthenticateViewModel)viewModel;
+                fragment.ViewModel = reauthenticateViewModel;
                 // Not cancelable, so the sign-in dialog cannot be dismissed by tapping outside or
                 // pressing back.
                 fragment.Cancelable = false;
