@@ -317,15 +317,15 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
                     {
                         // Each container id is passed as JSON under "containerId". For example, an
                         // id of 5 becomes the string "5".
-                        var firstViewModelParameters = JsonConvert.SerializeObject(container.Id);
-                        var firstBundle = new MvxBundle(new Dictionary<string, string> { { "containerId", firstViewModelParameters } });
+                        var containerIdJson = JsonConvert.SerializeObject(container.Id);
+                        var containerBundle = new MvxBundle(new Dictionary<string, string> { { "containerId", containerIdJson } });
 
                         _fragments.Add(new MvxViewPagerFragmentInfo(
                             container.Name,
                             "",
                             typeof(DashboardContentFragment),
                             new MvxViewModelRequest(
-                                typeof(DashboardContentViewModel), firstBundle,
+                                typeof(DashboardContentViewModel), containerBundle,
                                 null)));
                     }
                 }
@@ -363,23 +363,23 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Dashboard
         {
             try
             {
-                var vg = (ViewGroup)tabLayout.GetChildAt(0);
-                if (vg == null)
+                var tabStrip = (ViewGroup)tabLayout.GetChildAt(0);
+                if (tabStrip == null)
                     return;
 
-                var tabsCount = vg.ChildCount;
+                var tabsCount = tabStrip.ChildCount;
                 // The font is loaded once and shared by every tab.
-                var robotoMediumTypeface = Typeface.CreateFromAsset(Application.Context.Assets, "fonts/Montserrat-Medium.ttf");
+                var montserratMediumTypeface = Typeface.CreateFromAsset(Application.Context.Assets, "fonts/Montserrat-Medium.ttf");
             
                 for (var j = 0; j < tabsCount; j++)
                 {
-                    var vgTab = (ViewGroup)vg.GetChildAt(j);
-                    var tabChildsCount = vgTab.ChildCount;
+                    var tabView = (ViewGroup)tabStrip.GetChildAt(j);
+                    var tabChildsCount = tabView.ChildCount;
                     for (var i = 0; i < tabChildsCount; i++)
                     {
-                        if (vgTab.GetChildAt(i) is TextView tabViewChild)
+                        if (tabView.GetChildAt(i) is TextView tabViewChild)
                         {
-                            tabViewChild.SetTypeface(robotoMediumTypeface, TypefaceStyle.Normal);
+                            tabViewChild.SetTypeface(montserratMediumTypeface, TypefaceStyle.Normal);
                             tabViewChild.SetAllCaps(false);
                         }
                     }
