@@ -99,13 +99,13 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
                 menu.Show();
 
                 // do a menu item click event
-                menu.MenuItemClick += (s1, arg1) =>
+                menu.MenuItemClick += (sender, args) =>
                 {
                     // The title of the clicked item is matched against the service constants. This
                     // only works because the items were added from RelatedRecordsTypeList, so the
                     // strings must equal those constants exactly. A title that matches none of
                     // them changes nothing.
-                    string optionClicked = arg1.Item.TitleFormatted.ToString();
+                    string optionClicked = args.Item.TitleFormatted.ToString();
 
                     if (optionClicked == Core.Services.RelatedRecordsService.RelatedRecordsService.NOTE)
                     {
@@ -206,23 +206,23 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordViews
             tabLayout.SetupWithViewPager(viewPager);
 
             //Configure tab title font
-            ViewGroup vg = (ViewGroup)tabLayout.GetChildAt(0);
-            int tab_count = vg.ChildCount;
+            ViewGroup tabStrip = (ViewGroup)tabLayout.GetChildAt(0);
+            int tabCount = tabStrip.ChildCount;
 
             // The font is loaded from assets again on every rebuild of the pager.
             Typeface montserratTypeface = Typeface.CreateFromAsset(Application.Context.Assets, "fonts/Montserrat-SemiBold.ttf");
-            for (int i = 0; i < tab_count; i++)
+            for (int i = 0; i < tabCount; i++)
             {
-                ViewGroup innerVg = (ViewGroup)vg.GetChildAt(i);
-                int tabChildCount = innerVg.ChildCount;
+                ViewGroup tabView = (ViewGroup)tabStrip.GetChildAt(i);
+                int tabChildCount = tabView.ChildCount;
                 for (int j = 0; j < tabChildCount; j++)
                 {
-                    if (innerVg.GetChildAt(j) is TextView tv)
+                    if (tabView.GetChildAt(j) is TextView tabTitle)
                     {           
-                        tv.Typeface = montserratTypeface;
+                        tabTitle.Typeface = montserratTypeface;
 
                         //Sets text to allcaps=false
-                        tv.SetAllCaps(false);
+                        tabTitle.SetAllCaps(false);
                     }
                 }
             }
