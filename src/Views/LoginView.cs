@@ -88,14 +88,14 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
             // that case this line throws.
             var externalLocation = GetExternalFilesDir(null).AbsolutePath;
             var versionNumber = AppInfo().GetVersionNumber(this);
-            var IsTabletDevice = AppInfo().IsTabletDevice(this);
+            var isTabletDevice = AppInfo().IsTabletDevice(this);
             var applicationInfo = new ApplicationInfo()
             {
                 ApplicationName = AppInfo().GetApplicationName(this),
                 NativeExternalDirectory = externalLocation,
                 NativeInternalDirectory = internalLocation,
                 VersionNumber = versionNumber,
-                IsTablet = IsTabletDevice,
+                IsTablet = isTabletDevice,
                 DeviceIdentifier = AppInfo().GetAppId(),
                 HardwareModel = AppInfo().GetModel(),
                 Platform = "Android",
@@ -129,11 +129,11 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
                 {
                     HideProgressDialog();
 
-                    var map = AuthenticationResult.GetAuthenticationMessage(authenticationResult);
+                    var titleAndMessage = AuthenticationResult.GetAuthenticationMessage(authenticationResult);
 
-                    var title = map.Item1;
+                    var title = titleAndMessage.Item1;
 
-                    var message = map.Item2;
+                    var message = titleAndMessage.Item2;
 
                     FailedAuthentication(title, message);
                 }
@@ -180,14 +180,14 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
             dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             dialog.SetContentView(Resource.Layout.default_dialog);
 
-            var t = (TextView) dialog.FindViewById(Resource.Id.bigDialogTitle);
-            t.Text = title;
+            var titleView = (TextView) dialog.FindViewById(Resource.Id.bigDialogTitle);
+            titleView.Text = title;
 
-            var m = (TextView) dialog.FindViewById(Resource.Id.bigDialogMessage);
-            m.Text = message;
+            var messageView = (TextView) dialog.FindViewById(Resource.Id.bigDialogMessage);
+            messageView.Text = message;
 
-            var ok = (Button) dialog.FindViewById(Resource.Id.defaultDialogOKButton);
-            ok.Click += delegate { dialog.Dismiss(); };
+            var okButton = (Button) dialog.FindViewById(Resource.Id.defaultDialogOKButton);
+            okButton.Click += delegate { dialog.Dismiss(); };
 
             dialog.Show();
         }
