@@ -98,16 +98,16 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
         [Export]
         public void DeleteCall(View v)
         {
-            var dialog = LayoutInflater.Inflate(Resource.Layout.dialog_call_delete, null);
+            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_call_delete, null);
             var alert = new AlertDialog.Builder(this);
-            alert.SetView(dialog);
+            alert.SetView(dialogView);
             alert.SetPositiveButton(Resource.String.shared_ok, CallDeleteInputDialog);
             alert.SetNegativeButton(Resource.String.shared_cancel, DismissDialog);
             // Not cancelable, so the dialog closes only through OK or Cancel.
             alert.SetCancelable(false);
-            var showDialog = alert.Create();
-            showDialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-            RunOnUiThread(showDialog.Show);
+            var dialog = alert.Create();
+            dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
+            RunOnUiThread(dialog.Show);
         }
         
         private void CallDeleteInputDialog(object sender, DialogClickEventArgs e)
@@ -175,23 +175,23 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
 
         private void ShowSupportCodeEnterAlert()
         {
-            var dialog = LayoutInflater.Inflate(Resource.Layout.dialog_session_exists, null);
+            var dialogView = LayoutInflater.Inflate(Resource.Layout.dialog_session_exists, null);
             var alert = new AlertDialog.Builder(this);
 
             // The current session's display code is added to the description so the user can pass
             // it on when asking for a support code.
             var sessionInfo = ViewModel.GetCurrentDiagnosticSessionInfo();
-            var descriptionText = dialog.FindViewById<TextView>(Resource.Id.secondary_text_support_code_dialog);
+            var descriptionText = dialogView.FindViewById<TextView>(Resource.Id.secondary_text_support_code_dialog);
             descriptionText.SetText(GetString(Resource.String.dialog_session_exists_description) + " " + 
                                     GetString(Resource.String.dialog_current_session_id_label) + " " + sessionInfo.DisplayCode, TextView.BufferType.Normal);
             descriptionText.SetPadding(5,5,5,5);
-            alert.SetView(dialog);
+            alert.SetView(dialogView);
             alert.SetPositiveButton(Resource.String.shared_ok, (SubmitSupportCode));
             alert.SetNegativeButton(Resource.String.shared_cancel, (DismissDialog));
             alert.SetCancelable(false);
-            var showDialog = alert.Create();
-            showDialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
-            RunOnUiThread(showDialog.Show);
+            var dialog = alert.Create();
+            dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
+            RunOnUiThread(dialog.Show);
         }
         
         private void SubmitSupportCode(object sender, DialogClickEventArgs e)
