@@ -62,7 +62,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching.SessionPlaning
 
         // Rounds to the nearest 5 minutes: 7 becomes 5 and 8 becomes 10. 58 rounds to a full hour,
         // so Minutes is 0 and the hour moves on by one.
-        var roundedTime = RoundToNearestMinutes(new TimeSpan(0, 0, ParentViewModel.OriginalPlannedDate.Value.Minute, 0), 5);
+        var roundedTime = RoundToNearestMinutes(new TimeSpan(0, 0, ParentViewModel.OriginalPlannedDate.Value.Minute, 0), TimePickerInterval);
         timePicker.Hour = (timePicker.Hour + roundedTime.Hours) % 24;
 
         // Turns minutes into a spinner index, for example 35 / 5 = 7.
@@ -74,7 +74,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching.SessionPlaning
       {
         timePicker.Hour = DateTime.Now.Hour;
 
-        var roundedTime = RoundToNearestMinutes(new TimeSpan(0, 0, DateTime.Now.Minute, 0), 5);
+        var roundedTime = RoundToNearestMinutes(new TimeSpan(0, 0, DateTime.Now.Minute, 0), TimePickerInterval);
         timePicker.Hour = (timePicker.Hour + roundedTime.Hours) % 24;
 
         int minuteIndex = roundedTime.Minutes / TimePickerInterval;
