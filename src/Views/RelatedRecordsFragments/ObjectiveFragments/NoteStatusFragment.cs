@@ -36,28 +36,27 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordsFragments.Objective
             base.OnResume();
             DisplayMetrics metrics = Resources.DisplayMetrics;
 
-            // Width is taken from HeightPixels and height from WidthPixels, and SetLayout below
-            // takes them in the swapped order. The net effect is width from WidthPixels less the
-            // vertical margin, and height from HeightPixels less the horizontal margin.
-            var width = metrics.HeightPixels;
-            var height = metrics.WidthPixels;
+            // The width comes from WidthPixels and the height from HeightPixels, each less its
+            // margin.
+            var height = metrics.HeightPixels;
+            var width = metrics.WidthPixels;
 
             if (DeviceHelper.IsTabletIdiom)
             {
                 // On tablets one seventh is removed from each side: 1400 becomes 1200.
-                var factorW = width / 7;
                 var factorH = height / 7;
+                var factorW = width / 7;
 
-                width -= factorW;
                 height -= factorH;
+                width -= factorW;
             }
             else
             {
                 // On phones a fixed 60 and 40 pixels are removed.
-                width -= 60;
-                height -= 40;
+                height -= 60;
+                width -= 40;
             }
-            Dialog?.Window?.SetLayout(height, width);
+            Dialog?.Window?.SetLayout(width, height);
         }
         public void SetParentViewModel(NoteStatusViewModel parentViewModel)
         {

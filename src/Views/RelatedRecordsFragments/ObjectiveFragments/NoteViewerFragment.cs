@@ -55,27 +55,26 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.RelatedRecordsFragments.Objective
             base.OnResume();
             DisplayMetrics metrics = Resources.DisplayMetrics;
 
-            // The same swapped pair as the status dialog, so the final layout is the screen width
-            // and height less the margins.
-            var width = metrics.HeightPixels;
-            var height = metrics.WidthPixels;
+            // As in the status dialog, the layout is the screen width and height less the margins.
+            var height = metrics.HeightPixels;
+            var width = metrics.WidthPixels;
 
             if (DeviceHelper.IsTabletIdiom)
             {
                 // Tablets lose a quarter on each side here (1200 becomes 900), more than the one
                 // seventh the status dialog loses.
-                var factorW = width / 4;
                 var factorH = height / 4;
+                var factorW = width / 4;
 
-                width -= factorW;
                 height -= factorH;
+                width -= factorW;
             }
             else
             {
-                width -= 60;
-                height -= 40;
+                height -= 60;
+                width -= 40;
             }
-            Dialog?.Window?.SetLayout(height, width);
+            Dialog?.Window?.SetLayout(width, height);
         }
     }
 }
