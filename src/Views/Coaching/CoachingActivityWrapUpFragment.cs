@@ -27,9 +27,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching
       base.OnCreateView(inflater, container, savedInstanceState);
       // A null parent means the layout's own sizes apply until the fragment manager attaches the
       // view; bindings use the fragment's ViewModel.
-      var view = this.BindingInflate(Resource.Layout.CoachingActivityWrapUpFragment, null);
-
-      return view;
+      return this.BindingInflate(Resource.Layout.CoachingActivityWrapUpFragment, null);
     }
   }
 }

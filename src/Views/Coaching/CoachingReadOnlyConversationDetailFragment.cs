@@ -22,9 +22,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.Coaching
       base.OnCreateView(inflater, container, savedInstanceState);
 
       // The read-only layout only binds to the view model; no input fields need setting up.
-      var view = this.BindingInflate(Resource.Layout.CoachingReadOnlyConversationDetailFragment, null);
-
-      return view;
+      return this.BindingInflate(Resource.Layout.CoachingReadOnlyConversationDetailFragment, null);
 
     }
   }
