@@ -108,7 +108,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
                     Manifest.Permission.WriteExternalStorage
                 };
             }
-            else if ((int)Build.VERSION.SdkInt < 33)
+            else if (Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
             {
                 permissions = new List<string>
                 {
@@ -183,7 +183,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views
                     Manifest.Permission.WriteExternalStorage
                 };
             }
-            else if ((int)Build.VERSION.SdkInt < 33)
+            else if (Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
             {
                 requiredPermissions = new List<string>
                 {

@@ -5,6 +5,7 @@ namespace Android.OS
     {
         N = 24,
         Q = 29,
+        Tiramisu = 33,
         UpsideDownCake = 34
     }
 
