@@ -671,7 +671,7 @@ namespace Zenvinex.Mobile.Fusion.Android.Views.CallInstance
                     var objectiveCreatorVm = (ObjectiveCreatorViewModel)viewModel;
                     _objectiveCreatorFragment.ViewModel = objectiveCreatorVm;
                     // Non-cancelable dialogs ignore outside taps and Back, so they close only
-                    // through their own buttons. The note viewer at line 660 is the exception
+                    // through their own buttons. The note viewer below is the exception
                     // because it is cancelable.
                     _objectiveCreatorFragment.Cancelable = false;
                     _objectiveCreatorFragment.Show(SupportFragmentManager, null);
